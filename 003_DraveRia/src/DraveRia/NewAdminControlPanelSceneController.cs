@@ -1,0 +1,12 @@
+using System.Windows;
+using NSSUtil;
+namespace DraveRia
+{
+    /// <summary>
+    /// Has no members and nothing in this code uses it.
+    /// </summary>
+    class NewAdminControlPanelSceneController
+    {
+      
+    }
+}

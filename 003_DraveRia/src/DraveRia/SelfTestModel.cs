@@ -1,0 +1,29 @@
+using Minedio.BasicClassLibForCS;
+using System.Timers;
+using System.Windows;
+using System.Runtime.CompilerServices;
+using c3NSSAdapter;
+
+namespace DraveRia
+{
+    /// <summary>
+    /// The default value is KSTSStandby, the first member.
+    /// </summary>
+    enum SelfTestState
+    {
+        KSTSStandby,
+        KSTSPlayCMDProgressing,
+        KSTSStopCMDProgressing
+    }
+
+    /// <summary>
+    /// The default value is kSTNone.
+    /// </summary>
+    enum SelfTestMode
+    {
+        kSTNone,
+        kSTPlayStop,
+        kSTAttendedListPlayStop,
+        kSTAttendedListPreview
+    }
+}
