@@ -1,0 +1,56 @@
+using System;
+using System.Collections;
+using System.Configuration.Install;
+using System.IO;
+using ClassLibrary1;
+using Xunit;
+
+namespace DraveRia.Tests
+{
+  public class InstallerCustomerActionTests
+  {
+    static string InstallFolder()
+    {
+      string dir = Path.Combine(Path.GetTempPath(), "inst-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+      Directory.CreateDirectory(dir);
+      File.WriteAllText(dir + "install.bat", "echo \"$1\" > \"$(dirname \"$0\")/flag.txt\"\n");
+      Environment.SetEnvironmentVariable("COMSPEC", Path.Combine(TestPaths.Root, "stubs", "cmd", "cmd"));
+      return dir;
+    }
+
+    static string RunInstall(string uiLevel, IDictionary state)
+    {
+      string dir = InstallFolder();
+      var action = new InstallerCustomerAction();
+      action.Context = new InstallContext();
+      action.Context.Parameters["assemblypath"] = dir + "ClassLibrary1.dll";
+      action.Context.Parameters["MyCustomParameter"] = "One";
+      action.Context.Parameters["MyOtherCustomParameter"] = "Two";
+      action.Context.Parameters["LogToConsole"] = "false";
+      if (uiLevel != null) action.Context.Parameters["UILevel"] = uiLevel;
+      action.Install(state);
+      return File.ReadAllText(dir + "flag.txt").Trim();
+    }
+
+    [Fact]
+    public void SilentInstallRunsScriptWithTrueAndSavesParameters()
+    {
+      var state = new Hashtable();
+      Assert.Equal("True", RunInstall("2", state));
+      Assert.Equal("One", state["MyCustomParameter"]);
+      Assert.Equal("Two", state["MyOtherCustomParameter"]);
+    }
+
+    [Fact]
+    public void FullUiInstallRunsScriptWithFalse()
+    {
+      Assert.Equal("False", RunInstall("5", new Hashtable()));
+    }
+
+    [Fact]
+    public void InstallWithoutUILevelThrows()
+    {
+      Assert.ThrowsAny<Exception>(() => RunInstall(null, new Hashtable()));
+    }
+  }
+}
