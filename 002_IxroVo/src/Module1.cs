@@ -610,14 +610,14 @@ internal partial class Module1
     {
         // Only the first pointer-sized field of lp is passed on. The base initializer decides
         // whether to AddRef it.
-        InitializeTypedComPtrBase((TypedComPtrBase*)h, *(int*)lp);
+        InitializeTypedComPtrBase((TypedComPtrBase*)h, *(IUnknown**)lp);
         return h;
     }
 
     [System.Runtime.CompilerServices.SpecialName]
     internal unsafe static UnknownQueryPtr* CopyUnknownQueryPtr(UnknownQueryPtr* h, UnknownQueryPtr* lp)
     {
-        InitializeUnknownPtr((UnknownPtr*)h, *(int*)lp);
+        InitializeUnknownPtr((UnknownPtr*)h, *(IUnknown**)lp);
         return h;
     }
 

@@ -5,12 +5,6 @@ using System.Runtime.InteropServices;
 namespace IxroVo
 {
     /// <summary>
-    /// I1 makes the bool return one byte wide for the native caller.
-    /// </summary>
-    [return: MarshalAs(UnmanagedType.I1)]
-    public delegate bool OnExecuteHandler(string OperatinoName,  Dictionary<string, object> InData, Dictionary<string, object> OutData);
-
-    /// <summary>
     /// Lets native code raise an execute callback carrying an operation name and in/out
     /// dictionaries.
     /// </summary>
@@ -43,8 +37,7 @@ namespace IxroVo
 
         public void raise_ListenerEvent(string OperatinoName, Dictionary<string, object> InData, Dictionary<string, object> OutData)
         {
-            // The handler's bool result is dropped, and OutData is shared by reference so handlers
-            // can fill it.
+            // OutData is shared by reference so handlers can fill it.
             if (OnListenerEvent != null) OnListenerEvent( OperatinoName, InData, OutData);
         }
 
@@ -62,12 +55,6 @@ namespace IxroVo
             GC.SuppressFinalize(this);
         }
     }
-
-    /// <summary>
-    /// The return value is marshalled as a one-byte bool.
-    /// </summary>
-    [return: MarshalAs(UnmanagedType.I1)]
-    public delegate bool OnReturnHandler ( string OperatinoName, Dictionary<string, object> InData);
 
     /// <summary>
     /// Lets native code raise a return callback carrying the operation name and its input data.
@@ -99,8 +86,7 @@ namespace IxroVo
 
         public void raise_ListenerEvent(string OperatinoName, Dictionary<string, object> InData)
         {
-            // Silently ignored when no handler is subscribed, and the handler's result is
-            // discarded.
+            // Silently ignored when no handler is subscribed.
             if (OnListenerEvent != null) OnListenerEvent(OperatinoName, InData);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace IxroVo
 {
@@ -14,6 +15,62 @@ namespace IxroVo
         public unsafe ExtendedDisplayControllerManaged()
         {
             m_pExtendedDisplayControllerWin_Export = Module1.GetExtendedDisplayController_Export();
+        }
+
+        private static ExtendedDisplayControllerManaged g_DefaultController;
+
+        public static ExtendedDisplayControllerManaged defaultExtendedDisplayController()
+        {
+            if (g_DefaultController == null)
+            {
+                g_DefaultController = new ExtendedDisplayControllerManaged();
+            }
+            return g_DefaultController;
+        }
+
+        /// <summary>
+        /// Adds a virtual display that extends the desktop; AttachedDeviceName and
+        /// AttachedTargetID then name it.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool AttachExtendedDisplay()
+        {
+            return Module1.ExtendedDisplay_Attach(m_pExtendedDisplayControllerWin_Export);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool DeattachExtendedDisplay()
+        {
+            return Module1.ExtendedDisplay_Detach(m_pExtendedDisplayControllerWin_Export);
+        }
+
+        /// <summary>
+        /// Removes a virtual display attached before, e.g. by an earlier run, known by its name and
+        /// target id.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static unsafe bool DeattachExtendedDisplay(string DeviceName, uint TargetID)
+        {
+            fixed (byte* name = WrapperUtil.ToNative(DeviceName))
+            {
+                return Module1.ExtendedDisplay_DetachDevice(defaultExtendedDisplayController().m_pExtendedDisplayControllerWin_Export, (sbyte*)name, TargetID);
+            }
+        }
+
+        public unsafe string AttachedDeviceName
+        {
+            get
+            {
+                return WrapperUtil.ConvertString(Module1.ExtendedDisplay_GetDeviceName(m_pExtendedDisplayControllerWin_Export));
+            }
+        }
+
+        public unsafe uint AttachedTargetID
+        {
+            get
+            {
+                return Module1.ExtendedDisplay_GetTargetID(m_pExtendedDisplayControllerWin_Export);
+            }
         }
 
         private unsafe void Dealloc()

@@ -312,8 +312,6 @@ namespace IxroVo
         }
     }
 
-    public delegate void NSIWReturnHandler( Dictionary<string, object> InData,  Dictionary<string, object> OutData);
-
     /// <summary>
     /// Return callback that can attach caller data to the input dictionary before invoking the
     /// handler.

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace IxroVo
 {
-    public delegate void NotificationHandler(Dictionary<string, object> p);
-
     /// <summary>
     /// Wraps a notification handler so native code can raise it with a dictionary payload.
     /// </summary>

@@ -5,12 +5,6 @@ using System.Runtime.InteropServices;
 namespace IxroVo
 {
     /// <summary>
-    /// The I1 return marshals the bool as one byte, as the native side expects.
-    /// </summary>
-    [return: MarshalAs(UnmanagedType.I1)]
-    public delegate bool ExecRequestHandler( OperationManaged Operation, [MarshalAs(UnmanagedType.I1)] bool bWait);
-
-    /// <summary>
     /// Forwards native execution requests to a managed handler.
     /// </summary>
     public sealed class ExecRequestManaged : IDisposable
@@ -41,8 +35,6 @@ namespace IxroVo
 
         public void raise_ListenerEvent(OperationManaged Operation, [MarshalAs(UnmanagedType.U1)] bool bWait)
         {
-            // The handler's bool result is discarded, so the native caller never sees it through
-            // this method.
             if (OnListenerEvent != null) OnListenerEvent( Operation, bWait);
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 
@@ -31,6 +32,63 @@ namespace IxroVo
             // point to a PMDocumentShareWin_Export.
             m_pDSExport = (PMDocumentShareWin_Export*)pExport;
             return isReturn;
+        }
+
+        /// <summary>
+        /// Shares the files with the other clients of the receiver; returns the session id, 0 on
+        /// failure.
+        /// </summary>
+        public unsafe uint StartShareSession(List<string> FilePathes)
+        {
+            Dictionary<string, object> files = new Dictionary<string, object>();
+            files["FileCount"] = FilePathes.Count;
+            for (int i = 0; i < FilePathes.Count; i++)
+            {
+                files["File" + i] = FilePathes[i];
+            }
+            ParamDictHandle* dict = WrapperUtil.CreateParamDict(files);
+            uint session = Module1.DocumentShare_StartShare(m_pDSExport, dict);
+            WrapperUtil.ReleaseParamDict(dict);
+            return session;
+        }
+
+        public unsafe void StopShareSession(uint SessionID)
+        {
+            Module1.DocumentShare_StopShare(m_pDSExport, SessionID);
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool StartDownloadSession(string FromJoiner, uint SessionID)
+        {
+            fixed (byte* joiner = WrapperUtil.ToNative(FromJoiner))
+            {
+                return Module1.DocumentShare_StartDownload(m_pDSExport, (sbyte*)joiner, SessionID);
+            }
+        }
+
+        public unsafe void StopDownloadSession(string FromJoiner, uint SessionID)
+        {
+            fixed (byte* joiner = WrapperUtil.ToNative(FromJoiner))
+            {
+                Module1.DocumentShare_StopDownload(m_pDSExport, (sbyte*)joiner, SessionID);
+            }
+        }
+
+        /// <summary>
+        /// Copies one shared file into TargetPath; its task states reach the observer, the
+        /// started state carrying the TaskHandle that CancelDownloadFile takes.
+        /// </summary>
+        public unsafe uint DownloadFile(string FromJoiner, uint SessionID, string FileName, string TargetPath, PMTaskObserverManaged Observer)
+        {
+            fixed (byte* joiner = WrapperUtil.ToNative(FromJoiner), file = WrapperUtil.ToNative(FileName), target = WrapperUtil.ToNative(TargetPath))
+            {
+                return Module1.DocumentShare_Download(m_pDSExport, (sbyte*)joiner, SessionID, (sbyte*)file, (sbyte*)target, Observer.GetObserver());
+            }
+        }
+
+        public unsafe void CancelDownloadFile(uint TaskHandle)
+        {
+            Module1.DocumentShare_Cancel(m_pDSExport, TaskHandle);
         }
 
         private void DisposeManaged()

@@ -15,6 +15,16 @@ namespace IxroVo
             m_pTaskObserver_Export = Module1.GetTaskObserverWin_Export();
         }
 
+        /// <summary>
+        /// The states of the task this observer is given to reach Handler.
+        /// </summary>
+        public unsafe void SetStateObserver(TaskStateHandler Handler)
+        {
+            TaskStateListener* listener = (TaskStateListener*)Module1.CreateTaskStateListener_Export();
+            Module1.AllocTaskStateHandle((NativeValueNinth*)((byte*)listener + 4), new TaskStateManaged(Handler));
+            Module1.TaskObserver_SetListener(m_pTaskObserver_Export, listener);
+        }
+
         private unsafe void Dealloc()
         {
             // Only clears the pointer, after which GetObserver returns null.

@@ -5,12 +5,6 @@ using System.Runtime.InteropServices;
 namespace IxroVo
 {
     /// <summary>
-    /// One-byte bool return for native interop.
-    /// </summary>
-    [return: MarshalAs(UnmanagedType.I1)]
-    public delegate bool PropertyEventHandler(object oldValue, object newValue);
-
-    /// <summary>
     /// Forwards property change callbacks with old and new values to a managed handler.
     /// </summary>
     public sealed class PropertyEventManaged : IDisposable
@@ -41,8 +35,7 @@ namespace IxroVo
 
         public void raise_ListenerEvent(object oldValue, object newValue)
         {
-            // Values are passed as object, so value types arrive boxed; the bool result is
-            // ignored.
+            // Values are passed as object, so value types arrive boxed.
             if (OnListenerEvent != null) OnListenerEvent(oldValue, newValue);
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 namespace IxroVo
 {
@@ -13,6 +14,38 @@ namespace IxroVo
         public unsafe PropertyManagerManaged()
         {
             m_pPropertyManager_Export = Module1.GetPropertyManagerWin_Export();
+        }
+
+        private static PropertyManagerManaged g_DefaultManager;
+
+        public static PropertyManagerManaged defaultPropertyManager()
+        {
+            if (g_DefaultManager == null)
+            {
+                g_DefaultManager = new PropertyManagerManaged();
+            }
+            return g_DefaultManager;
+        }
+
+        /// <summary>
+        /// Value is left as given when the engine has no such property.
+        /// </summary>
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool GetProperty(string PropertyName, ref object Value)
+        {
+            byte* value = stackalloc byte[24];
+            *(IntPtr*)value = IntPtr.Zero;
+            bool result;
+            fixed (byte* name = WrapperUtil.ToNative(PropertyName))
+            {
+                result = Module1.PropertyManager_Get(m_pPropertyManager_Export, (sbyte*)name, (Obj*)value);
+            }
+            if (result)
+            {
+                Value = WrapperUtil.ConvertObject((Obj*)value);
+            }
+            Module1.crw((Obj*)value);
+            return result;
         }
 
         private unsafe void Dealloc()

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 namespace IxroVo
 {
-    public delegate void TaskStateHandler(Dictionary<string, object> p);
-
     /// <summary>
     /// Carries task state dictionaries from native code to a managed handler.
     /// </summary>

@@ -79,13 +79,30 @@ namespace IxroVo
     {
         BS_NotExist = 0,
         BS_Discovered,
-        BS_Self
+        BS_Self,
+        BELONGINGS_STATE_DISCOVERED = BS_Discovered,
+        BELONGINGS_STATE_LOST = BS_NotExist,
+        STATE_DISAPPEAR = BS_NotExist,
+        /// <summary>
+        /// Listed by hand and probed by address: states of their own.
+        /// </summary>
+        BS_LISTED = 3,
+        SynBelongingsState_ProbeFinished = 4
     }
     public enum DiscoveryWay
     {
         DC_MANUAL = 0,
         DC_Lan,
         DC_Jingle,
+        DISCOVERY_WAY_IP = DC_MANUAL,
+        DiscoveryWay_Bonjour = DC_Lan,
+        DISCOVERY_WAY_CLOUD = DC_Jingle,
+        DiscoveryWay_XMPP = DC_Jingle,
+        /// <summary>
+        /// A receiver reached over the dongle's Wi-Fi, and a record no longer valid.
+        /// </summary>
+        DISCOVERY_WAY_WIFI = 3,
+        DiscoveryWay_INVALIDE = -1
     }
     public enum DSEvent
     {
@@ -391,7 +408,8 @@ namespace IxroVo
         kPMSLiveDomain_In = 1,
         kPMSLiveDomain_LoginProgress = 2,
         kPMSLiveDomain_LogoutProgress = 3,
-        kPMSLiveDomain_Error_UnAuthorized = 4
+        kPMSLiveDomain_Error_UnAuthorized = 4,
+        PMDomainAuthorized = kPMSLiveDomain_In
     }
     /// <summary>
     /// Managed version for definition PMManagement_Export::PMHostType.
@@ -425,7 +443,30 @@ namespace IxroVo
         kPMSError_PeerNotAccept_NotCompatible = 12,
         kPMSError_SystemBusy = 13,
         kPMSError_FeatureLimitation = 14,
-        kPMSError_PeerNotAccept_NotAllow = 15
+        kPMSError_PeerNotAccept_NotAllow = 15,
+        kPM_ERR_OK = kPMSError_NoError,
+        PM_ERROR_SUCCESS = kPMSError_NoError,
+        Success = kPMSError_NoError,
+        kPMSError_OK = kPMSError_NoError,
+        PMPlayerErrorNone = kPMSError_NoError,
+        kPM_ERR_Connect_failed = kPMSError_PeerUnreachable,
+        PMPlayerErrorNotFound = kPMSError_PeerUnreachable,
+        PMPlayerErrorForbidden = kPMSError_PeerNotAccept,
+        PMPlayerErrorAuthenticationFailed = kPMSError_AuthenticationFailed,
+        PMPlayerErrorOthers = kPMSError_OtherError,
+        PMPlayerErrorForbidden_MaxUser = kPMSError_PeerNotAccept_MaxClient,
+        kPMSError_Busy = kPMSError_PeerNotAccept_JoinerExist,
+        kPMSError_UnknownMessage = kPMSError_PeerNotAccept_NotCompatible,
+        kPM_ERR_Former_Not_Support = kPMSError_PeerNotAccept_NotCompatible,
+        PMPlayerErrorVersionIncompatible = kPMSError_PeerNotAccept_NotCompatible,
+        PMPlayerErrorUSBServerIsBusy = kPMSError_SystemBusy,
+        kPMSError_NotAllow = kPMSError_PeerNotAccept_NotAllow,
+        PMPlayerErrorGlobalRxBackChannelNotAllow = kPMSError_PeerNotAccept_NotAllow,
+        /// <summary>
+        /// Codes the client sets itself: its window was closed, or it is logged in already.
+        /// </summary>
+        PMPlayerErrorWindowClosed = 16,
+        kPM_ERR_Already_logined = 17
     }
     /// <summary>
     /// Managed version for definition PMManagement_Export::PMState.
@@ -453,7 +494,10 @@ namespace IxroVo
     {
         kStreamAS_Presentation = 1,
         kStreamAS_Video = 2,
-        kStreamAS_VideoDimension = 3
+        kStreamAS_VideoDimension = 3,
+        kAttrSet_StreamType_Display = kStreamAS_Presentation,
+        kAttrSet_StreamType_Video = kStreamAS_Video,
+        PMS_STREAM_SetDimension = kStreamAS_VideoDimension
     }
     /// <summary>
     /// Managed version for definition PMManagement_Export::PMTaskState.
@@ -477,5 +521,19 @@ namespace IxroVo
         kNSSRoleType_Basic = 1,
         kNSSRoleType_Adm = 2,
         kNSSRoleType_Mix = 3
+    }
+    /// <summary>
+    /// Managed version for definition PMDataService_Export::ePM_DataEvent.
+    /// </summary>
+    public enum ePM_DataEvent
+    {
+        PM_DTS_EVT_RECVDATA = DSEvent.kDataAvailable
+    }
+    /// <summary>
+    /// Attribute bits of a receiver record (m_Attr).
+    /// </summary>
+    public enum PMPlayerAttend
+    {
+        AT_NO_UPDATE_PWD = BMServerAttribute.SA_EmptyPassword
     }
 }
