@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using TalviVel;
-using TalviVel.Wlan;
+using static TalviVel.Wlan;
 using NSSModel;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;

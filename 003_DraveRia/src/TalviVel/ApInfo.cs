@@ -2,12 +2,9 @@ using System;
 using System.Management;
 using System.Windows;
 using System.Windows.Controls;
-using Peer;
 using System.Windows.Threading;
 using System.Windows.Interop;
-using IxroVo;
 using System.IO.Ports;
-using NSSModel;
 using System.Windows.Forms;
 
 namespace TalviVel

@@ -16,7 +16,7 @@ using System.IO;
 using System.Drawing;
 using Microsoft.Win32;
 using TalviVel;
-using TalviVel.Wlan;
+using static TalviVel.Wlan;
 using NorleLor;
 
 namespace ViewShareMonitor
