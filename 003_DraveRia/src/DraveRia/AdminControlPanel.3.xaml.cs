@@ -444,13 +444,13 @@ namespace DraveRia
   
             #region Conference mode. 2012/02/22
             //---- Stop the presentation if it appears.
-            if (m_Server.FeatureStatus == NSSModel.FeatureState.PresentationStarted)
+            if (m_Server.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
             {
                 StopMirror();
             }
             // A pending presentation is resumed and then stopped, so both started and pending
             // states are stopped before the switch to direct mode.
-            if (m_Server.FeatureStatus == NSSModel.FeatureState.PresentationPending)
+            if (m_Server.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Suspend)
             {
                 ResumeMirror();
                 StopMirror();
@@ -542,7 +542,7 @@ namespace DraveRia
             if (m_Presenter != null)
             {
                 #region Stop the presenter's feature. 2012/03/09
-                if (m_Presenter.FeatureStatus == NSSModel.FeatureState.PresentationStarted)
+                if (m_Presenter.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running)
                 {
                     m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature);
                 }
@@ -551,8 +551,8 @@ namespace DraveRia
             else
             {
                 #region Stop the server's feature. 2012/03/09
-                if (m_Server.FeatureStatus == NSSModel.FeatureState.PresentationStarted ||
-                    m_Server.FeatureStatus == NSSModel.FeatureState.PresentationPending)
+                if (m_Server.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Running ||
+                    m_Server.FeatureStatus == (int)NSSModel.FeatureState.kNSSServer_FeatureState_Suspend)
                 {
                     m_Server.StopFeature(m_Server.CurrentFeature);
                 }
@@ -595,7 +595,7 @@ namespace DraveRia
         {
             // Only Connected and NotConnected change anything here. Every other status leaves the
             // window state and login code as they are.
-            if (newValue == ((int)NSSModel.ConnectionStatus.Connected))
+            if (newValue == ((int)NSSModel.NSSServer.ConnectionStatus.Connected))
             {
                 this.IsEnabled = true;
                 IxroVo.BelongingsRecordManaged CurrentUserRecord = m_Server.GetCurrentLoginRecord();
@@ -603,7 +603,7 @@ namespace DraveRia
                 // used without a null check.
                 lbLoginCode.Content = CurrentUserRecord.m_Password;
             }
-            else if (newValue == ((int)NSSModel.ConnectionStatus.NotConnected))
+            else if (newValue == ((int)NSSModel.NSSServer.ConnectionStatus.Disconnected))
             {
                 // When disconnected the window is disabled, so none of its handlers run until the
                 // connection returns.
@@ -619,7 +619,7 @@ namespace DraveRia
         {
             // The dongle LEDs are only changed in ViewShare mode. Every call targets the Host
             // role, whatever m_erRole holds.
-            if(newValue == ((int)NSSModel.ControlStatus.Controling))
+            if(newValue == ((int)NSSModel.NSSServer.ControlMode.Conference))
             {
                 if (m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare)
                 {
@@ -651,7 +651,7 @@ namespace DraveRia
                 }
 
             }
-            else if (newValue == ((int)NSSModel.ControlStatus.Approving))
+            else if (newValue == ((int)NSSModel.NSSServer.ControlMode.Basic))
             {
                 if (m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare)
                 {

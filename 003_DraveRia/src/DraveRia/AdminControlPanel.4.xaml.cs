@@ -8,7 +8,7 @@ using System.Windows.Input; // for KeyEventHandler
 using System.Windows.Media;
 using WinForms = System.Windows.Forms;
 using IxroVo;
-using NSSStd;
+using NSSModel;
 using Microsoft.Win32;
 
 namespace DraveRia
@@ -54,7 +54,7 @@ namespace DraveRia
 				if (InitWindow.MainPanel.nLastPresenterIdx > -1 && m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare)
 				{
 					Utility.eRole loRole = GetRoleEnumValue(InitWindow.MainPanel.nLastPresenterIdx);
-					if (m_Server.CurrentControlMode == (int)NSSModel.eAttendeeControlMode.Presentation)
+					if (m_Server.CurrentControlMode == (int)NSSModel.NSSServer.ControlMode.Conference)
 					{
 						// Presentation mode first turns the host LED off and then sets a resting
 						// state that depends on the local role and the presenter's role.
@@ -112,7 +112,7 @@ namespace DraveRia
 					Dictionary<String, Object> loArgsDict = new Dictionary<string, object>();
 					loArgsDict["Enable"] = m_Setting.m_bUSBBackChannelEnable;
 					ret = m_CommandAssistant.IssueTo(m_Server.PlaybackController, "USBBackChannelEnable", loArgsDict);
-					if (ret != (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful)
+					if (ret != (int)NSSModel.NSSServer.NSS_SUCCESS)
 					{
 						NSSModel.PMSystem.OutputDebugMessage("CMD_EnableUSBBackChannel failed!!!");
 						// Any command failure skips all the remaining configuration and cancels
@@ -123,7 +123,7 @@ namespace DraveRia
 					loArgsDict = new Dictionary<string, object>();
 					loArgsDict["Enable"] = m_Setting.m_bRemoteCursorEnable;
 					ret = m_CommandAssistant.IssueTo(m_Server.PlaybackController, "RemoteCursorEnable", loArgsDict);
-					if (ret != (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful)
+					if (ret != (int)NSSModel.NSSServer.NSS_SUCCESS)
 					{
 						PMSystem.OutputDebugMessage("CMD_EnableRemoteCursor_ARG_Enable failed!!!");
 						goto L_FAILED;
@@ -184,7 +184,7 @@ namespace DraveRia
             // This label is reached both by falling through on success and by goto on failure.
             // Only a non-success ret cancels the operation.
             L_FAILED:
-                if (ret != (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful)
+                if (ret != (int)NSSModel.NSSServer.NSS_SUCCESS)
                 {
                     m_Server.CancelOperation(ret);
                 }
@@ -248,7 +248,7 @@ namespace DraveRia
 
                     // In Presentation mode, a twinkling LED marks the dongle whose screen is live.
                     // The ring LED is used when the host itself presents.
-                    if (m_Server.CurrentControlMode == (int)NSSModel.eAttendeeControlMode.Presentation && m_Setting.m_erRole != Utility.eRole.None && aViewRole != Utility.eRole.None)
+                    if (m_Server.CurrentControlMode == (int)NSSModel.NSSServer.ControlMode.Conference && m_Setting.m_erRole != Utility.eRole.None && aViewRole != Utility.eRole.None)
                     {
                         // roll presentation
                         // screen share presentation
@@ -439,9 +439,9 @@ namespace DraveRia
         /// <param name="e"></param>
         private void imRefresh_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            // Preview refresh is allowed only under the center or all-admins schemes. Other
+            // Preview refresh is allowed only under schemes 1 and 2, which show imRefresh. Other
             // schemes and a missing previewer do nothing.
-            if (AdminPreviewRefreshScheme == (int)NSSModel.ePreviewRefreshScheme.CenterRefresh || AdminPreviewRefreshScheme == (int)NSSModel.ePreviewRefreshScheme.RefreshAllAdmins)
+            if (AdminPreviewRefreshScheme == 1 || AdminPreviewRefreshScheme == 2)
             {
                 if (m_CurrentPreviewer != null)
                 {
@@ -482,9 +482,9 @@ namespace DraveRia
             // when the selected name contains the admin's list name.
             bool bIsAdmin = true;
             string sSelectedAttendee = "";
-            int ret = (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful;
+            int ret = (int)NSSModel.NSSServer.NSS_SUCCESS;
 
-            if (m_Server.CurrentControlMode == (int)NSSModel.eAttendeeControlMode.Presentation)
+            if (m_Server.CurrentControlMode == (int)NSSModel.NSSServer.ControlMode.Conference)
             {
                 AttendeeInfoForListBox selectedAttendee = (AttendeeInfoForListBox)AttendeeList.SelectedItem;
                 if (selectedAttendee != null)
@@ -531,7 +531,7 @@ namespace DraveRia
 
                 // Only negative codes count as failure here. On failure, the handler goes back to
                 // the server and the presenter is cleared so StopMirror targets the server.
-                if (ret < (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful)
+                if (ret < (int)NSSModel.NSSServer.NSS_SUCCESS)
                 {
                     tempServer.FeatureStatusChanged -= m_FeatureStatusChangedHandler;
                     m_Server.FeatureStatusChanged += m_FeatureStatusChangedHandler;
@@ -550,9 +550,9 @@ namespace DraveRia
         {
             bool bIsAdmin = true;
             string sSelectedAttendee = "";
-            int ret = (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful;
+            int ret = (int)NSSModel.NSSServer.NSS_SUCCESS;
 
-            if (m_Server.CurrentControlMode == (int)NSSModel.eAttendeeControlMode.Presentation)
+            if (m_Server.CurrentControlMode == (int)NSSModel.NSSServer.ControlMode.Conference)
             {
                 AttendeeInfoForListBox selectedAttendee = (AttendeeInfoForListBox)AttendeeList.SelectedItem;
                 if (selectedAttendee != null)
@@ -589,7 +589,7 @@ namespace DraveRia
 
                 ret = m_Server.StartJoinerFeature(m_Presenter, m_ScreenMirror, loArgsDict);
 
-                if (ret < (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful)
+                if (ret < (int)NSSModel.NSSServer.NSS_SUCCESS)
                 {
                     tempServer.FeatureStatusChanged -= m_FeatureStatusChangedHandler;
                     m_Server.FeatureStatusChanged += m_FeatureStatusChangedHandler;
@@ -608,7 +608,6 @@ namespace DraveRia
         {
              var loFilterDict = new Dictionary<string, Object>();
 
-            NSSModel.NSSService loNSSService = NSSModel.NSSService.GetNSSService();
             if (bPresentationMode == true)
             {
                 // The value is boxed as uint, which is the type the encoder option is posted with.
@@ -659,7 +658,7 @@ namespace DraveRia
         /// </summary>
         public void StopMirror()
         {
-            int ret = (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful;
+            int ret = (int)NSSModel.NSSServer.NSS_SUCCESS;
 
             // A null m_Presenter means the admin's own screen is mirrored. Otherwise the joiner
             // chosen in StartMirror is stopped.
@@ -673,7 +672,7 @@ namespace DraveRia
             }
 
             // As in StartMirror, only negative codes are treated as failures and reported.
-            if (ret < (int)NSSModel.NSSModel_ErrorCode.kNSSModel_Successful)
+            if (ret < (int)NSSModel.NSSServer.NSS_SUCCESS)
             {
                 ShowNSSError(ret);
             }

@@ -1,8 +1,6 @@
 using TalviVel;
 using Microsoft.Win32;
-using MPMediaControlCLR;
 using NSSModel;
-using NSSProcessingModule;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -15,9 +13,7 @@ using System.Windows.Forms.Integration;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using Application1;
 using System.Drawing;
-using System.ServiceProcess;
 using IxroVo;
 
 namespace DraveRia
@@ -559,12 +555,12 @@ namespace DraveRia
                 // 1 for streaming, and the stored value flips only after the server call returns.
                 if (m_Setting.StreamingMode == 0)
                 {
-                    m_Server.ChangeStreamMode(m_ScreenMirror, DraveRia.Utility.NSS_ATTRIBUTE_SET_STREAMING);
+                    m_Server.ChangeStreamMode(m_ScreenMirror, (PMStream_AttributeSet)DraveRia.Utility.NSS_ATTRIBUTE_SET_STREAMING);
                     m_Setting.StreamingMode = 1;
                 }
                 else
                 {
-                    m_Server.ChangeStreamMode(m_ScreenMirror, DraveRia.Utility.NSS_ATTRIBUTE_SET_PRESENTATION);
+                    m_Server.ChangeStreamMode(m_ScreenMirror, (PMStream_AttributeSet)DraveRia.Utility.NSS_ATTRIBUTE_SET_PRESENTATION);
                     m_Setting.StreamingMode = 0;
                 }
             }
@@ -573,7 +569,7 @@ namespace DraveRia
                
                 if (m_Setting.StreamingMode == 0) return;
                         
-                m_Server.ChangeStreamMode(m_ScreenMirror, DraveRia.Utility.NSS_ATTRIBUTE_SET_PRESENTATION);
+                m_Server.ChangeStreamMode(m_ScreenMirror, (PMStream_AttributeSet)DraveRia.Utility.NSS_ATTRIBUTE_SET_PRESENTATION);
                 m_Setting.StreamingMode = 0;
 
                 // Zoom and area mirroring are offered again only outside extend mode, and only
@@ -593,7 +589,7 @@ namespace DraveRia
                 // second click sends the streaming request again.
                 if (m_Setting.StreamingMode == 1) return;
 
-                m_Server.ChangeStreamMode(m_ScreenMirror, DraveRia.Utility.NSS_ATTRIBUTE_SET_STREAMING);
+                m_Server.ChangeStreamMode(m_ScreenMirror, (PMStream_AttributeSet)DraveRia.Utility.NSS_ATTRIBUTE_SET_STREAMING);
                 MenuZoomIn.Visibility = Visibility.Hidden;
                 
             }

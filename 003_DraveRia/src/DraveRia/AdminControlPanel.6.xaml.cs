@@ -8,8 +8,6 @@ using System.Windows.Media.Imaging;
 using System.IO;
 using System.Windows.Threading;
 using NSSModel;
-using NSSHelper;
-using PlusManSDK;
 
 using TalviVel;
 using System.Windows.Interop;

@@ -12,9 +12,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Microsoft.Win32;
 using IxroVo;
-using HidLibrary;
-using TalviVel.Platform;
-using TalviVel.Setting;
 using NSSModel;
 
 

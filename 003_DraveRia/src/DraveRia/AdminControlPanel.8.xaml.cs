@@ -3,9 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media.Animation;
-using PresentationMediaPlayer;
-using LanguagePack;
-using INIFileControl;
 using Microsoft.Win32;
 using System.Windows.Interop;
 using System.Windows.Threading;
@@ -26,6 +23,8 @@ namespace DraveRia
         /// </summary>
         public static RoutedCommand scSelfTestCommand = new RoutedCommand();
         public static RoutedCommand scDebugModeCommand = new RoutedCommand();
+        public static RoutedCommand scEscZoomInCommand = new RoutedCommand();
+        public static RoutedCommand scChangeModeCommand = new RoutedCommand();
         // Const
         private static string VSCONFIG_DEFAULT = "Default";
         /// <summary>

@@ -6,22 +6,16 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Automation;
-using System.ServiceProcess;
 using System.Windows.Threading;
 using System.Windows.Interop;
 using System.IO;
-using System.ServiceProcess;
 using System.Windows.Threading;
 using System.IO.Ports;
 
-using WDKService;
 using TalviVel;
 using System.Management;
 using IxroVo;
-using VivaPlayer;
 using NSSModel;
-using INIFile;
-using PlaybackMAINModel;
 
 
 

@@ -1,7 +1,5 @@
 using Microsoft.Win32;
-using NSSControl;
 using NSSModel;
-using NSSModel.Logic;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -16,14 +16,14 @@ namespace DraveRia
         {
             AppSetting as1 = AppSetting.GetDefaultSetting();
             AppSetting.LoadSetting(as1);
-            // Adds GlobalFontStyle only when a font is configured. A null font leaves windows with
-            // the system font, and anything that looks the key up finds nothing.
+            // Every window looks GlobalFontStyle up with FindResource, so it always exists; a null
+            // font leaves it empty and the windows keep the system font.
+            Style style = new System.Windows.Style(typeof(Window));
             if (as1.m_FontFamily != null)
             {
-                Style style = new System.Windows.Style(typeof(Window));
                 style.Setters.Add(new Setter(Control.FontFamilyProperty, new System.Windows.Media.FontFamily(as1.m_FontFamily)));
-                Resources.Add("GlobalFontStyle", style);
             }
+            Resources.Add("GlobalFontStyle", style);
         }
     }
 }

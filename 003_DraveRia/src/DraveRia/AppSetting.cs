@@ -11,6 +11,16 @@ using TalviVel;
     /// then registry values, and SaveSetting writes them back to the current user's registry. The
     /// display options raise change events with both the old and the new value.
     /// </summary>
+    /// <summary>
+    /// AppSetting.SupportMode (Functions.ini [Functions] SupportMode): ALL offers the multicast
+    /// (dual discovery) start beside the dongle one; any value but these two starts with the dongle.
+    /// </summary>
+    public enum SUPPORT_MODE
+    {
+        ALL = 0,
+        SYVOMEX_ONLY = 1
+    }
+
     public class AppSetting
     {
         /// <summary>
@@ -150,6 +160,26 @@ using TalviVel;
         {
             kAppSetting_ResolutionHDMI = 0,
             kAppSetting_ResolutionVGA 
+        }
+
+        /// <summary>
+        /// StreamingMode values: the desktop sent as a presentation (display stream) or as video.
+        /// </summary>
+        public enum StreamMode
+        {
+            kPresentationMode = 0,
+            kVideoMode = 1
+        }
+
+        /// <summary>
+        /// AspectRatio values (0 is automatic), as Utility.eAspectRaito gives them.
+        /// </summary>
+        public enum DisplayRatio
+        {
+            _4to3_Pan = Utility.eAspectRaito.AspectRatio_04_03_PanBox,
+            _4to3_Letter = Utility.eAspectRaito.AspectRatio_04_03_LetterBox,
+            _16to10 = Utility.eAspectRaito.AspectRatio_16_10_LetterBox,
+            _16to9 = Utility.eAspectRaito.AspectRatio_16_09_LetterBox
         }
 
         public int ResolutionType

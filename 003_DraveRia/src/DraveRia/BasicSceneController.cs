@@ -2,7 +2,6 @@ using System;
 using System.Windows.Controls;
 using System.Windows.Forms;
 using TalviVel;
-using NSSClient;
 using NSSModel;
 
 using System.Windows.Interop;
@@ -32,6 +31,20 @@ namespace DraveRia
         /// method must update it or the same scene will be redrawn.
         /// </summary>
         private NSSModel.FeatureState m_CurrentFeatureState = FeatureState.kNSSServer_FeatureState_None;
+
+        /// <summary>AppSetting.ResolutionType values: the receiver's HDMI or VGA output.</summary>
+        public enum ResolutionType
+        {
+            kNSSServer_ResolutionType_HDMI = AppSetting.kResolutionType.kAppSetting_ResolutionHDMI,
+            kNSSServer_ResolutionType_VGA = AppSetting.kResolutionType.kAppSetting_ResolutionVGA
+        }
+
+        /// <summary>AppSetting.MirrorMode values.</summary>
+        public enum MirrorModeType
+        {
+            kMirror_MirrorMode = Utility.eMirrorMode.Mirror,
+            kMirror_ExtendMode = Utility.eMirrorMode.ExtendMode
+        }
 
         public BasicSceneController(PanelForm panelForm)
         {

@@ -5,8 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.IO;
 using TalviVel;
-using NSSMP;
-using NSSUI;
 using NSSModel;
 namespace DraveRia
 {
@@ -79,8 +77,8 @@ namespace DraveRia
 
             switch (m_FeatureState)
             {
-                // Leave maps to the idle panel, and the stored state becomes None, not Leave.
-                case (int)FeatureState.kNSSServer_Process_Leave:
+                // None (the feature has left) maps to the idle panel.
+                case (int)FeatureState.kNSSServer_FeatureState_None:
                     SetupStateNone();
                     break;
                 case (int)FeatureState.kNSSServer_FeatureState_Preparing:

@@ -5,8 +5,6 @@ using System.Windows.Media;
 using TalviVel;
 using System.Windows.Media.Imaging;
 using System.IO;
-using NSSMP;
-using NSSUI;
 using NSSModel;
 
 namespace DraveRia
@@ -59,7 +57,7 @@ namespace DraveRia
 
             switch (m_FeatureState)
             {
-                case (int)FeatureState.kNSSServer_Process_Leave:
+                case (int)FeatureState.kNSSServer_FeatureState_None:
                     SetupStateNone();
                     break;
                 case (int)FeatureState.kNSSServer_FeatureState_Preparing:

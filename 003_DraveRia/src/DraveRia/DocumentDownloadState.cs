@@ -1,4 +1,3 @@
-using library.common;
 
 namespace DraveRia
 {

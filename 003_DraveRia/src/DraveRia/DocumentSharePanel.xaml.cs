@@ -1588,11 +1588,11 @@ namespace DraveRia
         /// </summary>
         private void ConnectionStatusChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == (int)eConnectStatus.Estab)
+            if (newValue == (int)NSSServer.ConnectionStatus.Connected)
             {
                 this.IsEnabled = true;
             }
-            else if (newValue == (int)eConnectStatus.Disconnect)
+            else if (newValue == (int)NSSServer.ConnectionStatus.Disconnected)
             {
                 this.IsEnabled = false;
 
@@ -1732,7 +1732,7 @@ namespace DraveRia
         private void ShowNSSError(int result)
         {
             string area = "DocumentSharePanel";
-            if (result != (int)eReturnValue.NoError)
+            if (result != (int)IxroVo.NSSError.kNSSError_NoError)
             {
                 if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                     return;
@@ -1742,29 +1742,29 @@ namespace DraveRia
                 string StrError_Code = GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "ERROR_CODE", "ERROR_CODE"), area, "Error Code :");
                 switch (result)
                 {
-                    case (int)eReturnValue.NSSRC_Argument_Error:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_ArgError:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_ARGUMENT_ERROR_WARNING", "KNSSERROR_ARGUMENT_ERROR_WARNING"), area, "-Argument error");
                         break;
-                    case (int)eReturnValue.NSSRC_FeatureExist:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_FeatureExist:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_FEATURE_EXIT_WARNING", "KNSSERROR_FEATURE_EXIT_WARNING"), area, "-Feature exist");
                         break;
-                    case (int)eReturnValue.NSSRC_FeatureNotSupport:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_FeatureNotSupport:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_FEATURE_NOT_SUPPORT_WARNING", "KNSSERROR_FEATURE_NOT_SUPPORT_WARNING"), area, "-Feature not support");
                         break;
-                    case (int)eReturnValue.NSSRC_GenericError:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_GenericError:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_GENERIC_ERROR_WARNING", "KNSSERROR_GENERIC_ERROR_WARNING"), area, "-Generic error");
                         break;
-                    case (int)eReturnValue.NSSRC_JoinerNotExist:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_JoinerNotExist:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_JOINER_NOT_EXIST_WARNING", "KNSSERROR_JOINER_NOT_EXIST_WARNING"), area, "-Joiner not exist");
                         break;
-                    case (int)eReturnValue.NSSRC_OtherTaskInProgress:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_OtherTaskInprogress:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_OTHER_TASK_IN_PROGRESS_WARNING", "KNSSERROR_OTHER_TASK_IN_PROGRESS_WARNING"), area, "-Other task in progress");
                         break;
-                    case (int)eReturnValue.NSSRC_PresenterExist:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_PresenterExist:
                         PMSystem.OutputDebugMessage_F("Error Code :" + result.ToString() + "-Presenter exist");
                         msg = GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_PRESENTER_EXIST_WARNING", "KNSSERROR_PRESENTER_EXIST_WARNING"), area, "-Occupied!\nPlease Wait....");
                         break;
-                    case (int)eReturnValue.NSSRC_PresenterNotExist:
+                    case (int)IxroVo.NSSError.kNSSErrorCode_PresenterNotExist:
                         msg = StrError_Code + result.ToString() + GuiService.GetDefaultGuiService().GetLanuageString(GetFunctions.GetStrValue(area, "MESSAGEBOX_KNSSERROR_PRESENTER_NOT_EXIST_WARNING", "KNSSERROR_PRESENTER_NOT_EXIST_WARNING"), area, "-Presenter not exist");
                         break;
                 }
@@ -1798,10 +1798,10 @@ namespace DraveRia
 
             switch (Status)
             {
-                case (int)NSSDocumentShare.NSS_DOCUMENT_SHARE_DOWNLOADING_FAILED:
+                case (int)FeatureState.kNSSServer_FeatureState_None:
                     old.InfoPicPath = null;
                     break;
-                case (int)NSSDocumentShare.NSS_DOCUMENT_SHARE_START:
+                case (int)FeatureState.kNSSServer_FeatureState_Running:
                     old.InfoPicPath = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\" + "DocSharePanel" + "\\Status\\" + "play.png"));
                     break;
             }

@@ -19,6 +19,12 @@ namespace DraveRia
             TOGGLE_BUTTON
         };
 
+        /// <summary>Type values as ints; a push button is the normal button.</summary>
+        public static class ButtonType
+        {
+            public const int PUSH_BUTTON = (int)eImgBtnType.NORMAL_BUTTON;
+        }
+
         private bool isEnable = true;
         private int isGroup = 1;
         private int isType = 1;

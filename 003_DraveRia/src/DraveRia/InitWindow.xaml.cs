@@ -1069,29 +1069,29 @@ namespace DraveRia
           , int newValue
           )
         {
-            // Only WifiConnect and StartScan start work; Connected hides the start-up window and
-            // other states do nothing here.
-            if (newValue == (int)ConnectStatus.Idle)
+            // Only the start (WiFiSearching) and Wi-Fi connected states start work; ServerConnected
+            // hides the start-up window and other states do nothing here.
+            if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_Init)
                 return;
-            if (newValue == (int)ConnectStatus.WifiConnect)
+            if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_WiFiSearching)
             {
                 DongleConnectionController.WifiConnect();
             }
-            else if (newValue == (int)ConnectStatus.MyInfoAppToFirmware)
+            else if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_WiFiConnecting)
             {
             }
-            else if (newValue == (int)ConnectStatus.StartScan)
+            else if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_WiFiConnected)
             {
                 DongleConnectionController.StartScan();
             }
-            else if (newValue == (int)ConnectStatus.ScanEnd)
+            else if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_ServerDiscovering)
             {
             }
-            else if (newValue == (int)ConnectStatus.MyInfoFirmwareToApp)
+            else if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_ServerConnecting)
             {
 
             }
-            else if (newValue == (int)ConnectStatus.Connected)
+            else if (newValue == (int)DongleConnectionState.kDongle_ConnectionState_ServerConnected)
             {
                 if (StartupWindow != null)
                     StartupWindow.Visibility = Visibility.Hidden;
@@ -1106,9 +1106,9 @@ namespace DraveRia
         {
 
             #region 動態判斷conf檔，確保流程通每次執行至此會都判斷
-            // Idle to Connect means a lost connection being retried: panels are hidden and, in
+            // Connected to Disconnected means a lost connection being retried: panels are hidden and, in
             // ViewShare, the dongle is found again before reconnecting.
-            if (oldValue == (int)ConnectionController.ConnectStatus.Idle && newValue == (int)ConnectionController.ConnectStatus.Connect)
+            if (oldValue == (int)NSSServer.ConnectionStatus.Connected && newValue == (int)NSSServer.ConnectionStatus.Disconnected)
             {
                 PMSystem.OutputDebugMessage_F("Start Re-Connect");
                 StartupWindow.Visibility = Visibility.Visible;
@@ -1132,14 +1132,14 @@ namespace DraveRia
                 }
                 DongleControl.ResetLedStatus();
             }
-            else if (newValue == (int)ConnectionController.ConnectStatus.Idle)
+            else if (newValue == (int)NSSServer.ConnectionStatus.Connected)
             {
                 NSSServer pobjServer = NSSServer.GetDefaultNSSServer();
                 this.Hide();
                 MainPanel.Show();
                 return;
             }
-            else if (newValue == (int)ConnectionController.ConnectStatus.Connect)
+            else if (newValue == (int)NSSServer.ConnectionStatus.Disconnected)
             {
                 MainPanel.Hide();
                 if (AdminPanel != null && AdminPanel.IsVisible) //hide AdminPanel.

@@ -7,9 +7,8 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using IxroVo;
 using NSSModel;
-using NSSEngine;
+using TalviVel;
 using OutlookUI_HOL;
-using OutlookUIFramework;
 
 namespace DraveRia
 {

@@ -9,14 +9,10 @@ using System.IO;
 using System.Security.Principal;
 using System.Security.AccessControl;
 using System.Windows.Controls.Primitives;
-using PMPMPlayer;
-using PMPMPlayer.Player;
-using PCClient;
 using Microsoft.Win32;
 using System.Timers;
-using DongleHid;
 using NSSModel;
-using Utility;
+using static DraveRia.Utility;
 using TalviVel;
 
 namespace DraveRia

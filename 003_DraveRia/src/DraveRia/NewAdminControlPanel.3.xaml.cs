@@ -7,14 +7,12 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
-using PMPlayerManaged;
 using IxroVo;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.Windows.Ink;
 using System.IO;
 using NSSModel;
-using QuaveRia.Utility;
 
 namespace DraveRia
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using NSSUtil;
 namespace DraveRia
 {
     /// <summary>

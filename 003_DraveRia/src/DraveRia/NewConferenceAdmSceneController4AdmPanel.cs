@@ -79,6 +79,7 @@ namespace DraveRia
             switch ((NSSModel.FeatureState)m_FeatureState)
             {
                 case NSSModel.FeatureState.kNSSServer_FeatureState_Init:
+                case NSSModel.FeatureState.kNSSServer_FeatureState_None:
                     // hide resolution menu & extend setting menu 
                     SetupStateNone();                    
                     break;

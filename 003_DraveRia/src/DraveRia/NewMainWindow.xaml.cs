@@ -9,7 +9,6 @@ using System.Windows.Interop;
 using System.IO;
 using Microsoft.Win32;
 using TalviVel;
-using ViewController;
 using System.Net.NetworkInformation;
 
 namespace DraveRia

@@ -1,4 +1,3 @@
-using CPG;
 using TalviVel;
 using NSSModel;
 using IxroVo;

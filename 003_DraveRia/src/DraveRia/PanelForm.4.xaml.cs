@@ -576,7 +576,7 @@ namespace DraveRia
         {
             string filename = "PanelForm";
 
-            if(result != (int)NSSError.Type.KNSSERROR_OK)
+            if(result != (int)NSSError.kNSSError_NoError)
             {
                 if(File.Exists(InitWindow.UiFolder + "\\Functions.ini") == false)
                 {
@@ -589,31 +589,31 @@ namespace DraveRia
                 string strCode = GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "ERROR_CODE", "ERROR_CODE"), filename, "Error Code");
                 switch (result)
                 {
-                    case (int)NSSError.Type.KNSSERROR_ARGUMENT_ERROR:
+                    case (int)NSSError.kNSSErrorCode_ArgError:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_ARGUMENT_ERROR_WARNING", "KNSSERROR_ARGUMENT_ERROR_WARNING"), filename, "-Argument error");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_FEATURE_EXIST:
+                    case (int)NSSError.kNSSErrorCode_FeatureExist:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_FEATURE_EXIT_WARNING", "KNSSERROR_FEATURE_EXIT_WARNING"), filename, "-Feature exist");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_FEATURE_NOT_SUPPRTED:
+                    case (int)NSSError.kNSSErrorCode_FeatureNotSupport:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_FEATURE_NOT_SUPPORT_WARNING", "KNSSERROR_FEATURE_NOT_SUPPORT_WARNING"), filename, "-Feature not support");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_GENERIC_ERROR:
+                    case (int)NSSError.kNSSErrorCode_GenericError:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_GENERIC_ERROR_WARNING", "KNSSERROR_GENERIC_ERROR_WARNING"), filename, "-Generic error");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_JOINER_NOT_EXIST:
+                    case (int)NSSError.kNSSErrorCode_JoinerNotExist:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_JOINER_NOT_EXIST_WARNING", "KNSSERROR_JOINER_NOT_EXIST_WARNING"), filename, "-Joiner not exist");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_OTHER_TASK_IN_PROGRESS:
+                    case (int)NSSError.kNSSErrorCode_OtherTaskInprogress:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_OTHER_TASK_IN_PROGRESS_WARNING", "KNSSERROR_OTHER_TASK_IN_PROGRESS_WARNING"), filename, "-Other task in progress");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_PRESENTER_EXIST:
+                    case (int)NSSError.kNSSErrorCode_PresenterExist:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_PRESENTER_EXIST_WARNING", "KNSSERROR_PRESENTER_EXIST_WARNING"), filename, "-Occupied!\nPlease Wait....");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_PRESENTER_NOT_EXIST:
+                    case (int)NSSError.kNSSErrorCode_PresenterNotExist:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_PRESENTER_NOT_EXIST_WARNING", "KNSSERROR_PRESENTER_NOT_EXIST_WARNING"), filename, "-Presenter not exist");
                         break;
-                    case (int)NSSError.Type.KNSSERROR_FAILED_TO_SEND_COMMAND:
+                    case (int)NSSError.kNSSErrorCode_SendCommandFailed:
                         strtmp_2 = strCode + "(" + result.ToString() + "): " + GuiService.GetDefaultGuiService().GetLanuageString(GetINIValue.GetStrValue(filename, "MESSAGEBOX_KNSSERROR_FAILED_TO_SEND_COMMAND", "KNSSERROR_FAILED_TO_SEND_COMMAND"), filename, "-Failed to send command");
                         break;
                 }
@@ -695,7 +695,7 @@ namespace DraveRia
             input["Index"] = rRes;
             // The RTD1185 notification below is posted even if the resolution command fails.
             int result = m_CommandAssistant.IssueTo(m_Server.PlaybackController, commandName, input, 0);
-            if (result != (int)NSSError.Type.KNSSERROR_OK)
+            if (result != (int)NSSError.kNSSError_NoError)
             {
                 Console.WriteLine("SetResolution failed!!!");
             }

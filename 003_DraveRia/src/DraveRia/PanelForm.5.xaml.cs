@@ -9,16 +9,12 @@ using System.Windows.Threading;
 using System.Windows.Interop;
 using System.Windows.Media.Animation;
 
-using NSS_WPFControlsLibrary;
 using NSSModel;
-using GlobalParameterLibrary;
-using Kinesis.DisplayMode;
-using Kinesis.DisplayMode.DisplayResolution;
 using System.Windows.Forms;
 
 namespace DraveRia
 {
-    public partial class PanelForm : System.Windows.Window,System.Windows.Markup.IComponentConnector
+    public partial class PanelForm : System.Windows.Window
     {
         public void ResetLanguage()
         {

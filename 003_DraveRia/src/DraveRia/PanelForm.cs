@@ -7,8 +7,7 @@ using System.Windows.Media;
 
 using NSSModel;
 using IxroVo;
-using Utility;
-using PrimitiveData;
+using static DraveRia.Utility;
 
 using System.IO;
 
@@ -96,12 +95,12 @@ namespace DraveRia
         /// </summary>
         private void m_Setting_StreamingModeChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == (int)AppSetting.StreamingMode.PresentationMode)
+            if (newValue == (int)AppSetting.StreamMode.kPresentationMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
             }
-            else if (newValue == (int)AppSetting.StreamingMode.VideoMode)
+            else if (newValue == (int)AppSetting.StreamMode.kVideoMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
@@ -293,7 +292,7 @@ namespace DraveRia
         /// </summary>
         private void MirrorStatusChanged(object Sender, int oldValue, int newValue)
         {
-            if (newValue == (int)FeatureState.M_STANDBY)
+            if (newValue == (int)FeatureState.kNSSServer_FeatureState_None)
             {
                 m_CurrentSceneController.ChangeScene(newValue);
                 // During exit, reaching standby signals the waiting exit path that the feature has
@@ -317,7 +316,7 @@ namespace DraveRia
                     }
                 }
             }
-            else if (newValue == (int)FeatureState.M_INIT)
+            else if (newValue == (int)FeatureState.kNSSServer_FeatureState_Preparing)
             {
                 // While the panel is hidden, only the scene is updated and no setup commands are
                 // sent.
@@ -408,11 +407,11 @@ namespace DraveRia
                     }
                 }
             }
-            else if (oldValue == (int)FeatureState.M_OCCUPIED_BY_OTHER && newValue == (int)FeatureState.M_NORMAL)
+            else if (oldValue == (int)FeatureState.kNSSServer_FeatureState_Suspend && newValue == (int)FeatureState.kNSSServer_FeatureState_Running)
             {//No need to re-issue requests, we are back to an existing restarting state
                 m_CurrentSceneController.ChangeScene(newValue);
             }
-            else if (newValue == (int)FeatureState.M_NORMAL)
+            else if (newValue == (int)FeatureState.kNSSServer_FeatureState_Running)
             {
                 m_CurrentSceneController.ChangeScene(newValue);
                 // Aspect ratio and mute are applied only for our own server feature, not when
@@ -457,11 +456,11 @@ namespace DraveRia
                     }
                 }
             }
-            else if (newValue == (int)FeatureState.M_OCCUPIED_BY_OTHER)
+            else if (newValue == (int)FeatureState.kNSSServer_FeatureState_Suspend)
             {
                 m_CurrentSceneController.ChangeScene(newValue);
             }
-            else if (newValue == (int)FeatureState.M_STOPPING)
+            else if (newValue == (int)FeatureState.kNSSServer_FeatureState_Stopping)
             {
                 m_CurrentSceneController.ChangeScene(newValue);
             }
@@ -644,7 +643,7 @@ namespace DraveRia
             bool bLogout = true;
             if (m_Presenter != null)
             {
-                if (m_Presenter.FeatureStatus == FeatureState.M_NORMAL)
+                if (m_Presenter.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     // A result of -10 from a stop request skips logout. Any other result still
                     // logs out.
@@ -655,8 +654,8 @@ namespace DraveRia
             }
             else
             {
-                if (m_Server.FeatureStatus == FeatureState.M_NORMAL ||
-                    m_Server.FeatureStatus == FeatureState.M_OCCUPIED_BY_OTHER)
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running ||
+                    m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 {
                     // The flag is set before StopFeature so that the standby status event, if it
                     // arrives during the call, can signal exit readiness.
@@ -753,7 +752,7 @@ namespace DraveRia
             bool bLogout = true;
             if (m_Presenter != null)
             {
-                if (m_Presenter.FeatureStatus == FeatureState.M_NORMAL)
+                if (m_Presenter.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
                 {
                     int requestID = m_Server.StopJoinerFeature(m_Presenter, m_Presenter.CurrentFeature);
                     if (requestID == -10)
@@ -762,8 +761,8 @@ namespace DraveRia
             }
             else
             {
-                if (m_Server.FeatureStatus == FeatureState.M_NORMAL ||
-                    m_Server.FeatureStatus == FeatureState.M_OCCUPIED_BY_OTHER)
+                if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running ||
+                    m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend)
                 {
                     this.m_bSystemExiting = true;
 

@@ -141,33 +141,9 @@ namespace DraveRia {
     /// Passed as cmdShow to ShowWindowAsync, where 1 shows and restores a window at its normal
     /// size.
     /// </summary>
-    private const int WS_SHOWNORMAL = 1;
+    private const int SW_SHOWNORMAL = 1;
 
     // keyboard hook definitions
-
-    [StructLayout(LayoutKind.Sequential)]
-    public class KBDLLHOOKSTRUCT
-    {
-      /// <summary>
-      /// Field order and sizes mirror the native low-level keyboard hook struct, because sequential
-      /// layout is what maps the pointer handed to the hook.
-      /// </summary>
-      public int vkCode;
-      /// <summary>
-      /// Unread private fields still occupy their slots; removing one shifts every later field,
-      /// flags included.
-      /// </summary>
-      int scanCode;
-      public int flags;
-      int time;
-      int dwExtraInfo;
-    }
-
-    /// <summary>
-    /// The ref parameter makes the marshaller read the native struct behind lParam into a
-    /// KBDLLHOOKSTRUCT instance.
-    /// </summary>
-    public delegate int LowLevelKeyboardProcDelegate(int nCode, IntPtr wParam, ref KBDLLHOOKSTRUCT lParam);
 
     /// <summary>
     /// With MOUSEEVENTF_WHEEL the cButtons argument carries the wheel amount, positive away from

@@ -35,7 +35,7 @@ namespace DraveRia
         {
             // With no feature or while buffering, the image is left as it is, so hover gives no
             // feedback until the server reaches a steady state.
-            if (m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_None || m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Buffering)
+            if (m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_None || m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Preparing)
             {
                 return;
             }
@@ -62,7 +62,7 @@ namespace DraveRia
         /// </summary>
         public void imPlay_MouseLeave_Scene()
         {
-            if (m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_None || m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Buffering)
+            if (m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_None || m_PanelForm.m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Preparing)
             {
                 return;
             }

@@ -15,11 +15,6 @@ using System.Net.Sockets;
 using Microsoft.Win32;
 using System.Security.Cryptography;
 using NSSModel;
-using NSSServerManager;
-using i3INI;
-using i3WMPApp;
-using SimpleDmdsKm;
-using PMPlayerAgent;
 
 
 

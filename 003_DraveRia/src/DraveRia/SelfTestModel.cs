@@ -1,8 +1,6 @@
-using Minedio.BasicClassLibForCS;
 using System.Timers;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using c3NSSAdapter;
 
 namespace DraveRia
 {

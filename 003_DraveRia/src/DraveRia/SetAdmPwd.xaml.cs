@@ -5,8 +5,6 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.ComponentModel;
 using System.IO;
-using DraveRia.CustomControls;
-using DraveRia.scenario;
 using NSSModel;
 namespace DraveRia
 {

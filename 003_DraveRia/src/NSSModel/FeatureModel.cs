@@ -1,9 +1,7 @@
 using System;
-using Minedio.BasicClassLibForCS;
 using System.Timers;
 using System.Windows;
 using System.Runtime.CompilerServices;
-using c3NSSAdapter;
 
 namespace NSSModel
 {
@@ -44,6 +42,45 @@ namespace NSSModel
     {
         kNSSServer_FullScreenStatus_Nomal = 0,
         kNSSServer_FullScreenStatus_Full
+    }
+
+    /// <summary>
+    /// The State that NSSServer.JoinersChanged passes: joiners came in (0) or went out (1).
+    /// </summary>
+    public enum NSSJoiners
+    {
+        NSS_JOINER_ACTION_ADD = 0,
+        NSS_JOINER_ACTION_REMOVE = 1
+    }
+
+    /// <summary>
+    /// NSSJoiner's FullScreenStatus values.
+    /// </summary>
+    public enum NSSJoiner_FullScreenState
+    {
+        NSSJoiner_FS_Idle = 0,
+        NSSJoiner_FS_Playing = 1
+    }
+
+    /// <summary>
+    /// The NSSServer.FeatureStatus values that the self test waits for.
+    /// </summary>
+    public enum NSSFeatureState
+    {
+        kfsPlaying = NSSServer.FEATURE_STATUS_PLAYING,
+        kfsStopped = NSSServer.FEATURE_STATUS_STOPPED
+    }
+
+    /// <summary>
+    /// A receiver's sharing state as NSSServer.FeatureStatus gives it: listening (logged in,
+    /// nothing shared), mirroring or mirroring suspended.
+    /// </summary>
+    public enum _NssFeature
+    {
+        IDLE_MODE = 0,
+        MIRROR_MODE = NSSServer.FEATURE_STATUS_PLAYING,
+        MIRROR_SUSPEND = NSSServer.FEATURE_STATUS_PAUSING,
+        LISTEN_MODE = NSSServer.FEATURE_STATUS_STOPPED
     }
 
     /// <summary>

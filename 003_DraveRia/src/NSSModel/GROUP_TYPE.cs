@@ -1,5 +1,3 @@
-using c3MOD;
-using c3NSSAdapter;
 
 namespace NSSModel
 {

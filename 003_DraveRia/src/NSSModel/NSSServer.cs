@@ -35,6 +35,39 @@ namespace NSSModel {
         private const int PMS_FULLVIEW_STATE_SHOW                 = 1;
         private const int PMS_PBC_PARAM_STATUS_DIDDISCONNECTED    = 1004;
 
+        // The values of ConnectStatus, FeatureStatus and CurrentControlMode that the windows read.
+        public const int CONNECT_STATUS_CONNECTED    = NSS_SERVER_CONNECT_STATUS_CONNECTED;
+        public const int CONNECT_STATUS_DISCONNECTED = NSS_SERVER_CONNECT_STATUS_OUT;
+        public const int FEATURE_STATUS_STARTING     = NSS_SERVER_FEATURE_STATUS_STARTING;
+        public const int FEATURE_STATUS_PLAYING      = NSS_SERVER_FEATURE_STATUS_CONNECTED;
+        public const int FEATURE_STATUS_PAUSING      = NSS_SERVER_FEATURE_STATUS_SUSPENDED;
+        public const int FEATURE_STATUS_STOPPED      = NSS_SERVER_FEATURE_STATUS_OUT;
+        public const int NSS_SUCCESS                 = 0;
+        // The scan and probe status codes that PMSystem passes to BelongingsScanObserver.OnScanEvent.
+        public const int EVENT_DOMAIN_SCAN_START          = 0;
+        public const int EVENT_DOMAIN_SCAN_STOPPED        = 2;
+        public const int EVENT_DOMAIN_PROBING_START       = 3;
+        public const int EVENT_DOMAIN_PROBING_INPROGRESS  = 4;
+        public const int EVENT_DOMAIN_PROBING_STOPPED     = 5;
+
+        public enum ConnectionStatus {
+            Connected = NSS_SERVER_CONNECT_STATUS_CONNECTED,
+            Disconnected = NSS_SERVER_CONNECT_STATUS_OUT
+        }
+
+        public enum ControlMode {
+            Basic = NSS_SERVER_CONTROL_MODE_NORMAL,
+            Conference = NSS_SERVER_CONTROL_MODE_CONF_CONTROL
+        }
+
+        /// <summary>
+        /// Who controls sharing: the receiver (basic mode) or the conference administrator.
+        /// </summary>
+        public enum ControlType : byte {
+            kServerControl = NSS_SERVER_CONTROL_MODE_NORMAL,
+            kClientControl = NSS_SERVER_CONTROL_MODE_CONF_CONTROL
+        }
+
         public delegate void ConnectStatusChangedEventHandler(object Sender, int oldValue, int newValue);
         public event ConnectStatusChangedEventHandler ConnectStatusChanged;
         public delegate void ControlModeChangedEventHandler(object Sender, int oldValue, int newValue);

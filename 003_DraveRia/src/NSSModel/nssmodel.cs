@@ -302,7 +302,7 @@ namespace NSSModel
         private int m_WorkingResult;
 
         public int IssueTo(PMPBCManaged Target, String Command, Dictionary<String, Object> Argument,
-                           UInt32 ExchangeID, bool bWait, bool bLockThread)
+                           UInt32 ExchangeID = 0, bool bWait = false, bool bLockThread = false)
         {
 
             if (null == Target)
@@ -343,7 +343,7 @@ namespace NSSModel
         }
 
         public int IssueTo(PMPBCManaged Target, String Command, Dictionary<String, Object> Argument, PBCReturnHandler Callback,
-                            UInt32 ExchangeID, bool bWait, bool bLockThread)
+                            UInt32 ExchangeID = 0, bool bWait = false, bool bLockThread = false)
         {
 
             if (null == Target)

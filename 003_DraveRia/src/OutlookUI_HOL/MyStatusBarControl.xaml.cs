@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
-using NSSEngine;
 using NSSModel;
 using DraveRia;
 using System.Windows.Interop;

@@ -12,6 +12,16 @@ namespace ThreadMessaging
     public class ThreadManager : IThreadManager
     {
         private List<IThread> _threads = new List<IThread>();
+        private static ThreadManager g_ThreadManager = null;
+
+        /// <summary>
+        /// The manager that the windows share, made on first use.
+        /// </summary>
+        public static ThreadManager GetThreadManager()
+        {
+            if (g_ThreadManager == null) g_ThreadManager = new ThreadManager();
+            return g_ThreadManager;
+        }
         public event Action<BaseMessage> ReceivedMessage;
         //Thread 생성
         /*

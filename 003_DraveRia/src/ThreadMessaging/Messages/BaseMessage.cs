@@ -4,17 +4,21 @@ namespace ThreadMessaging.Messages
 {
 	#region Base Message Class
 
-	public abstract class BaseMessage
+	public partial class BaseMessage
 	{
 		/// <summary>
-		/// Readonly and set once in the constructor, so receivers can switch on it and cast to the
-		/// matching derived message.
+		/// The Type that each derived message sets in its constructor, so receivers can switch on
+		/// it and cast to the matching derived message.
 		/// </summary>
-		public readonly MessageType MsgType;
+		public MessageType MsgType { get { return Type; } }
+
+		public BaseMessage()
+		{
+		}
 
 		public BaseMessage(MessageType msgType)
 		{
-			MsgType = msgType;
+			Type = msgType;
 		}
 	}
 

@@ -19,7 +19,7 @@ namespace ThreadMessaging.Messages
     /// <summary>
     /// Each subclass sets Type in its constructor. A plain BaseMessage keeps 0.
     /// </summary>
-    public class BaseMessage
+    public partial class BaseMessage
     {
         public MessageType Type { get; set; }
     }
@@ -53,6 +53,13 @@ namespace ThreadMessaging.Messages
         {
             Type = MessageType.MSG_PlayStopTest;
         }
+        public MSG_PlayStopTest(int loopCount, int interval) : this()
+        {
+            LoopCount = loopCount;
+            Interval = interval;
+        }
+        public int LoopCount { get; set; }
+        public int Interval { get; set; }
     }
     public class MSG_AttendedListPlayStopTest : BaseMessage
     {
@@ -60,6 +67,13 @@ namespace ThreadMessaging.Messages
         {
             Type = MessageType.MSG_AttendedListPlayStopTest;
         }
+        public MSG_AttendedListPlayStopTest(int loopCount, int interval) : this()
+        {
+            LoopCount = loopCount;
+            Interval = interval;
+        }
+        public int LoopCount { get; set; }
+        public int Interval { get; set; }
     }
     public class MSG_AttendedListPreviewTest : BaseMessage
     {
@@ -67,6 +81,13 @@ namespace ThreadMessaging.Messages
         {
             Type = MessageType.MSG_AttendedListPreviewTest;
         }
+        public MSG_AttendedListPreviewTest(int loopCount, int interval) : this()
+        {
+            LoopCount = loopCount;
+            Interval = interval;
+        }
+        public int LoopCount { get; set; }
+        public int Interval { get; set; }
     }
     #endregion
     #endregion
