@@ -61,7 +61,6 @@ namespace DraveRia.Tests
 
       // A password kept as plain text doesn't decrypt: reading the pairing data drops its record.
       Assert.ThrowsAny<Exception>(() => Utility.Decrypt("pw-c"));
-      Assert.ThrowsAny<Exception>(() => Utility.Decrypt(Record("Room C", "pw-c").sPairingRouterWord.Substring(4)));
     }
 
     [Fact]

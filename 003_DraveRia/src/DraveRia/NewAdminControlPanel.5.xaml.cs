@@ -42,7 +42,7 @@ namespace DraveRia
                 if (InitWindow.MainPanel.nLastPresenterIdx > -1 && m_Setting.m_essmMode == Utility.eScreenShareMode.ViewShare)
                 {
                     Utility.eRole loRole = GetRoleEnumValue(InitWindow.MainPanel.nLastPresenterIdx);
-                    if (m_Server.CurrentControlMode == (int)eAttendeeControlMode.Presentation)
+                    if (m_Server.CurrentControlMode == (int)NSSServer.ControlMode.Conference)
                     {
                         DongleControl.SetDongleLed(Utility.eRole.Host, Utility.eLedAction.LED_OFF);
                         if (m_Setting.m_erRole != Utility.eRole.None && loRole != Utility.eRole.None)
@@ -65,7 +65,7 @@ namespace DraveRia
                     return;
                 }
 
-                int ret = (int)NSSModel_ErrorCode.kNSSModel_Successful;
+                int ret = NSSServer.NSS_SUCCESS;
                 BelongingsRecordManaged theLoginRecord = m_Server.GetCurrentLoginRecord();
                 // Receivers below 1.0 take the back channel and remote cursor flags as commands;
                 // later ones get them with the start request (StartMirror).
@@ -74,19 +74,19 @@ namespace DraveRia
                     Dictionary<String, Object> loArgsDict = new Dictionary<string, object>();
                     loArgsDict["Enable"] = m_Setting.m_bUSBBackChannelEnable;
                     ret = m_CommandAssistant.IssueTo(m_Server.PlaybackController, "USBBackChannelEnable", loArgsDict);
-                    if (ret == (int)NSSModel_ErrorCode.kNSSModel_Successful)
+                    if (ret == NSSServer.NSS_SUCCESS)
                     {
                         loArgsDict = new Dictionary<string, object>();
                         loArgsDict["Enable"] = m_Setting.m_bRemoteCursorEnable;
                         ret = m_CommandAssistant.IssueTo(m_Server.PlaybackController, "RemoteCursorEnable", loArgsDict);
-                        if (ret != (int)NSSModel_ErrorCode.kNSSModel_Successful)
+                        if (ret != NSSServer.NSS_SUCCESS)
                             PMSystem.OutputDebugMessage("CMD_EnableRemoteCursor_ARG_Enable failed!!!");
                     }
                     else
                         PMSystem.OutputDebugMessage("CMD_EnableUSBBackChannel failed!!!");
                 }
 
-                if (ret == (int)NSSModel_ErrorCode.kNSSModel_Successful)
+                if (ret == NSSServer.NSS_SUCCESS)
                 {
                     NotificationManagerManaged loNotificationManager = NotificationManagerManaged.defaultNotificationManager();
                     if (NSSServer.GetDefaultNSSServer().isRxControlBackChannel == false)
@@ -142,7 +142,7 @@ namespace DraveRia
                     Utility.eRole aViewRole = GetRoleEnumValue();
                     InitWindow.MainPanel.nLastPresenterIdx = GetJoinerIndex(aViewRole);
 
-                    if (m_Server.CurrentControlMode == (int)eAttendeeControlMode.Presentation && m_Setting.m_erRole != Utility.eRole.None && aViewRole != Utility.eRole.None)
+                    if (m_Server.CurrentControlMode == (int)NSSServer.ControlMode.Conference && m_Setting.m_erRole != Utility.eRole.None && aViewRole != Utility.eRole.None)
                     {
                         if (m_Setting.m_erRole == Utility.eRole.Host && aViewRole != Utility.eRole.Host)
                             DongleControl.SetDongleLed(aViewRole, Utility.eLedAction.LED_TWINKLE_ON);
@@ -444,7 +444,7 @@ namespace DraveRia
 
         private void imRefresh_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if ((AdminPreviewRefreshScheme == (int)ePreviewRefreshScheme.CenterRefresh || AdminPreviewRefreshScheme == (int)ePreviewRefreshScheme.RefreshAllAdmins)
+            if ((AdminPreviewRefreshScheme == 1 || AdminPreviewRefreshScheme == 2)
                 && m_CurrentPreviewer != null)
                 m_CurrentPreviewer.Refresh();
         }
@@ -472,9 +472,9 @@ namespace DraveRia
         {
             bool bIsAdmin = true;
             string sSelectedAttendee = "";
-            int ret = (int)NSSModel_ErrorCode.kNSSModel_Successful;
+            int ret = NSSServer.NSS_SUCCESS;
 
-            if (m_Server.CurrentControlMode == (int)eAttendeeControlMode.Presentation)
+            if (m_Server.CurrentControlMode == (int)NSSServer.ControlMode.Conference)
             {
                 NewAttendeeInfoForListBox selectedAttendee = (NewAttendeeInfoForListBox)AttendeeList.SelectedItem;
                 if (selectedAttendee != null)
@@ -506,7 +506,7 @@ namespace DraveRia
                 MoveStatusHandlers(m_SelectedJoiner, true);
 
                 ret = m_Server.StartJoinerFeature(m_SelectedJoiner, m_ScreenMirror, loArgsDict);
-                if (ret < (int)NSSModel_ErrorCode.kNSSModel_Successful)
+                if (ret < NSSServer.NSS_SUCCESS)
                 {
                     MoveStatusHandlers(m_SelectedJoiner, false);
                     m_SelectedJoiner = null;
@@ -574,7 +574,7 @@ namespace DraveRia
         public void StopMirror()
         {
             int ret = StopMirrorWithResult();
-            if (ret < (int)NSSModel_ErrorCode.kNSSModel_Successful)
+            if (ret < NSSServer.NSS_SUCCESS)
                 ShowNSSError(ret);
         }
 
@@ -793,28 +793,9 @@ namespace DraveRia
             m_CurrentSceneController.imAnnotator_MouseEnter_Scene();
         }
 
-        /// <summary>
-        /// Stops every mirroring that runs: the admin's own and each joiner's.
-        /// </summary>
         private void imStopAll_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             m_CurrentSceneController.imStopAll_MouseLeftButtonDown_Scene();
-
-            int ret = (int)NSSModel_ErrorCode.kNSSModel_Successful;
-            if (m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running ||
-                m_Server.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Suspend)
-                ret = m_Server.StopFeature(m_ScreenMirror);
-            foreach (object item in new List<object>(m_Server.Joiners.Values))
-            {
-                NSSJoiner joiner = item as NSSJoiner;
-                if (joiner != null && joiner.FeatureStatus == (int)FeatureState.kNSSServer_FeatureState_Running)
-                {
-                    int r = m_Server.StopJoinerFeature(joiner, m_ScreenMirror);
-                    if (r < ret) ret = r;
-                }
-            }
-            if (ret < (int)NSSModel_ErrorCode.kNSSModel_Successful)
-                ShowNSSError(ret);
         }
 
         private void imStopAll_MouseLeave(object sender, MouseEventArgs e)
@@ -827,26 +808,9 @@ namespace DraveRia
             m_CurrentSceneController.imStopAll_MouseEnter_Scene();
         }
 
-        /// <summary>
-        /// Enters or leaves full screen on the receiver for the running mirroring: the admin's own
-        /// or the presenting joiner's.
-        /// </summary>
         private void imFullScreen_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             m_CurrentSceneController.imFullScreen_MouseLeftButtonDown_Scene();
-
-            if (m_CurrentFeatureState != FeatureState.kNSSServer_FeatureState_Running &&
-                m_CurrentFeatureState != FeatureState.kNSSServer_FeatureState_Suspend)
-                return;
-
-            int ret;
-            bool full = (m_SelectedJoiner == null ? m_Server.FullScreenStatus : m_SelectedJoiner.FullScreenStatus) == (int)FullScreenState.kNSSServer_FullScreenStatus_Full;
-            if (m_SelectedJoiner == null)
-                ret = full ? m_Server.StopFullScreen() : m_Server.StartFullScreen();
-            else
-                ret = full ? m_Server.StopJoinerFullScreen(m_SelectedJoiner) : m_Server.StartJoinerFullScreen(m_SelectedJoiner);
-            if (ret < (int)NSSModel_ErrorCode.kNSSModel_Successful)
-                ShowNSSError(ret);
         }
 
         private void imFullScreen_MouseLeave(object sender, MouseEventArgs e)

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests reach DongleControl, which the program keeps internal.
+[assembly: InternalsVisibleTo("DraveRia.Tests")]

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using IxroVo;
+using NSSModel;
+using Xunit;
+
+namespace DraveRia.Tests
+{
+  // One PMSystem per process, on the stand-in engine (stubs/IxroVoEngine) whose receivers are
+  // listed in the file IXROVO_RECEIVERS names.
+  [Collection("engine")]
+  public class SessionTests
+  {
+    class Observer : BelongingsScanObserver
+    {
+      public readonly List<BelongingsRecordManaged> Added = new List<BelongingsRecordManaged>(), Lost = new List<BelongingsRecordManaged>();
+      public readonly List<int> Events = new List<int>();
+      public readonly ManualResetEvent Stopped = new ManualResetEvent(false);
+      public void addDiscoverBelongingRecord(BelongingsRecordManaged record) { lock (this) Added.Add(record); }
+      public void delDiscoverBelongingRecord(BelongingsRecordManaged record) { lock (this) Lost.Add(record); }
+      public void OnScanEvent(int status)
+      {
+        lock (this) Events.Add(status);
+        if (status == NSSServer.EVENT_DOMAIN_SCAN_STOPPED) Stopped.Set();
+      }
+      public BelongingsRecordManaged Found(string name) { return Added.First(r => r.m_Name == name); }
+    }
+
+    static PMSystem Receivers(params string[] lines)
+    {
+      string file = Path.Combine(Path.GetTempPath(), "rx-" + Guid.NewGuid().ToString("N") + ".txt");
+      File.WriteAllLines(file, lines);
+      Environment.SetEnvironmentVariable("IXROVO_RECEIVERS", file);
+      return NSSServer.GetDefaultNSSServer().GetPMSystem();
+    }
+
+    static Observer Scan(PMSystem pms)
+    {
+      var observer = new Observer();
+      pms.m_BelongingsScanObserver = observer;
+      Assert.True(pms.StartScanBelongings());
+      Assert.True(observer.Stopped.WaitOne(5000));
+      Thread.Sleep(100); // the engine's scan thread ends after its last report
+      return observer;
+    }
+
+    [Fact]
+    public void ScanReportsReceiversFoundAndLost()
+    {
+      PMSystem pms = Receivers("Alpha | 127.0.0.11 | 2.0 | Desktop |", "Beta | 127.0.0.12 | 1.2 | Desktop | 99");
+      Observer first = Scan(pms);
+      Assert.Equal(NSSServer.EVENT_DOMAIN_SCAN_START, first.Events.First());
+      Assert.Equal("127.0.0.12", first.Found("Beta").m_Address);
+      Assert.Equal(BelongingsState.BELONGINGS_STATE_DISCOVERED, first.Found("Alpha").m_DiscoveringState);
+
+      Receivers("Alpha | 127.0.0.11 | 2.0 | Desktop |");
+      Observer second = Scan(pms);
+      Assert.Contains(second.Lost, r => r.m_Name == "Beta");
+      Assert.DoesNotContain(second.Lost, r => r.m_Name == "Alpha");
+      Assert.Equal("Alpha", second.Found("Alpha").m_Name);
+
+      // Probing one address reports a probe pass with that receiver alone.
+      var probe = new Observer();
+      pms.m_BelongingsScanObserver = probe;
+      Assert.True(pms.ProbeBelonging(first.Found("Alpha")));
+      Assert.Equal(new[] { 3, 4, 5 }, probe.Events);
+      Assert.Equal(new[] { "Alpha" }, probe.Added.Select(r => r.m_Name));
+    }
+
+    [Fact]
+    public void LoginConferenceControlAndFeatureRollback()
+    {
+      PMSystem pms = Receivers("Room S | 127.0.0.21 | 2.0.1 | Desktop,RxControlBackChannel | 1234", "Locked | 127.0.0.22 | 1.2 | Desktop,ConferenceControlDisable |");
+      Observer found = Scan(pms);
+      BelongingsRecordManaged room = found.Found("Room S");
+      room.m_OwnerID = "tester-s";
+      room.m_Password = "0000";
+      var server = new NSSServer(null);
+      var states = new List<int>();
+      server.ConnectStatusChanged += (s, o, n) => states.Add(n);
+      Assert.Equal(PMPlayerError.kPMSError_AuthenticationFailed, server.Login(room));
+      room.m_Password = "1234";
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, server.Login(room));
+      Assert.Equal(new[] { 2, NSSServer.CONNECT_STATUS_DISCONNECTED, 2, NSSServer.CONNECT_STATUS_CONNECTED }, states);
+      Assert.True(server.isRxControlBackChannel);
+      Assert.Equal((int)NSSServer.ControlMode.Basic, server.CurrentControlMode);
+      Assert.Equal(PMPlayerError.kPM_ERR_Already_logined, server.Login(room));
+
+      // Conference control: the first authentication sets the password and answers 1.
+      Assert.Equal(1, server.EnableConferenceControl("admin", "pw"));
+      Assert.Equal((int)NSSServer.ControlMode.Conference, server.CurrentControlMode);
+      Assert.True(server.isAdm);
+      Assert.True(server.Joiners.ContainsKey("tester-s"));
+      Assert.Equal(0, server.EnableConferenceControl("admin", "pw"));
+      Assert.Equal(0, server.DisableConferenceControl());
+      Assert.Equal((int)NSSServer.ControlMode.Basic, server.CurrentControlMode);
+      Assert.False(server.isAdm);
+      Assert.Empty(server.Joiners);
+      Assert.Equal(-1, server.DisableConferenceControl());
+      Assert.Equal((int)NSSError.kNSSErrorCode_ArgError, server.EnableConferenceControl("admin", "wrong"));
+      Assert.Equal((int)NSSServer.ControlMode.Basic, server.CurrentControlMode);
+
+      // A feature the receiver doesn't support is refused, and the start is rolled back.
+      var featureStates = new List<int>();
+      server.FeatureStatusChanged += (s, o, n) => featureStates.Add(n);
+      Assert.Equal((int)NSSError.kNSSErrorCode_FeatureNotSupport, server.StartFeature(new NSSFeature(NSSFeature.FeatureID.kNSSServer_Feature_Cam)));
+      Assert.Equal(new[] { NSSServer.FEATURE_STATUS_STARTING, NSSServer.FEATURE_STATUS_STOPPED }, featureStates);
+      Assert.Null(server.CurrentFeature);
+      Assert.Equal(0, server.StopFeature(new NSSFeature(NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror)));
+
+      // A receiver with conference control disabled refuses it.
+      BelongingsRecordManaged locked = found.Found("Locked");
+      locked.m_OwnerID = "tester-l";
+      var other = new NSSServer(null);
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, other.Login(locked));
+      Assert.True(other.isConferenceControlDisable);
+      Assert.Equal(-1, other.EnableConferenceControl("admin", "pw"));
+    }
+
+    [Fact]
+    public void CommandAssistantResultCodes()
+    {
+      PMSystem pms = Receivers("Cmd Rx | 127.0.0.31 | 2.0 | Desktop |");
+      BelongingsRecordManaged rx = Scan(pms).Found("Cmd Rx");
+      rx.m_OwnerID = "pbc-1";
+      PMPBCManaged pbc = null;
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, pms.m_PMPlayer.Connect(rx, "PBC_ConferenceService", ref pbc));
+      // The receiver hands a command naming a joiner to that joiner's handlers; this one answers Code.
+      pms.m_CommandManager.AddCommandHandler("Echo", (i, o) => { o["ErrorCode"] = i["Code"]; o["Echo"] = i["Code"]; });
+      Func<int, Dictionary<string, object>> cmd = code => new Dictionary<string, object> { { "JoinerID", "pbc-1" }, { "Code", code } };
+      var assistant = new PBCCommandAssistant();
+
+      Assert.Equal(3, assistant.IssueTo(pbc, "Echo", cmd(3), 0, true));
+      Assert.Equal(-10, assistant.IssueTo(pbc, "Echo", cmd(10), 0, true));
+      Assert.Equal(0, assistant.IssueTo(pbc, "Echo", cmd(3)));
+      Dictionary<string, object> reply = null;
+      Assert.Equal(7, assistant.IssueTo(pbc, "Echo", cmd(7), (i, o) => reply = i, 0, true));
+      Assert.Equal(7, reply["Echo"]);
+      Assert.False(reply.ContainsKey("UserData"));
+      reply = null;
+      Assert.Equal(0, assistant.IssueTo(pbc, "Echo", cmd(7), (i, o) => reply = i));
+      Assert.Equal(7, reply["Echo"]);
+
+      // After the session ends nothing can be sent.
+      pms.m_PMPlayer.Disconnect(pbc);
+      PMJobManaged job = null;
+      Assert.Equal(-10, assistant.IssueTo(pbc, "Echo", cmd(0), 0, true));
+      Assert.Equal(-10, assistant.IssueJobTo(pbc, "NSS_CMD_StopFeature", cmd(0), ref job, true, false, 1));
+      Assert.Null(job);
+      Assert.Equal(-10, assistant.IssueTo(null, "Echo", cmd(0)));
+    }
+
+    [Fact]
+    public void CancelBeforeTheDownloadStartedReportsFailed()
+    {
+      var download = new DocumentDownloadOperation();
+      var states = new List<DocumentDownloadState>();
+      download.DownloadStatusChanged += (s, t) => states.Add(t);
+      Assert.True(download.Cancel());
+      Assert.Equal(new[] { DocumentDownloadState.kDDFailed }, states);
+      download.DownloadState = DocumentDownloadState.kDDStopped;
+      Assert.True(download.Cancel());
+      Assert.Single(states);
+    }
+  }
+}
