@@ -160,7 +160,7 @@ namespace DraveRia.Tests
       var states = new List<DocumentDownloadState>();
       download.DownloadStatusChanged += (s, t) => states.Add(t);
       Assert.True(download.Cancel());
-      Assert.Equal(new[] { DocumentDownloadState.kDDFailed }, states);
+      Assert.Equal(DocumentDownloadState.kDDFailed, Assert.Single(states));
       download.DownloadState = DocumentDownloadState.kDDStopped;
       Assert.True(download.Cancel());
       Assert.Single(states);

@@ -23,12 +23,14 @@ namespace DraveRia.Tests
         handled.Set();
       });
       manager.StartAllThreads();
-      thread.SendMessage(new MSG_PlayStopTest(3, 2));
-      Assert.True(handled.WaitOne(5000));
-      Assert.Equal(3, received.LoopCount);
-      Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, handlerThread);
-      manager.StopAllThreads();
-      manager.ClearAllThreads();
+      try
+      {
+        thread.SendMessage(new MSG_PlayStopTest(3, 2));
+        Assert.True(handled.WaitOne(5000));
+        Assert.Equal(3, received.LoopCount);
+        Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, handlerThread);
+      }
+      finally { manager.StopAllThreads(); manager.ClearAllThreads(); }
     }
 
     [Fact]
@@ -37,16 +39,18 @@ namespace DraveRia.Tests
       IThreadManager manager = ThreadManager.GetThreadManager();
       IThread thread = manager.CreateThread("Timer Thread", null);
       manager.StartAllThreads();
-      int ticks = 0;
-      thread.SetTimer(true, 20, tick => { if (tick.MsgType == MessageType.MSG_TickEvent) Interlocked.Increment(ref ticks); });
-      Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref ticks) >= 3, 5000));
-      thread.SetTimer(false, -1, null);
-      Thread.Sleep(100);
-      int cancelled = Volatile.Read(ref ticks);
-      Thread.Sleep(200);
-      Assert.Equal(cancelled, Volatile.Read(ref ticks));
-      manager.StopAllThreads();
-      manager.ClearAllThreads();
+      try
+      {
+        int ticks = 0;
+        thread.SetTimer(true, 20, tick => { if (tick.MsgType == MessageType.MSG_TickEvent) Interlocked.Increment(ref ticks); });
+        Assert.True(SpinWait.SpinUntil(() => Volatile.Read(ref ticks) >= 3, 5000));
+        thread.SetTimer(false, -1, null);
+        Thread.Sleep(100);
+        int cancelled = Volatile.Read(ref ticks);
+        Thread.Sleep(200);
+        Assert.Equal(cancelled, Volatile.Read(ref ticks));
+      }
+      finally { manager.StopAllThreads(); manager.ClearAllThreads(); }
     }
   }
 }

@@ -679,6 +679,8 @@ using TalviVel;
 
                 if (RegKey.GetValueNames().Contains("PowerPointPresentationMode"))
                     RegKey.DeleteValue("PowerPointPresentationMode");
+                if (RegKey.GetValueNames().Contains("AutoScaleDown"))
+                    RegKey.DeleteValue("AutoScaleDown");
 
                 if (RegKey.GetValueNames().Contains("AutoPlay"))
                     RegKey.DeleteValue("AutoPlay");

@@ -113,7 +113,7 @@ namespace ThreadMessaging
         }
 
         /// <summary>
-        /// enable=false does nothing. Each true call creates a new TimerModel, and ticks go
+        /// enable=false stops the running timer. Each true call creates a new TimerModel, and ticks go
         /// straight to tickHandler on a timer thread, never through _nextMessage.
         /// </summary>
         public void SetTimer(bool enable, int interval, Action<MSG_TickEvent> tickHandler)
@@ -127,6 +127,7 @@ namespace ThreadMessaging
                     tickHandler?.Invoke(tickEvent);
                 });
             }
+            else _timer?.SetTimer(false, interval, null);
         }
     }
 }

@@ -33,6 +33,7 @@ namespace ThreadMessaging
             else
             {
                 _timer.Elapsed -= OnTimedEvent;
+                _timer.Enabled = false;
             }
 
             _enable = enable;
