@@ -18,11 +18,11 @@ namespace DraveRia
         Band5Ghz = 5
     }
 
-    /// <summary>AppSetting.StreamingMode values, as AppSetting.StreamMode gives them.</summary>
+    /// <summary>AdminControlPanel.9's StreamingModeChanged values, as the twin's literals stand in the same places.</summary>
     public enum StreamingMode
     {
-        PresentationMode = AppSetting.StreamMode.kPresentationMode,
-        VideoMode = AppSetting.StreamMode.kVideoMode
+        VideoMode = 0,
+        PresentationMode = 1
     }
 
     /// <summary>AppSetting.MirrorDisplay values.</summary>
