@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using System.Security.Cryptography;
 using System.Text;
 using System.Diagnostics;
 using System.IO;
@@ -223,48 +222,16 @@ namespace DraveRia
             return BitConverter.ToString(Encoding.UTF8.GetBytes(sText)).Replace("-", "");
         }
 
-        private static readonly byte[] m_CryptKey = SHA256.Create().ComputeHash(Encoding.UTF8.GetBytes("DraveRia.Utility.PairingRouterWord"));
-
-        /// <summary>AES encryption of a Wi-Fi password for the pairing records: base64 of IV, cipher text and an HMAC.</summary>
+        /// <summary>AES encryption of a Wi-Fi password for the pairing records, as KW_CryptoIni_AES does it.</summary>
         public static string Encrypt(string sPlain)
         {
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = m_CryptKey;
-                aes.GenerateIV();
-                byte[] plain = Encoding.UTF8.GetBytes(sPlain);
-                byte[] cipher = aes.CreateEncryptor().TransformFinalBlock(plain, 0, plain.Length);
-                byte[] data = aes.IV.Concat(cipher).ToArray();
-                using (HMACSHA256 mac = new HMACSHA256(m_CryptKey))
-                {
-                    return Convert.ToBase64String(data.Concat(mac.ComputeHash(data)).ToArray());
-                }
-            }
+            return new KW_CryptoIni_AES().Encrypt(sPlain);
         }
 
         /// <summary>Reverses Encrypt; throws on any text that Encrypt didn't produce.</summary>
         public static string Decrypt(string sCipher)
         {
-            byte[] all = Convert.FromBase64String(sCipher);
-            if (all.Length < 64 || all.Length % 16 != 0)
-            {
-                throw new CryptographicException("Not an encrypted password");
-            }
-            byte[] data = all.Take(all.Length - 32).ToArray();
-            using (HMACSHA256 mac = new HMACSHA256(m_CryptKey))
-            {
-                if (!mac.ComputeHash(data).SequenceEqual(all.Skip(data.Length)))
-                {
-                    throw new CryptographicException("Not an encrypted password");
-                }
-            }
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = m_CryptKey;
-                aes.IV = data.Take(16).ToArray();
-                byte[] plain = aes.CreateDecryptor().TransformFinalBlock(data, 16, data.Length - 16);
-                return Encoding.UTF8.GetString(plain);
-            }
+            return new KW_CryptoIni_AES().Decrypt(sCipher);
         }
         #endregion
 
