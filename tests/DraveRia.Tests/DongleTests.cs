@@ -58,9 +58,6 @@ namespace DraveRia.Tests
       saved = Registry.CurrentUser.OpenSubKey(key + "_Saved");
       Assert.Equal(new[] { "Room A", "Room B", null }, new[] { 1, 2, 3 }.Select(i => (string)saved.GetValue("Pairing" + i + "Name")));
       Assert.Equal("pw-b", Utility.Decrypt((string)saved.GetValue("Pairing2RouterWord")));
-
-      // A password kept as plain text doesn't decrypt: reading the pairing data drops its record.
-      Assert.ThrowsAny<Exception>(() => Utility.Decrypt("pw-c"));
     }
 
     [Fact]

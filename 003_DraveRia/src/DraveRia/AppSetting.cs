@@ -7,11 +7,6 @@ using TalviVel;
  namespace DraveRia
 {
     /// <summary>
-    /// Holds user display, encoding and sharing options. LoadSetting layers INI presets first and
-    /// then registry values, and SaveSetting writes them back to the current user's registry. The
-    /// display options raise change events with both the old and the new value.
-    /// </summary>
-    /// <summary>
     /// AppSetting.SupportMode (Functions.ini [Functions] SupportMode): ALL offers the multicast
     /// (dual discovery) start beside the dongle one; any value but these two starts with the dongle.
     /// </summary>
@@ -21,6 +16,11 @@ using TalviVel;
         SYVOMEX_ONLY = 1
     }
 
+    /// <summary>
+    /// Holds user display, encoding and sharing options. LoadSetting layers INI presets first and
+    /// then registry values, and SaveSetting writes them back to the current user's registry. The
+    /// display options raise change events with both the old and the new value.
+    /// </summary>
     public class AppSetting
     {
         /// <summary>
