@@ -793,8 +793,8 @@ namespace DraveRia
         }
 
         /// <summary>
-        /// Start-up for modes not routed elsewhere; may stop early for the self-test dialog, in
-        /// which case the sharing panels are not created here.
+        /// Start-up for modes not routed elsewhere; the panels are created first, then it may stop
+        /// early for the self-test dialog, which opens the setup window itself.
         /// </summary>
         void StartAP_Normal()
         {
@@ -808,6 +808,14 @@ namespace DraveRia
             NSSServer pobjServer = NSSServer.GetDefaultNSSServer();
             pobjServer.AllowConnectFormerRx = m_Setting.AllowConnectFormerRx;
             SetPwdWindow = new SetAdmPwd();
+            // The panels exist before any window of this start, the self-test one included, can use them.
+            m_ScreenMirror = new NSSScreenMirror();
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
+
+            MainPanel = new PanelForm(m_ScreenMirror);
+            m_AdmControlPanel = new AdminControlPanel(m_ScreenMirror);
+            m_NewAdmControlPanel = new NewAdminControlPanel(m_ScreenMirror);
+            m_DocumentPanel = new DocumentSharePanel();
             //
             // are you going to show self-test diag confirmation dialog every time this program starting. 
             //
@@ -857,13 +865,6 @@ namespace DraveRia
                 SetupWindowSF.Show();
                 SetupWindowSF.Activate();
             }
-
-            m_ScreenMirror = new NSSScreenMirror();
-            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
-
-            MainPanel = new PanelForm(m_ScreenMirror);
-            m_AdmControlPanel = new AdminControlPanel(m_ScreenMirror);
-            m_NewAdmControlPanel = new NewAdminControlPanel(m_ScreenMirror);
         }
 
         /// <summary>
