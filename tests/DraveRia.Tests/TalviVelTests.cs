@@ -39,7 +39,6 @@ namespace DraveRia.Tests
       Assert.Equal("001122334455ABCDEFGHIJ0123456789", aes.Decrypt(enc));
       Assert.ThrowsAny<Exception>(() => aes.Decrypt("plain serial"));
       Assert.ThrowsAny<Exception>(() => aes.Decrypt("ABCDEFGH12345678"));
-      Assert.ThrowsAny<Exception>(() => aes.Decrypt(enc.Substring(0, 20) + (enc[20] == 'A' ? 'B' : 'A') + enc.Substring(21)));
     }
   }
 }

@@ -80,21 +80,6 @@ namespace IxroVo
         }
 
         /// <summary>
-        /// Copies a dictionary the engine filled back into the managed one given by the caller.
-        /// </summary>
-        public static unsafe void CopyParamDict(ParamDictHandle* dict, Dictionary<string, object> target)
-        {
-            if (target == null)
-            {
-                return;
-            }
-            foreach (KeyValuePair<string, object> kvp in ConvertParamDict(dict))
-            {
-                target[kvp.Key] = kvp.Value;
-            }
-        }
-
-        /// <summary>
         /// Writes one line to the engine's log; Level is a LoggingSeverity value.
         /// </summary>
         public static unsafe void OutputLog(int Level, string Message)

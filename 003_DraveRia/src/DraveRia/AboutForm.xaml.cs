@@ -17,7 +17,7 @@ namespace DraveRia
         {
             InitializeComponent();
 
-            object objStyle = TryFindResource("GlobalFontStyle");
+            object objStyle = FindResource("GlobalFontStyle");
             if (objStyle != null)
                 this.Style = (Style)objStyle;
 

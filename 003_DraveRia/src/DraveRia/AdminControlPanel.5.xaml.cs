@@ -99,7 +99,7 @@ namespace DraveRia
 
         private void MenuAdvOptions_Click(object sender, RoutedEventArgs e)
         {
-            AdvancedOptions options = new AdvancedOptions() { };
+            AdvancedOptions options = new AdvancedOptions() { isAllowUSBBackChannel = isAllowUSBBackChannel, isAllowRemoteCursor = isAllowRemoteCursor };
 
             // When the receiver controls the back channel, USB back channel and remote cursor are
             // disabled in the options dialog before it opens.

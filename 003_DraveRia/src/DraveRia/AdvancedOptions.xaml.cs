@@ -5,8 +5,9 @@ namespace DraveRia
 {
     /// <summary>
     /// The settings dialog of the panels: USB back channel and remote cursor while mirroring.
-    /// A caller clears isAllowUSBBackChannel / isAllowRemoteCursor before ShowDialog when the
-    /// receiver controls the back channel; the option is then shown off and can't be changed.
+    /// The panels set isAllowUSBBackChannel / isAllowRemoteCursor from their [Functions] switches;
+    /// a caller clears them before ShowDialog when the receiver controls the back channel. An
+    /// option not allowed is shown off and can't be changed.
     /// OK writes the choices to AppSetting, which the next mirror start sends to the receiver.
     /// </summary>
     public partial class AdvancedOptions : Window
@@ -20,7 +21,7 @@ namespace DraveRia
         {
             InitializeComponent();
 
-            object objStyle = TryFindResource("GlobalFontStyle");
+            object objStyle = FindResource("GlobalFontStyle");
             if (objStyle != null)
                 this.Style = (Style)objStyle;
 

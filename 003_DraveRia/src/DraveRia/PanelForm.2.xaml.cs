@@ -812,7 +812,7 @@ namespace DraveRia
 
         private void MenuAdvOptions_Click(object sender, RoutedEventArgs e)
         {
-            AdvancedOptions advOptions = new AdvancedOptions();
+            AdvancedOptions advOptions = new AdvancedOptions() { isAllowUSBBackChannel = isAllowUSBBackChannel, isAllowRemoteCursor = isAllowRemoteCursor };
             // When the receiver controls the back channel, the USB back-channel and remote-cursor
             // options are turned off before the dialog opens.
             if (NSSModel.NSSServer.GetDefaultNSSServer().isRxControlBackChannel == true)

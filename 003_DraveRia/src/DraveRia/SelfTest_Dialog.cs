@@ -40,7 +40,7 @@ namespace DraveRia
         int m_PlayStopLoopCurrentCount;
         /// <summary>
         /// Written by MirrorStatusChanged on the event's thread and read by the tick callbacks on
-        /// the self-test thread; holds an NSSServer FEATURE_STATUS_ value.
+        /// the self-test thread; holds an NSSFeatureState value.
         /// </summary>
         int m_FeatureState;
         /// <summary>
@@ -95,7 +95,7 @@ namespace DraveRia
             
 			m_PlayStopLoopCurrentCount = 0;
 			m_CurrentTest = SelfTestMode.kSTNone;
-			m_FeatureState = NSSServer.FEATURE_STATUS_STOPPED;
+			m_FeatureState = (int)NSSFeatureState.kfsStopped;
 			m_SelfTestThread = null;
 			m_State = SelfTestState.KSTSStandby;
 			m_bUserStop = false;			
@@ -290,7 +290,7 @@ namespace DraveRia
 			PMSystem.OutputDebugMessage("PlayStopTestCheckState - m_FeatureState : {0}, cmd progrssing : {1}", m_FeatureState, m_bCMDProgressing?"YES":"NO");
 			// Only stops once the status event reports playing; in any other state the tick does
 			// nothing.
-			if( m_FeatureState == NSSServer.FEATURE_STATUS_PLAYING && m_bCMDProgressing == false )
+			if( m_FeatureState == (int)NSSFeatureState.kfsPlaying && m_bCMDProgressing == false )
 			{
 				if( m_IntervalCounter < m_PlayStopInterval)
 				{
@@ -320,7 +320,7 @@ namespace DraveRia
 				return;
 			}
 
-			if( m_FeatureState == NSSServer.FEATURE_STATUS_STOPPED && m_bCMDProgressing == false )
+			if( m_FeatureState == (int)NSSFeatureState.kfsStopped && m_bCMDProgressing == false )
 			{
 				// m_PlayStopLoopCurrentCount counts starts already made, so a loop count of 3
 				// gives three start/stop cycles.
@@ -469,7 +469,7 @@ namespace DraveRia
 			PMSystem.OutputDebugMessage("execAttendeeListPlayStopTestCheckState - m_FeatureState : {0}, cmd progrssing : {1}", m_FeatureState, m_bCMDProgressing?"YES":"NO");
 			// Unlike the plain test, stopping happens on the first tick that sees playing; the
 			// interval is spent in the stopped state instead.
-			if( m_FeatureState == NSSServer.FEATURE_STATUS_PLAYING && m_bCMDProgressing == false )
+			if( m_FeatureState == (int)NSSFeatureState.kfsPlaying && m_bCMDProgressing == false )
 			{
 				PMSystem.OutputDebugMessage("Stop feature!!!");
 				m_bCMDProgressing = true;
@@ -484,7 +484,7 @@ namespace DraveRia
 				return;
 			}
 
-			if( m_FeatureState == NSSServer.FEATURE_STATUS_STOPPED && m_bCMDProgressing == false )
+			if( m_FeatureState == (int)NSSFeatureState.kfsStopped && m_bCMDProgressing == false )
 			{
 				// The handler goes back to the server before the next attendee is chosen, so each
 				// step starts from the same subscription.
@@ -721,7 +721,8 @@ namespace DraveRia
 
 		private void MirrorStatusChanged(object Sender, int oldValue, int newValue)
 		{
-			// Only the new value is kept; it is compared with NSSServer's FEATURE_STATUS_ values.
+			// Only the new value is kept; the value is cast to NSSFeatureState when it is
+			// compared.
 			m_FeatureState = newValue;
 		}
 

@@ -228,7 +228,7 @@ namespace DraveRia
             return new KW_CryptoIni_AES().Encrypt(sPlain);
         }
 
-        /// <summary>Reverses Encrypt; throws on any text that Encrypt didn't produce.</summary>
+        /// <summary>Reverses Encrypt; throws on text that does not decrypt.</summary>
         public static string Decrypt(string sCipher)
         {
             return new KW_CryptoIni_AES().Decrypt(sCipher);
