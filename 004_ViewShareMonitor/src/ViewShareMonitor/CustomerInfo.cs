@@ -2,11 +2,12 @@ namespace ViewShareMonitor
 {
     /// <summary>
     /// Fixed product settings, read by other code through these static fields; m_NssProductionName is
-    /// the client program (DraveRia.exe) that the monitor starts from its own folder.
+    /// the client's product name: its program (velriTia.exe) that the monitor starts from its own folder,
+    /// its process name and its windows' title.
     /// </summary>
     class CustomerInfo
     {
-        public static string m_NssProductionName = "DraveRia";
+        public static string m_NssProductionName = "velriTia";
         public static string m_ProductionPath = @"Install_i3ALLSYNC\SYSTEM_\";
         public static string m_ShortcutName = "i3ALLSYNC_for_Windows";
         /// <summary>
