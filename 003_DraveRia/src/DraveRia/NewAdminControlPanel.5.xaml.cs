@@ -1037,6 +1037,152 @@ namespace DraveRia
                 MenuPresentationMode.Visibility = Visibility.Visible;
             }
         }
+
+        /// <summary>
+        /// Extend mode on an attached virtual display, with USB back channel and remote cursor off.
+        /// The warning's answer is not used, and without Functions.ini no warning is shown.
+        /// </summary>
+        private void MenuExtend_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        {
+            AskYesNo("USB_BACK_CHANNEL_WARNING", "USB back channel control is not available in extend mode");
+            ExtendedDisplayControllerManaged ext_ctrl = ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
+            if (ext_ctrl == null)
+                return;
+            if (!ext_ctrl.AttachExtendedDisplay())
+            {
+                MessageBox.Show("Create virtual display failed", "Error");
+                return;
+            }
+            AppSetting.SaveAttachedDisplay(ext_ctrl.AttachedDeviceName, ext_ctrl.AttachedTargetID);
+            m_Setting.MirrorMode = 1;
+            m_Setting.m_bUSBBackChannelEnable = false;
+            m_Setting.m_bRemoteCursorEnable = false;
+            m_ScreenMirror.CurrentMode = NSSScreenMirror.MirrorMode.kSM_ExtendedMode;
+            m_ScreenMirror.ExtendedDisplayName = ext_ctrl.AttachedDeviceName;
+        }
+
+        /// <summary>
+        /// The r_ items send codes 1 (NTSC) to 15 (1366x768), in this order, as OnReturnGetRes
+        /// marks them.
+        /// </summary>
+        private void Resolution_Click(object sender, RoutedEventArgs e)
+        {
+            MenuItem[] items = { r_NTSC, r_PAL, r_480P, r_576P, r_720P_50, r_720P_60, r_1080i_50, r_1080i_60, r_1080P_50, r_1080P_60,
+                                 r_800X600, r_1024X768, r_1280X800, r_1280X1024, r_1366X768 };
+            setResolution(Array.IndexOf(items, sender) + 1);
+        }
+
+        private void AutoRatio_Click(object sender, RoutedEventArgs e)
+        {
+            m_Setting.AutoRatio = true;
+            m_Setting.AspectRatio = GetTxAspectRatio();
+            SendAspectRatioWhileStreaming();
+        }
+
+        /// <summary>
+        /// A fixed ratio turns auto ratio off; only a changed ratio is sent.
+        /// </summary>
+        private void AspectRatio_Click(object sender, RoutedEventArgs e)
+        {
+            Utility.eAspectRaito ratio = sender == Menu4_3_Pan ? Utility.eAspectRaito.AspectRatio_04_03_PanBox
+                : sender == Menu4_3_Letter ? Utility.eAspectRaito.AspectRatio_04_03_LetterBox
+                : sender == Menu16_10 ? Utility.eAspectRaito.AspectRatio_16_10_LetterBox : Utility.eAspectRaito.AspectRatio_16_09_LetterBox;
+            m_Setting.AutoRatio = false;
+            if (m_Setting.AspectRatio == (int)ratio)
+                return;
+            m_Setting.AspectRatio = (int)ratio;
+            SendAspectRatioWhileStreaming();
+        }
+
+        /// <summary>
+        /// While streaming, the stored ratio goes to the receiver after a 2 s pause on the UI thread.
+        /// </summary>
+        private void SendAspectRatioWhileStreaming()
+        {
+            if (m_Server.FeatureStatus != Utility.NSS_ATTRIBUTE_SET_STREAMING)
+                return;
+            System.Threading.Thread.Sleep(2000);
+            setAspectRatio(m_Setting.AspectRatio);
+        }
+
+        /// <summary>
+        /// Posts the new auto-adjust value as "VALUE" of "PM_Desktop_Auto_Adjust".
+        /// </summary>
+        private void AutoAdjRes_Click(object sender, RoutedEventArgs e)
+        {
+            m_Setting.AutoAdj = sender == AutoAdjResOn;
+            Dictionary<string, object> data = new Dictionary<string, object>();
+            data.Add("VALUE", m_Setting.AutoAdj);
+            NotificationManagerManaged.defaultNotificationManager().PostNotification("PM_Desktop_Auto_Adjust", data);
+        }
+
+        /// <summary>
+        /// Asks the [AdminControlPanel] MESSAGEBOX_ question of Functions.ini; false without the file.
+        /// </summary>
+        private bool AskYesNo(string key, string text)
+        {
+            if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
+                return false;
+            GetIniFile ini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
+            string caption = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
+            string message = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdminControlPanel", "MESSAGEBOX_" + key, key), "AdminControlPanel", text);
+            ini.Dispose();
+            return MessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes;
+        }
+
+        /// <summary>
+        /// One password window is shared through InitWindow, centred on the primary screen; it
+        /// brings the admin panel back when done.
+        /// </summary>
+        private void ChangePwd_Click(object sender, RoutedEventArgs e)
+        {
+            if (!AskYesNo("CHANGE_ADMIN_PASSWORD_WARNING", "Do you want to change admin password?"))
+                return;
+            if (InitWindow.SetPwdWindow == null)
+                InitWindow.SetPwdWindow = new SetAdmPwd();
+            InitWindow.SetPwdWindow.Left = SystemParameters.PrimaryScreenWidth / 2 - InitWindow.SetPwdWindow.Width / 2;
+            InitWindow.SetPwdWindow.Top = SystemParameters.PrimaryScreenHeight / 2 - InitWindow.SetPwdWindow.Height / 2;
+            InitWindow.SetPwdWindow.pbPassword.Focus();
+            InitWindow.SetPwdWindow.Show();
+            this.Hide();
+        }
+
+        private void ResetPwd_Click(object sender, RoutedEventArgs e)
+        {
+            if (AskYesNo("RESET_ADMIN_PASSWORD_WARNING", "Do you want to reset admin password?"))
+                m_Server.ResetAdminPassword();
+        }
+
+        /// <summary>
+        /// The receiver's control of the back channel turns USB back channel and remote cursor
+        /// off in the dialog.
+        /// </summary>
+        private void MenuAdvOptions_Click(object sender, RoutedEventArgs e)
+        {
+            AdvancedOptions options = new AdvancedOptions();
+            if (NSSServer.GetDefaultNSSServer().isRxControlBackChannel)
+            {
+                options.isAllowUSBBackChannel = false;
+                options.isAllowRemoteCursor = false;
+            }
+            options.ShowDialog();
+            options.Close();
+        }
+
+        private void webRemote_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        {
+            Process.Start("http://" + m_Server.GetCurrentLoginRecord().m_Address + "/remote");
+        }
+
+        /// <summary>
+        /// Only the ireadyS8 receiver has the AirView page; other types do nothing.
+        /// </summary>
+        private void AirView_MouseLeftButtonDown(object sender, RoutedEventArgs e)
+        {
+            BelongingsRecordManaged record = m_Server.GetCurrentLoginRecord();
+            if (record.m_DeviceType == (int)Utility.eFWVersion.ireadyS8)
+                Process.Start("http://" + record.m_Address + "/remote/AirView.html");
+        }
         #endregion
 
         #region Attendee list and settings

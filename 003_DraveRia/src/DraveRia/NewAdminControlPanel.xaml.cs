@@ -216,6 +216,7 @@ namespace DraveRia
 
             MirrorMainDisplay.Click += new RoutedEventHandler(MirrorMainDisplay_MouseLeftButtonDown);
             MirrorExtendDisplay.Click += new RoutedEventHandler(MirrorExtendDisplay_MouseLeftButtonDown);
+            MenuExtend.Click += new RoutedEventHandler(MenuExtend_MouseLeftButtonDown);
 
             MenuPresentationMode.Click += new RoutedEventHandler(MenuPresentationMode_MouseLeftButtonDown);
             MenuVideoMode.Click += new RoutedEventHandler(MenuVideoMode_MouseLeftButtonDown);
@@ -223,7 +224,38 @@ namespace DraveRia
             MirrorSpecificArea.Click += new RoutedEventHandler(MirrorSpecificArea_MouseLeftButtonDown);
             BackToMirror.Click += new RoutedEventHandler(BackToMirror_MouseLeftButtonDown);
 
+            r_NTSC.Click += new RoutedEventHandler(Resolution_Click);
+            r_PAL.Click += new RoutedEventHandler(Resolution_Click);
+            r_480P.Click += new RoutedEventHandler(Resolution_Click);
+            r_576P.Click += new RoutedEventHandler(Resolution_Click);
+            r_720P_50.Click += new RoutedEventHandler(Resolution_Click);
+            r_720P_60.Click += new RoutedEventHandler(Resolution_Click);
+            r_1080i_50.Click += new RoutedEventHandler(Resolution_Click);
+            r_1080i_60.Click += new RoutedEventHandler(Resolution_Click);
+            r_1080P_50.Click += new RoutedEventHandler(Resolution_Click);
+            r_1080P_60.Click += new RoutedEventHandler(Resolution_Click);
+            r_800X600.Click += new RoutedEventHandler(Resolution_Click);
+            r_1024X768.Click += new RoutedEventHandler(Resolution_Click);
+            r_1280X800.Click += new RoutedEventHandler(Resolution_Click);
+            r_1280X1024.Click += new RoutedEventHandler(Resolution_Click);
+            r_1366X768.Click += new RoutedEventHandler(Resolution_Click);
+
+            AutoRatio.Click += new RoutedEventHandler(AutoRatio_Click);
+            Menu4_3_Pan.Click += new RoutedEventHandler(AspectRatio_Click);
+            Menu4_3_Letter.Click += new RoutedEventHandler(AspectRatio_Click);
+            Menu16_10.Click += new RoutedEventHandler(AspectRatio_Click);
+            Menu16_9.Click += new RoutedEventHandler(AspectRatio_Click);
+
+            AutoAdjResOn.Click += new RoutedEventHandler(AutoAdjRes_Click);
+            AutoAdjResOff.Click += new RoutedEventHandler(AutoAdjRes_Click);
+
+            MenuChangeAdmPwd.Click += new RoutedEventHandler(ChangePwd_Click);
+            MenuResetAdmPwd.Click += new RoutedEventHandler(ResetPwd_Click);
+
+            MenuAdvOptions.Click += new RoutedEventHandler(MenuAdvOptions_Click);
+            MenuWebPage.Click += new RoutedEventHandler(webRemote_MouseLeftButtonDown);
             MenuInfo.Click += new RoutedEventHandler(MenuInformation_MouseLeftButtonDown);
+            MenuAirView.Click += new RoutedEventHandler(AirView_MouseLeftButtonDown);
 
             IsVisibleChanged += new DependencyPropertyChangedEventHandler(AdminPanel_IsVisibleChanged);
             Closed += new EventHandler(NewAdminControlPanel_Closed);
