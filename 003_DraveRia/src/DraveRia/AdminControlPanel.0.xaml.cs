@@ -211,9 +211,13 @@ namespace DraveRia
 
             AutoAdjResOn.Click += new RoutedEventHandler(AutoAdjResOn_Click);
             AutoAdjResOff.Click += new RoutedEventHandler(AutoAdjResOff_Click);
+            AutoSaveOn.Click += new RoutedEventHandler(AutoSaveOn_Click);
+            AutoSaveOff.Click += new RoutedEventHandler(AutoSaveOff_Click);
 
             MenuAdvOptions.Click += new RoutedEventHandler(MenuAdvOptions_Click);
             MenuWebPage.Click += new RoutedEventHandler(webRemote_MouseLeftButtonDown);
+            MenuWebConfig.Click += new RoutedEventHandler(webConfiguration_MouseLeftButtonDown);
+            MenuInfo.Click += new RoutedEventHandler(MenuInformation_MouseLeftButtonDown);
             MenuCheckUpdate.Click += new RoutedEventHandler(MenuUpdate_MouseLeftButtonDown);
             MenuAirView.Click += new RoutedEventHandler(AirView_MouseLeftButtonDown);
             MenuExit.Click += new RoutedEventHandler(MenuExit_MouseLeftButtonDown);
