@@ -1159,7 +1159,7 @@ namespace DraveRia
         /// </summary>
         private void MenuAdvOptions_Click(object sender, RoutedEventArgs e)
         {
-            AdvancedOptions options = new AdvancedOptions();
+            AdvancedOptions options = new AdvancedOptions() { isAllowUSBBackChannel = isAllowUSBBackChannel, isAllowRemoteCursor = isAllowRemoteCursor };
             if (NSSServer.GetDefaultNSSServer().isRxControlBackChannel)
             {
                 options.isAllowUSBBackChannel = false;
@@ -1175,12 +1175,18 @@ namespace DraveRia
         }
 
         /// <summary>
-        /// Only the ireadyS8 receiver has the AirView page; other types do nothing.
+        /// The AirView address the receiver reported gives the page's port and path on the login
+        /// address; without one, only the ireadyS8 receiver has the AirView page.
         /// </summary>
         private void AirView_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
             BelongingsRecordManaged record = m_Server.GetCurrentLoginRecord();
-            if (record.m_DeviceType == (int)Utility.eFWVersion.ireadyS8)
+            if (!string.IsNullOrEmpty(m_AirViewAddress))
+            {
+                Uri oUrl = new Uri(m_AirViewAddress);
+                Process.Start("http://" + record.m_Address + ":" + oUrl.Port.ToString() + oUrl.LocalPath);
+            }
+            else if (record.m_DeviceType == (int)Utility.eFWVersion.ireadyS8)
                 Process.Start("http://" + record.m_Address + "/remote/AirView.html");
         }
         #endregion
