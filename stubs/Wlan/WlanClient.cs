@@ -1,13 +1,15 @@
 // Stand-in for the Windows WLAN service reached through wlanapi.dll: it reports the interfaces and
 // networks listed in its setting file (the file TALVIVEL_WLAN_INI names, else Wlan.ini beside the
 // assembly), keeps the profiles it is given, connects by marking the interface connected to the
-// profile's network, and raises the ACM notifications through the callbacks handed to it.
+// profile's network when the profile's key is the network's, and raises the ACM notifications
+// through the callbacks handed to it.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -80,7 +82,7 @@ namespace TalviVel
 
         public class WlanInterface
         {
-            private readonly List<KeyValuePair<string, string>> m_listProfiles = new List<KeyValuePair<string, string>>(); // name, SSID
+            private readonly List<(string sName, string sSsid, string sKey)> m_listProfiles = new List<(string, string, string)>();
             private readonly string m_sNic;
             private string m_sConnectedSsid; // null while disconnected
             private bool m_bOurConnection;
@@ -92,7 +94,7 @@ namespace TalviVel
                 InterfaceDescription = ini.GetStrValue(sSection, "Description", "");
                 MacAddress = PhysicalAddress.Parse(ini.GetStrValue(sSection, "Mac", "000000000000"));
                 m_drsHardware = m_drsSoftware = (Dot11RadioState)Enum.Parse(typeof(Dot11RadioState), ini.GetStrValue(sSection, "Radio", "On"), true);
-                m_sNic = ini.GetStrValue(sSection, "Nic", "{" + guid.ToString().ToUpper() + "}");
+                m_sNic = ini.GetStrValue(sSection, "Nic", "");
                 string sConnected = ini.GetStrValue(sSection, "Connected", "");
                 m_sConnectedSsid = sConnected == "" ? null : sConnected;
             }
@@ -101,10 +103,18 @@ namespace TalviVel
             public string InterfaceDescription { get; private set; }
             public PhysicalAddress MacAddress { get; private set; }
 
-            /// <summary>The host adapter whose Id or Name is the setting's Nic (by default "{GUID}", the Id Windows gives it).</summary>
+            /// <summary>
+            /// The host adapter standing for the interface: one that is up and has an IPv4 address, whose
+            /// Id or Name is the setting's Nic, or with no Nic the first such adapter that is not loopback.
+            /// </summary>
             public NetworkInterface NetworkInterface
             {
-                get { return NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(ni => string.Equals(ni.Id, m_sNic, StringComparison.OrdinalIgnoreCase) || ni.Name == m_sNic); }
+                get
+                {
+                    return NetworkInterface.GetAllNetworkInterfaces().FirstOrDefault(ni =>
+                        ni.OperationalStatus == OperationalStatus.Up && ni.GetIPProperties().UnicastAddresses.Any(a => a.Address.AddressFamily == AddressFamily.InterNetwork)
+                        && (m_sNic == "" ? ni.NetworkInterfaceType != NetworkInterfaceType.Loopback : string.Equals(ni.Id, m_sNic, StringComparison.OrdinalIgnoreCase) || ni.Name == m_sNic));
+                }
             }
 
             public WlanInterfaceState InterfaceState
@@ -137,9 +147,9 @@ namespace TalviVel
             }
 
             /// <summary>The networks of sections [Network1], [Network2], … up to the first without an Ssid; none while the radio is off.</summary>
-            private List<(string sSsid, byte[] byteBssid, Dot11AuthAlgorithm auth, Dot11CipherAlgorithm cipher)> Networks()
+            private List<(string sSsid, byte[] byteBssid, Dot11AuthAlgorithm auth, Dot11CipherAlgorithm cipher, string sKey)> Networks()
             {
-                var listNetworks = new List<(string, byte[], Dot11AuthAlgorithm, Dot11CipherAlgorithm)>();
+                var listNetworks = new List<(string, byte[], Dot11AuthAlgorithm, Dot11CipherAlgorithm, string)>();
                 GetIniFile ini = new GetIniFile(SettingFile);
                 for (int i = 1; RadioOn && ini.GetStrValue("Network" + i, "Ssid", "") != ""; i++)
                 {
@@ -147,7 +157,8 @@ namespace TalviVel
                     listNetworks.Add((ini.GetStrValue(sSection, "Ssid", ""),
                         PhysicalAddress.Parse(ini.GetStrValue(sSection, "Bssid", "000000000000")).GetAddressBytes(),
                         (Dot11AuthAlgorithm)Enum.Parse(typeof(Dot11AuthAlgorithm), ini.GetStrValue(sSection, "Auth", "RSNA_PSK"), true),
-                        (Dot11CipherAlgorithm)Enum.Parse(typeof(Dot11CipherAlgorithm), ini.GetStrValue(sSection, "Cipher", "CCMP"), true)));
+                        (Dot11CipherAlgorithm)Enum.Parse(typeof(Dot11CipherAlgorithm), ini.GetStrValue(sSection, "Cipher", "CCMP"), true),
+                        ini.GetStrValue(sSection, "Key", "")));
                 }
                 return listNetworks;
             }
@@ -165,12 +176,12 @@ namespace TalviVel
             public WlanProfileInfo[] GetProfiles()
             {
                 lock (this)
-                    return m_listProfiles.Select(p => new WlanProfileInfo { profileName = p.Key }).ToArray();
+                    return m_listProfiles.Select(p => new WlanProfileInfo { profileName = p.sName }).ToArray();
             }
 
             /// <summary>
-            /// Keeps the profile XML's name with the SSID it names; a profile of that name is replaced
-            /// only when overwrite is set, else ERROR_ALREADY_EXISTS.
+            /// Keeps the profile XML's name with the SSID and key (keyMaterial, none for an open network) it
+            /// names; a profile of that name is replaced only when overwrite is set, else ERROR_ALREADY_EXISTS.
             /// </summary>
             public void SetProfile(WlanProfileFlags flags, string profileXml, bool overwrite)
             {
@@ -178,14 +189,15 @@ namespace TalviVel
                 Func<XElement, string, XElement> child = (x, sName) => x.Elements().First(e => e.Name.LocalName == sName);
                 string sProfile = child(xProfile, "name").Value;
                 string sSsid = child(child(child(xProfile, "SSIDConfig"), "SSID"), "name").Value;
+                string sKey = xProfile.Descendants().FirstOrDefault(e => e.Name.LocalName == "keyMaterial")?.Value ?? "";
                 lock (this)
                 {
-                    int nIdx = m_listProfiles.FindIndex(p => p.Key == sProfile);
+                    int nIdx = m_listProfiles.FindIndex(p => p.sName == sProfile);
                     if (nIdx >= 0 && !overwrite)
                         throw new Win32Exception(183);
                     if (nIdx >= 0)
                         m_listProfiles.RemoveAt(nIdx);
-                    m_listProfiles.Add(new KeyValuePair<string, string>(sProfile, sSsid));
+                    m_listProfiles.Add((sProfile, sSsid, sKey));
                 }
             }
 
@@ -193,24 +205,25 @@ namespace TalviVel
             public void DeleteProfile(string profileName)
             {
                 lock (this)
-                    if (m_listProfiles.RemoveAll(p => p.Key == profileName) == 0)
+                    if (m_listProfiles.RemoveAll(p => p.sName == profileName) == 0)
                         throw new Win32Exception(1168);
             }
 
             /// <summary>
             /// Connects with the named profile (ERROR_NOT_FOUND when there is none): a connection already
             /// up is dropped, then the interface is marked connected to the profile's network if that
-            /// network is in range. ConnectionComplete follows, after ConnectionAttemptFail on failure.
+            /// network is in range and the profile's key is its key. ConnectionComplete follows, after
+            /// ConnectionAttemptFail on failure.
             /// </summary>
             public void Connect(WlanConnectionMode connectionMode, Dot11BssType bssType, string profile)
             {
-                string sSsid;
+                string sSsid, sKey;
                 lock (this)
-                    sSsid = m_listProfiles.FirstOrDefault(p => p.Key == profile).Value;
+                    (_, sSsid, sKey) = m_listProfiles.FirstOrDefault(p => p.sName == profile);
                 if (sSsid == null)
                     throw new Win32Exception(1168);
                 Disconnect();
-                if (Networks().Any(n => n.sSsid == sSsid))
+                if (Networks().Any(n => n.sSsid == sSsid && n.sKey == sKey))
                     lock (this)
                     {
                         m_sConnectedSsid = sSsid;

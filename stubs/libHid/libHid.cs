@@ -2,7 +2,7 @@
 // dongle: a simulated dongle, in process, listed in a setting file (LIBHID_INI names it, else
 // libHid.ini beside the program). Its control interface takes the 9-byte feature reports
 // (command, target, value, ..., checksum) that set the LEDs and ask for the role, and answers the
-// next ReadFeatureData; its interrupt interface reports the dongle's key presses.
+// next ReadFeatureData; its interrupt interface reports the key presses the setting file lists.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -56,7 +56,7 @@ namespace libHid
             return true;
         }
 
-        /// <summary>Waits for the next input report: 0x04, 0x00, the index of the key pressed.</summary>
+        /// <summary>Waits for the next input report: 0x04, 0x00, the index (role) of the key pressed; blocks once the listed presses are read.</summary>
         public HidDeviceData Read()
         {
             return new HidDeviceData(m_Dongle.NextKey());
@@ -80,6 +80,7 @@ namespace libHid
                 && Convert.ToInt32(ini.GetStrValue("Dongle", "Vid", ""), 16) == Convert.ToInt32(vid, 16)
                 && Convert.ToInt32(ini.GetStrValue("Dongle", "Pid", ""), 16) == Convert.ToInt32(pid, 16);
             byte role = (byte)ini.GetIntValue("Dongle", "Role", 0);
+            string sKeys = ini.GetStrValue("Dongle", "Keys", "");
             ini.Dispose();
             if (!bPresent)
             {
@@ -88,7 +89,7 @@ namespace libHid
 
             if (s_Dongle == null || s_Dongle.Role != role)
             {
-                s_Dongle = new SimulatedDongle(role);
+                s_Dongle = new SimulatedDongle(role, sKeys.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => Convert.ToByte(k.Trim())));
             }
             return new[] { new HidDevice(s_Dongle, 0xFF01), new HidDevice(s_Dongle, 0xFF00) };
         }
@@ -98,12 +99,6 @@ namespace libHid
         {
             get { return s_Dongle == null ? new Dictionary<byte, byte>() : (IDictionary<byte, byte>)s_Dongle.Leds; }
         }
-
-        /// <summary>Someone presses the dongle's key for role index nIndex.</summary>
-        public static void PressKey(byte nIndex)
-        {
-            s_Dongle?.Keys.Add(new byte[] { 0x04, 0x00, nIndex, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
-        }
     }
 
     internal class SimulatedDongle
@@ -111,12 +106,14 @@ namespace libHid
         public readonly byte Role;
         public readonly ConcurrentDictionary<byte, byte> Leds = new ConcurrentDictionary<byte, byte>();
         public readonly BlockingCollection<byte[]> Keys = new BlockingCollection<byte[]>();
-        public bool WifiOn;
         private byte[] m_Answer = new byte[9];
 
-        public SimulatedDongle(byte role)
+        /// <summary>A dongle holding the role; the keys of the roles listed are pressed, in order, once it is plugged in.</summary>
+        public SimulatedDongle(byte role, IEnumerable<byte> keys)
         {
             Role = role;
+            foreach (byte nIndex in keys)
+                Keys.Add(new byte[] { 0x04, 0x00, nIndex, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
         }
 
         public bool Command(byte[] data)
@@ -138,7 +135,6 @@ namespace libHid
             switch (data[1])
             {
                 case HidDevice.CMD_WIFI:
-                    WifiOn = true;
                     answer[2] = 0x01;
                     break;
                 case HidDevice.CMD_ROLE:

@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
 using Microsoft.Win32;
 using TalviVel;
 using Xunit;
@@ -82,6 +85,39 @@ namespace DraveRia.Tests
       DongleControl.SetDongleLed(eRole.ClientD, eLedAction.LED_TWINKLE_OFF);
       DongleControl.SetDongleLed(eRole.None, eLedAction.LED_RING_ON);
       Assert.Equal(new byte[] { 0, 0, 0, 0, 1, 1 }, Enumerable.Range(1, 6).Select(i => libHid.HidDevices.Leds[(byte)i]));
+    }
+
+    [Fact]
+    public void DongleKeyPressIsHandedOnByThePollTimer()
+    {
+      string ini = Path.Combine(TempDir(), "libHid.ini");
+      Environment.SetEnvironmentVariable("LIBHID_INI", ini);
+      File.WriteAllText(ini, "[Dongle]\nPresent=1\nVid=0xFFFF\nPid=0x0001\nRole=3\nKeys=4\n");
+      var log = new StringWriter();
+      var listener = new TextWriterTraceListener(log);
+      Trace.Listeners.Add(listener);
+      try
+      {
+        Assert.True(DongleControl.GetHidDevice());
+        // FireClient hands the role on to the presenter panel, a WPF window that can't run under
+        // Mono: the engine log line written just before the call shows the press reached it.
+        Assert.True(SpinWait.SpinUntil(() => { lock (log) return log.ToString().Contains("Send WM_FIRE 4 "); }, 5000));
+      }
+      finally
+      {
+        Trace.Listeners.Remove(listener);
+      }
+    }
+
+    [Fact]
+    public void ShippedWlanSettingGivesTheWifiInterfaceAValidAddress()
+    {
+      Environment.SetEnvironmentVariable("TALVIVEL_WLAN_INI", Path.Combine(TestPaths.Root, "stubs", "Wlan", "Wlan.ini"));
+      DongleControl.m_Setting = new AppSetting(@"Software\DraveRia.Tests\Wlan");
+      // As GetWifiInterface picks it; that and Connect2Ap touch WPF types (MessageBox, InitWindow) and
+      // can't run under Mono, so the address check Connect2Ap ends in is called on its own.
+      DongleControl.m_Setting.m_psSetting.niWlanInterface = new WlanClient().Interfaces[0];
+      Assert.True((bool)typeof(DongleControl).GetMethod("WaitforValidIP", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null));
     }
 
     [Fact]
