@@ -101,7 +101,7 @@ namespace DraveRia.Tests
         Assert.True(DongleControl.GetHidDevice());
         // FireClient hands the role on to the presenter panel, a WPF window that can't run under
         // Mono: the engine log line written just before the call shows the press reached it.
-        Assert.True(SpinWait.SpinUntil(() => { lock (log) return log.ToString().Contains("Send WM_FIRE 4 "); }, 5000));
+        Assert.True(SpinWait.SpinUntil(() => log.ToString().Contains("Send WM_FIRE 4 "), 5000));
       }
       finally
       {
