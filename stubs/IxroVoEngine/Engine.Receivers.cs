@@ -16,40 +16,52 @@ namespace IxroVoEngine
         internal readonly string Address;
         internal string Name, Version, Password;
         internal uint Features;
+        internal int Attr;
         internal readonly HashSet<string> Flags = new HashSet<string>();
         internal readonly List<Session> Sessions = new List<Session>();
         internal Session Admin, Presenter, FullView;
         internal string AdminPassword;
         internal readonly Dictionary<uint, KeyValuePair<Session, List<string>>> Shares = new Dictionary<uint, KeyValuePair<Session, List<string>>>();
 
-        internal Receiver(string address) { Address = address; }
+        readonly IntPtr m_MAC;
+
+        internal Receiver(string address) { Address = address; m_MAC = Pinned(IPAddressBytes()); }
 
         // Feature tokens that name a PMFeatureType flag (Desktop, Cam, ...) are supported
         // features; any other token is a capability the receiver reports as "Is<token>".
-        internal void Configure(string name, string version, string features, string password)
+        // Attribute tokens name a BMServerAttribute (SA_<token>) or are Temporary.
+        internal void Configure(string name, string version, string features, string password, string attributes)
         {
             Name = name; Version = version; Password = password;
             Features = 0; Flags.Clear();
-            foreach (string t in features.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string t in Tokens(features))
             {
                 PMFeatureType f;
                 if (Enum.TryParse("kFeatureType" + t + "Flag", out f)) Features |= (uint)f; else Flags.Add(t);
             }
+            Attr = string.IsNullOrEmpty(Password) ? (int)BMServerAttribute.SA_EmptyPassword : 0;
+            foreach (string t in Tokens(attributes))
+            {
+                BMServerAttribute a;
+                if (Enum.TryParse("SA_" + t, out a)) Attr |= (int)a;
+                else if (t == "Temporary") Attr |= BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY;
+            }
         }
+
+        static string[] Tokens(string list) => list.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
 
         internal uint Major { get { uint m; uint.TryParse(Version.Split('.')[0], out m); return m; } }
 
         internal Dictionary<string, object> Record(BelongingsState state, int comm, IntPtr domain)
         {
-            byte[] mac = IPAddressBytes();
             return new Dictionary<string, object>
             {
                 { "m_SupportedFeatures", Features }, { "m_WantedFeature", 0u }, { "m_Name", Name },
                 { "m_DisplayVersionNumber", Version }, { "m_Password", "" }, { "m_Address", Address },
                 { "m_Options", "" }, { "m_Port", 6618 }, { "m_DeviceType", (int)PMDeviceType.kDevice_LinuxDevice },
                 { "m_DiscoveringState", (int)state }, { "m_CommWay", comm },
-                { "m_Attr", string.IsNullOrEmpty(Password) ? (int)BMServerAttribute.SA_EmptyPassword : 0 },
-                { "m_UIDLength", 0 }, { "m_UID", IntPtr.Zero }, { "m_MACLength", mac.Length }, { "m_MAC", Pinned(mac) },
+                { "m_Attr", Attr },
+                { "m_UIDLength", 0 }, { "m_UID", IntPtr.Zero }, { "m_MACLength", 6 }, { "m_MAC", m_MAC },
                 { "jid", "" }, { "serverType", "" }, { "xmppSupport", false }, { "xfOptions", 0 }, { "wanIP", 0u },
                 { "wanAuthPort", 0 }, { "wanAudioPort", 0 }, { "wanVideoPort", 0 }, { "DomainHandle", domain }, { "m_Version", Major },
             };
@@ -63,13 +75,8 @@ namespace IxroVoEngine
             return new byte[] { 2, 0, a[0], a[1], a[2], a[3] };
         }
 
-        static readonly List<GCHandle> s_Pinned = new List<GCHandle>();
-        static IntPtr Pinned(byte[] data)
-        {
-            GCHandle h = GCHandle.Alloc(data, GCHandleType.Pinned);
-            lock (s_Pinned) s_Pinned.Add(h);
-            return h.AddrOfPinnedObject();
-        }
+        // Pinned for as long as the receiver is known, like the native record's MAC.
+        static IntPtr Pinned(byte[] data) => GCHandle.Alloc(data, GCHandleType.Pinned).AddrOfPinnedObject();
 
         internal Session Joiner(string id) => Sessions.FirstOrDefault(s => s.JoinerID == id);
 
@@ -130,6 +137,7 @@ namespace IxroVoEngine
 
         public void Dispose()
         {
+            Discovery.StopScan();
             foreach (Session s in Sessions.ToList()) s.Disconnect();
             if (Domain != IntPtr.Zero) unsafe { Module1.delete((void*)Domain); }
         }
@@ -137,63 +145,79 @@ namespace IxroVoEngine
 
     internal sealed class Discovery
     {
+        const int Interval = 1000;
         readonly Player m_Player;
         readonly Dictionary<string, Receiver> m_Seen = new Dictionary<string, Receiver>();
-        volatile bool m_Stop;
-        Thread m_Pass;
+        // Set when the scan, or the domain probe, is stopped or has ended.
+        ManualResetEvent m_Scan = new ManualResetEvent(true), m_Probe = new ManualResetEvent(true);
 
         internal Discovery(Player player) { m_Player = player; }
 
         /// <summary>
-        /// One pass over the receivers on a worker thread: Status 0 (probe 3), one 1 (4) for each
-        /// receiver found or gone since the last pass, then 2 (5).
+        /// The scan runs on a worker thread until stopped: Status 0, then a pass every second
+        /// reporting each listed receiver (1) and each one gone since (1, lost), and 2 once stopped.
+        /// A start while it runs leaves it running.
         /// </summary>
-        internal bool Start(bool probe, IntPtr domain)
+        internal bool StartScan()
         {
-            if (probe && (domain == IntPtr.Zero || domain != m_Player.Domain)) return false;
             lock (m_Seen)
             {
-                if (m_Pass != null && m_Pass.IsAlive) return false;
-                m_Stop = false;
-                m_Pass = new Thread(() => Pass(probe ? 3 : 0, domain, null)) { IsBackground = true, Name = "IxroVo discovery" };
-                m_Pass.Start();
+                if (!m_Scan.WaitOne(0)) return true;
+                ManualResetEvent stop = m_Scan = new ManualResetEvent(false);
+                Run(() => { Report(0, null); do Pass(1, (int)DiscoveryWay.DC_Lan, IntPtr.Zero, null); while (!stop.WaitOne(Interval)); Report(2, null); });
             }
             return true;
         }
 
-        internal void Stop() { m_Stop = true; }
-
         /// <summary>
-        /// Probes one address, reported as a probe pass; false when no receiver is listed there.
+        /// One pass over the LAN domain, beside a running scan: Status 3, 4 for each receiver, 5.
         /// </summary>
-        internal bool Probe(Dictionary<string, object> record)
+        internal bool StartProbe(IntPtr domain)
         {
-            string address = record["m_Address"] as string;
-            Pass(3, m_Player.Domain, address);
-            return Engine.FindReceiver(address) != null;
+            if (domain == IntPtr.Zero || domain != m_Player.Domain) return false;
+            lock (m_Seen)
+            {
+                if (!m_Probe.WaitOne(0)) return false;
+                ManualResetEvent done = m_Probe = new ManualResetEvent(false);
+                Run(() => { Report(3, null); Pass(4, (int)DiscoveryWay.DC_Lan, domain, null); Report(5, null); done.Set(); });
+            }
+            return true;
         }
 
-        void Pass(int start, IntPtr domain, string only)
+        static void Run(ThreadStart work) => new Thread(work) { IsBackground = true, Name = "IxroVo discovery" }.Start();
+
+        internal void StopScan() { lock (m_Seen) m_Scan.Set(); }
+        internal void StopProbe() { lock (m_Seen) m_Probe.Set(); }
+
+        /// <summary>
+        /// Probes one address, reported as a probe pass with the record's own way; returns the
+        /// receiver's record, or null when no receiver is listed there.
+        /// </summary>
+        internal Dictionary<string, object> Probe(Dictionary<string, object> record)
         {
-            Report(start, null);
+            string address = record["m_Address"] as string;
+            Report(3, null);
+            Pass(4, Convert.ToInt32(record["m_CommWay"]), (IntPtr)record["DomainHandle"], address);
+            Report(5, null);
+            return Engine.FindReceiver(address)?.Record(BelongingsState.BELONGINGS_STATE_DISCOVERED, Convert.ToInt32(record["m_CommWay"]), (IntPtr)record["DomainHandle"]);
+        }
+
+        void Pass(int status, int comm, IntPtr domain, string only)
+        {
             List<Receiver> found = Engine.ListReceivers().Where(r => only == null || r.Address == only).ToList();
-            int comm = (int)(start == 0 ? DiscoveryWay.DC_Lan : DiscoveryWay.DC_MANUAL);
             foreach (Receiver r in found)
             {
-                if (m_Stop) break;
                 lock (m_Seen) m_Seen[r.Address] = r;
-                Report(start + 1, r.Record(BelongingsState.BELONGINGS_STATE_DISCOVERED, comm, domain));
+                Report(status, r.Record(BelongingsState.BELONGINGS_STATE_DISCOVERED, comm, domain));
             }
-            // A receiver seen before and gone from the setting is reported lost, as last seen.
+            // A receiver seen before and gone from the setting is reported lost once, as last seen.
             List<Receiver> lost;
-            lock (m_Seen) lost = m_Seen.Values.Where(g => (only == null || g.Address == only) && !found.Contains(g)).ToList();
-            foreach (Receiver g in lost)
+            lock (m_Seen)
             {
-                if (m_Stop) break;
-                lock (m_Seen) m_Seen.Remove(g.Address);
-                Report(start + 1, g.Record(BelongingsState.BELONGINGS_STATE_LOST, comm, domain));
+                lost = m_Seen.Values.Where(g => (only == null || g.Address == only) && !found.Contains(g)).ToList();
+                foreach (Receiver g in lost) m_Seen.Remove(g.Address);
             }
-            Report(start + 2, null);
+            foreach (Receiver g in lost) Report(status, g.Record(BelongingsState.BELONGINGS_STATE_LOST, comm, domain));
         }
 
         static void Report(int status, Dictionary<string, object> record)

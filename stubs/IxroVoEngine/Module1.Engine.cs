@@ -114,11 +114,22 @@ internal unsafe partial class Module1
     }
     internal static void PMPlayer_Disconnect(PMPlayerWin_Export* p, PMPBCWin_Export* pbc) => Of<Session>(pbc)?.Disconnect();
 
-    internal static bool BelongingsManager_StartScan(BelongingsManagerWin_Export* m) => Of<Discovery>(m).Start(false, IntPtr.Zero);
-    internal static void BelongingsManager_StopScan(BelongingsManagerWin_Export* m) => Of<Discovery>(m).Stop();
-    internal static bool BelongingsManager_StartProbe(BelongingsManagerWin_Export* m, void* domain) => Of<Discovery>(m).Start(true, (IntPtr)domain);
-    internal static void BelongingsManager_StopProbe(BelongingsManagerWin_Export* m, void* domain) => Of<Discovery>(m).Stop();
-    internal static bool BelongingsManager_Probe(BelongingsManagerWin_Export* m, ParamDictHandle* record) => Of<Discovery>(m).Probe(WrapperUtil.ConvertParamDict(record));
+    internal static bool BelongingsManager_StartScan(BelongingsManagerWin_Export* m) => Of<Discovery>(m).StartScan();
+    internal static void BelongingsManager_StopScan(BelongingsManagerWin_Export* m) => Of<Discovery>(m).StopScan();
+    internal static bool BelongingsManager_StartProbe(BelongingsManagerWin_Export* m, void* domain) => Of<Discovery>(m).StartProbe((IntPtr)domain);
+    internal static void BelongingsManager_StopProbe(BelongingsManagerWin_Export* m, void* domain) => Of<Discovery>(m).StopProbe();
+
+    // The receiver found at the record's address is written into the record.
+    internal static bool BelongingsManager_Probe(BelongingsManagerWin_Export* m, ParamDictHandle* record)
+    {
+        Dictionary<string, object> found = Of<Discovery>(m).Probe(WrapperUtil.ConvertParamDict(record));
+        if (found == null) return false;
+        ParamDictHandle* d = ParamDict.Create(found);
+        ParamDict from = Of<ParamDict>(d), to = Of<ParamDict>(record);
+        for (int i = 0; i < from.Keys.Count; i++) to.Set(from.Keys[i], (Obj*)from.Values[i]);
+        delete(d);
+        return true;
+    }
 
     internal static void CommandManager_AddHandler(CommandManagerWin_Export* m, sbyte* name, void* l) => Of<Commands>(m).Add(WrapperUtil.ConvertString(name), (IntPtr)l);
     internal static bool CommandManager_RemoveHandler(CommandManagerWin_Export* m, sbyte* name, void* l) => Of<Commands>(m).Remove(WrapperUtil.ConvertString(name), (IntPtr)l);

@@ -27,6 +27,7 @@ namespace DraveRia.Tests
         if (status == NSSServer.EVENT_DOMAIN_SCAN_STOPPED) Stopped.Set();
       }
       public BelongingsRecordManaged Found(string name) { return Added.First(r => r.m_Name == name); }
+      public bool Wait(Func<bool> done) { return SpinWait.SpinUntil(() => { lock (this) return done(); }, 5000); }
     }
 
     static PMSystem Receivers(params string[] lines)
@@ -37,11 +38,13 @@ namespace DraveRia.Tests
       return NSSServer.GetDefaultNSSServer().GetPMSystem();
     }
 
+    // One pass: the scan runs until stopped.
     static Observer Scan(PMSystem pms)
     {
       var observer = new Observer();
       pms.m_BelongingsScanObserver = observer;
       Assert.True(pms.StartScanBelongings());
+      pms.StopScanBelongings();
       Assert.True(observer.Stopped.WaitOne(5000));
       Thread.Sleep(100); // the engine's scan thread ends after its last report
       return observer;
@@ -62,12 +65,49 @@ namespace DraveRia.Tests
       Assert.DoesNotContain(second.Lost, r => r.m_Name == "Alpha");
       Assert.Equal("Alpha", second.Found("Alpha").m_Name);
 
-      // Probing one address reports a probe pass with that receiver alone.
+      // Probing one address reports a probe pass with that receiver alone and fills the record.
       var probe = new Observer();
       pms.m_BelongingsScanObserver = probe;
-      Assert.True(pms.ProbeBelonging(first.Found("Alpha")));
+      var typed = new BelongingsRecordManaged { m_Address = "127.0.0.11" };
+      Assert.True(pms.ProbeBelonging(typed));
       Assert.Equal(new[] { 3, 4, 5 }, probe.Events);
       Assert.Equal(new[] { "Alpha" }, probe.Added.Select(r => r.m_Name));
+      Assert.Equal("Alpha", typed.m_Name);
+      Assert.False(typed.IsVersionLessThan(2, 0));
+      Assert.False(pms.ProbeBelonging(new BelongingsRecordManaged { m_Address = "127.0.0.12" }));
+    }
+
+    [Fact]
+    public void ShippedReceiversPassTheListsRules()
+    {
+      PMSystem pms = NSSServer.GetDefaultNSSServer().GetPMSystem();
+      Environment.SetEnvironmentVariable("IXROVO_RECEIVERS", Path.Combine(TestPaths.Root, "stubs", "IxroVoEngine", "IxroVoReceivers.txt"));
+      List<BelongingsRecordManaged> found = Scan(pms).Added;
+      // DiscoveryForm, PairingWindow and DongleConnectionController keep mask 7; MultiCastPanel 2.1 on.
+      var kept = found.Where(r => r.m_SupportedFeatures == 7).ToList();
+      Assert.Equal(2, kept.Count);
+      Assert.Contains(kept, r => (r.m_Attr & (int)BMServerAttribute.SA_EmptyPassword) == 0);
+      Assert.Contains(found, r => r.IsVersionGreaterThan_EqualTo(2, 1) && (r.m_SupportedFeatures & 2048) != 0
+        && (r.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0);
+      Assert.Contains(found, r => r.m_SupportedFeatures != 7 && r.IsVersionLessThan(2, 1));
+    }
+
+    [Fact]
+    public void ScanKeepsReportingBesideAProbeUntilStopped()
+    {
+      PMSystem pms = Receivers("Gamma | 127.0.0.13 | 2.1 | Desktop |", "Delta | 127.0.0.14 | 2.1 | Desktop |");
+      pms.m_BelongingsScanObserver = null;
+      Assert.True(pms.StartScanBelongings());
+      // An observer set after the start still hears the receivers, and of one removed.
+      var later = new Observer();
+      pms.m_BelongingsScanObserver = later;
+      Assert.True(pms.StartProbeLanDomain());
+      Assert.True(later.Wait(() => later.Events.Contains(5) && later.Added.Count(r => r.m_Name == "Delta") > 1));
+      Assert.All(later.Added, r => Assert.Equal(DiscoveryWay.DC_Lan, r.m_CommWay));
+      Receivers("Gamma | 127.0.0.13 | 2.1 | Desktop |");
+      Assert.True(later.Wait(() => later.Lost.Any(r => r.m_Name == "Delta")));
+      pms.StopScanBelongings();
+      Assert.True(later.Stopped.WaitOne(5000));
     }
 
     [Fact]

@@ -43,13 +43,25 @@ namespace IxroVo
         }
 
         /// <summary>
-        /// Probes the one address of Record; false when no receiver answers there.
+        /// Probes the one address of Record and fills Record with what the receiver there reports;
+        /// false when no receiver answers there.
         /// </summary>
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool ProbeBelonging(BelongingsRecordManaged Record)
         {
             ParamDictHandle* record = WrapperUtil.CreateParamDict(Record.ToDictionary());
             bool result = Module1.BelongingsManager_Probe(m_pBelongingsManager_Export, record);
+            if (result)
+            {
+                Dictionary<string, object> found = WrapperUtil.ConvertParamDict(record);
+                Record.m_Name = (string)found["m_Name"];
+                Record.m_DisplayVersionNumber = (string)found["m_DisplayVersionNumber"];
+                Record.m_Version = (UInt32)found["m_Version"];
+                Record.m_SupportedFeatures = (UInt32)found["m_SupportedFeatures"];
+                Record.m_Attr = (int)found["m_Attr"];
+                Record.m_DeviceType = (int)found["m_DeviceType"];
+                Record.m_Port = (int)found["m_Port"];
+            }
             WrapperUtil.ReleaseParamDict(record);
             return result;
         }
