@@ -28,15 +28,18 @@ namespace IxroVoEngine
             return id;
         }
 
-        internal void StopShare(uint id) { lock (Engine.Lock) m_Session.Receiver.Shares.Remove(id); }
+        internal void StopShare(uint id) { lock (Engine.Lock) { m_Session.Receiver.Shares.Remove(id); m_Session.Receiver.ShareJoiners.Remove(id); } }
 
         internal bool StartDownload(string joiner, uint id) { lock (Engine.Lock) return Share(joiner, id) != null && m_Downloads.Add(id); }
         internal void StopDownload(string joiner, uint id) { lock (Engine.Lock) m_Downloads.Remove(id); }
 
+        // The files of a session joiner shared and announced to this client.
         List<string> Share(string joiner, uint id)
         {
             KeyValuePair<Session, List<string>> s;
-            return m_Session.Receiver.Shares.TryGetValue(id, out s) && s.Key.JoinerID == joiner ? s.Value : null;
+            List<string> to;
+            return m_Session.Receiver.Shares.TryGetValue(id, out s) && s.Key.JoinerID == joiner
+                && m_Session.Receiver.ShareJoiners.TryGetValue(id, out to) && to.Contains(m_Session.JoinerID) ? s.Value : null;
         }
 
         /// <summary>

@@ -22,6 +22,10 @@ namespace IxroVoEngine
         internal Session Admin, Presenter, FullView;
         internal string AdminPassword;
         internal readonly Dictionary<uint, KeyValuePair<Session, List<string>>> Shares = new Dictionary<uint, KeyValuePair<Session, List<string>>>();
+        // The joiners each share session was announced to.
+        internal readonly Dictionary<uint, List<string>> ShareJoiners = new Dictionary<uint, List<string>>();
+        // Player settings under the keys of the get replies; the setting file gives starting values.
+        internal Dictionary<string, object> Settings;
 
         readonly IntPtr m_MAC;
 
@@ -29,8 +33,9 @@ namespace IxroVoEngine
 
         // Feature tokens that name a PMFeatureType flag (Desktop, Cam, ...) are supported
         // features; any other token is a capability the receiver reports as "Is<token>".
-        // Attribute tokens name a BMServerAttribute (SA_<token>) or are Temporary.
-        internal void Configure(string name, string version, string features, string password, string attributes)
+        // Attribute tokens name a BMServerAttribute (SA_<token>) or are Temporary. Settings are
+        // Key=value starting values; joiners are the other clients present, without a player here.
+        internal void Configure(string name, string version, string features, string password, string attributes, string settings, string joiners)
         {
             Name = name; Version = version; Password = password;
             Features = 0; Flags.Clear();
@@ -46,6 +51,19 @@ namespace IxroVoEngine
                 if (Enum.TryParse("SA_" + t, out a)) Attr |= (int)a;
                 else if (t == "Temporary") Attr |= BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY;
             }
+            if (Settings == null)
+            {
+                Settings = new Dictionary<string, object> { { "Res", 10 }, { "AspectRatio", 4 }, { "Volume", 15 }, { "Mute", 0 },
+                    { "RadioBand", 0 }, { "Type", 0 }, { "USBBackChannelEnable", false }, { "RemoteCursorEnable", false } };
+                foreach (string[] kv in Tokens(settings).Select(t => t.Split('=')).Where(kv => kv.Length == 2 && Settings.ContainsKey(kv[0])))
+                {
+                    int n;
+                    Settings[kv[0]] = int.TryParse(kv[1], out n) ? (object)n : kv[1] == "true";
+                }
+            }
+            List<string> listed = Tokens(joiners).ToList();
+            Sessions.RemoveAll(s => s.Player == null && !listed.Contains(s.JoinerID));
+            foreach (string id in listed.Where(id => Joiner(id) == null)) Sessions.Add(new Session(null, this, id));
         }
 
         static string[] Tokens(string list) => list.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -85,7 +103,7 @@ namespace IxroVoEngine
         {
             List<Session> targets;
             lock (Engine.Lock) targets = Sessions.Where(s => s != except && (!adminsOnly || s == Admin)).ToList();
-            foreach (Session s in targets) s.Player.Commands.Deliver(command, new Dictionary<string, object>(data));
+            foreach (Session s in targets) s.Player?.Commands.Deliver(command, new Dictionary<string, object>(data));
         }
     }
 

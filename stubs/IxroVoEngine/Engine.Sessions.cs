@@ -135,6 +135,8 @@ namespace IxroVoEngine
         {
             if (!Connected) return false;
             Dictionary<string, object> reply;
+            // The value a set command gives the receiver's setting.
+            int index = data.ContainsKey("Index") && data["Index"] is int ? (int)data["Index"] : -1;
             switch (name)
             {
                 case "GetJoinerList":
@@ -156,17 +158,58 @@ namespace IxroVoEngine
                     }
                     break;
                 case "PM_DTS_CMD_GetPreview2": reply = Preview(data, exchangeID); break;
+                case "SetResolution": reply = Keep("Res", index, index >= 1 && index <= 15); break;
+                case "SetAspectRatio": reply = Keep("AspectRatio", index, index >= 1 && index <= 4); break;
+                case "SetAudioVolume": reply = Keep("Volume", index, index >= 0 && index <= 100); break;
+                case "SetAudioMute": reply = Keep("Mute", index, index == 0 || index == 1); break;
+                case "USBBackChannelEnable":
+                case "RemoteCursorEnable":
+                    object enable;
+                    data.TryGetValue("Enable", out enable);
+                    reply = Keep(name, enable, enable is bool);
+                    break;
+                case "GetResolution": reply = Kept("Res"); break;
+                case "GetAudioVolume": reply = Kept("Volume"); break;
+                case "GetAudioMute": reply = Kept("Mute"); break;
+                case "GetRadioBand": reply = Kept("RadioBand"); break;
+                case "GetOutputType": reply = Kept("Type"); break;
+                case "GetPlayerAttributes": reply = Kept("Type", "Mute", "Volume", "RadioBand", "Res"); reply["ServerIP"] = Receiver.Address; break;
                 default:
-                    // Anything else goes to the handlers of that name: the joiner named, or else
-                    // every other client.
+                    // Anything else goes to the handlers of that name: the joiners named (JoinerCount,
+                    // Joiner0..), the joiner named, or else every other client.
+                    if (data.ContainsKey("JoinerCount")) { reply = Notify(name, data); break; }
                     if (!data.ContainsKey("JoinerID")) { Receiver.Broadcast(this, name, data); reply = Reply(0); break; }
                     Session target = Target(data, "JoinerID");
-                    reply = target?.Player.Commands.Deliver(name, data) ?? Reply((int)NSSError.kNSSErrorCode_JoinerNotExist);
+                    reply = target?.Player?.Commands.Deliver(name, data) ?? Reply((int)NSSError.kNSSErrorCode_JoinerNotExist);
                     if (!reply.ContainsKey("ErrorCode")) reply["ErrorCode"] = 0;
                     break;
             }
             Module1.ForwardReturnCall(call, reply, true);
             return true;
+        }
+
+        // The receiver keeps a setting it accepts; one it doesn't is refused as an argument error.
+        Dictionary<string, object> Keep(string key, object value, bool accepted)
+        {
+            if (!accepted) return Reply((int)NSSError.kNSSErrorCode_ArgError);
+            lock (Engine.Lock) Receiver.Settings[key] = value;
+            return Reply(0);
+        }
+
+        Dictionary<string, object> Kept(params string[] keys)
+        {
+            Dictionary<string, object> reply = Reply(0);
+            lock (Engine.Lock) foreach (string k in keys) reply[k] = Receiver.Settings[k];
+            return reply;
+        }
+
+        // A notice to the joiners named; a share session announced is open to them alone.
+        Dictionary<string, object> Notify(string name, Dictionary<string, object> data)
+        {
+            List<string> chosen = Enumerable.Range(0, Convert.ToInt32(data["JoinerCount"])).Select(i => Convert.ToString(data["Joiner" + i])).ToList();
+            if (name == "NotifyDS_ShareSessionStarted") lock (Engine.Lock) Receiver.ShareJoiners[Convert.ToUInt32(data["SessionID"])] = chosen;
+            foreach (string id in chosen) Receiver.Joiner(id)?.Player?.Commands.Deliver(name, new Dictionary<string, object>(data));
+            return Reply(0);
         }
 
         // A preview of the joiner the message exchange was opened with, sent to the data ticket.
@@ -181,7 +224,8 @@ namespace IxroVoEngine
             byte[] bmp = Bitmap(w, h);
             byte[] header = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((long)bmp.Length));
             m_Data.Send(ticket, header);
-            for (int off = 0; off < bmp.Length; off += 65536) m_Data.Send(ticket, bmp.Skip(off).Take(65536).ToArray());
+            // Sent in the pieces the client's previewer reads: 32,768 bytes, then the rest.
+            for (int off = 0; off < bmp.Length; off += 32768) m_Data.Send(ticket, bmp.Skip(off).Take(32768).ToArray());
             return Reply(0);
         }
 
@@ -218,8 +262,10 @@ namespace IxroVoEngine
 
         Session Target(Dictionary<string, object> data, string key) => data.ContainsKey(key) ? Receiver.Joiner(Convert.ToString(data[key])) : null;
 
+        // A multicast (DesktopCopy) sends the desktop: the client knows it as the desktop feature.
         static string FeatureName(uint id)
         {
+            if (id == (uint)PMFeatureType.kFeatureTypeDesktopCopyFlag) return "PM_Feature_Desktop";
             foreach (PMFeatureType f in Enum.GetValues(typeof(PMFeatureType)))
                 if ((uint)f == id && id != 0) return "PM_Feature_" + f.ToString().Replace("kFeatureType", "").Replace("Flag", "");
             return null;

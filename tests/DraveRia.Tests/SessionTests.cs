@@ -193,6 +193,126 @@ namespace DraveRia.Tests
       Assert.Equal(-10, assistant.IssueTo(null, "Echo", cmd(0)));
     }
 
+    // Another client at a receiver: a player of its own, as on another machine.
+    static readonly List<PMPlayerManaged> s_Players = new List<PMPlayerManaged>();
+    static PMPBCManaged Client(string address, string owner, out CommandManagerManaged commands)
+    {
+      var player = new PMPlayerManaged();
+      s_Players.Add(player);
+      commands = player.GetCommandManager();
+      PMPBCManaged pbc = null;
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, player.Connect(new BelongingsRecordManaged { m_Address = address, m_OwnerID = owner }, "PBC_ConferenceService", ref pbc));
+      return pbc;
+    }
+
+    static NSSServer Login(PMSystem pms, string address, string owner)
+    {
+      var record = new BelongingsRecordManaged { m_Address = address, m_OwnerID = owner };
+      Assert.True(pms.ProbeBelonging(record));
+      var server = new NSSServer(null);
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, server.Login(record));
+      return server;
+    }
+
+    [Fact]
+    public void PlayerSettingsAreKeptAndReadBack()
+    {
+      NSSServer server = Login(Receivers("Set Rx | 127.0.0.41 | 2.0 | Desktop | | | RadioBand=5"), "127.0.0.41", "set-1");
+      var assistant = new PBCCommandAssistant();
+      Func<string, int, int> set = (cmd, v) => assistant.IssueTo(server.PlaybackController, cmd, new Dictionary<string, object> { { "Index", v } }, 0, true);
+      Func<string, Dictionary<string, object>> get = cmd =>
+      {
+        Dictionary<string, object> reply = null;
+        Assert.Equal(0, assistant.IssueTo(server.PlaybackController, cmd, new Dictionary<string, object>(), (i, o) => reply = i, 0, true));
+        return reply;
+      };
+      Assert.Equal(0, set("SetAudioVolume", 23));
+      Assert.Equal(0, set("SetResolution", 12));
+      Assert.Equal(23, get("GetAudioVolume")["Volume"]);
+      Assert.Equal(12, get("GetResolution")["Res"]);
+      Assert.Equal(5, get("GetRadioBand")["RadioBand"]);
+      // A value the receiver doesn't take is refused, and the kept one stays.
+      Assert.Equal((int)NSSError.kNSSErrorCode_ArgError, set("SetResolution", 16));
+      Assert.Equal(12, get("GetPlayerAttributes")["Res"]);
+    }
+
+    [Fact]
+    public void AdminPlaysPreviewsAndSeesTheListedJoiners()
+    {
+      PMSystem pms = Receivers("Conf Rx | 127.0.0.42 | 2.1 | Desktop,DesktopCopy | | | | Ann,Ben");
+      CommandManagerManaged commands;
+      PMPBCManaged admin = Client("127.0.0.42", "adm-1", out commands);
+      var updates = new List<string>();
+      foreach (string name in new[] { "UpdateAdmUIPlay", "UpdateAdmUIStop" })
+        commands.AddCommandHandler(name, (i, o) => updates.Add(name + " " + i["Presenter"] + " " + NSSFeature.TranslateFeatureName((string)i["FeatureName"])));
+      Func<int, int> role = type =>
+      {
+        int error = 1;
+        admin.Command("PM_PBC_CMD_Set_Attributes", new Dictionary<string, object> { { "RoleType", type }, { "Password", "pw" } }, (i, o) => error = (int)i["ErrorCode"]);
+        return error;
+      };
+      Assert.Equal(0, role((int)NSSRoleType.kNSSRoleType_Adm));
+
+      // A multicast of Ann, switched to Ben, then stopped: the admin hears each as the desktop feature.
+      var assistant = new PBCCommandAssistant();
+      PMJobManaged job = null;
+      foreach (string joiner in new[] { "Ann", "Ben" })
+        Assert.Equal(0, assistant.IssueJobTo(admin, "NS_CMD_Transfer", new Dictionary<string, object> { { "NextName", joiner }, { "FeatureID", 2048u } }, ref job, true, false));
+      Assert.Equal(0, assistant.IssueJobTo(admin, "NSS_CMD_StopFeature", new Dictionary<string, object> { { "JoinerID", "Ben" } }, ref job, true, false));
+      string desktop = " " + NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror;
+      Assert.Equal(new[] { "UpdateAdmUIPlay Ann", "UpdateAdmUIStop Ann", "UpdateAdmUIPlay Ben", "UpdateAdmUIStop Ben" }.Select(u => u + desktop), updates);
+
+      // Ann's preview comes in the pieces JoinerPreviewer reads: an 8-byte length, then 32,768 bytes an event.
+      Dictionary<string, object> exchange = null;
+      admin.Command("PM_PBC_CMD_OpenMsgDataExchange", new Dictionary<string, object> { { "ExchangeType", 0 }, { "JoinerCount", 1 }, { "JoinerID_0", "Ann" } }, (i, o) => exchange = i);
+      object service = null;
+      Assert.True(admin.GetServiceProvider("PMCom_DataService", ref service));
+      var pieces = new List<byte[]>();
+      uint ticket = ((DataServiceManaged)service).RegisterDataReceiver(0, d =>
+      {
+        var piece = new byte[(uint)d["DataLen"]];
+        System.Runtime.InteropServices.Marshal.Copy((IntPtr)d["Data"], piece, 0, piece.Length);
+        pieces.Add(piece);
+      });
+      var preview = new Dictionary<string, object> { { "Width", 200.0 }, { "Height", 100.0 }, { "Quality", 5 }, { "RxTicket", ticket }, { "ExchangeID", exchange["DataExchangeID"] } };
+      Assert.Equal(0, assistant.IssueTo(admin, "PM_DTS_CMD_GetPreview2", preview, (uint)exchange["MsgExchangeID"], true));
+      long length = System.Net.IPAddress.NetworkToHostOrder(BitConverter.ToInt64(pieces[0], 0));
+      Assert.Equal(8, pieces[0].Length);
+      Assert.Equal(new[] { 32768L, length - 32768 }, pieces.Skip(1).Select(p => (long)p.Length));
+
+      // An admin through NSSServer sees both listed joiners.
+      Assert.Equal(0, role((int)NSSRoleType.kNSSRoleType_Basic));
+      NSSServer server = Login(pms, "127.0.0.42", "adm-2");
+      Assert.Equal(0, server.EnableConferenceControl("admin", "pw"));
+      Assert.True(server.Joiners.ContainsKey("Ann") && server.Joiners.ContainsKey("Ben"));
+      Assert.Equal(0, server.DisableConferenceControl());
+    }
+
+    [Fact]
+    public void ShareNoticesAndDownloadsReachTheChosenJoinerOnly()
+    {
+      NSSServer sharer = Login(Receivers("Share Rx | 127.0.0.43 | 2.0 | Desktop,DocumentShare |"), "127.0.0.43", "ds-from");
+      string file = Path.GetTempFileName();
+      PMDocumentShareManaged share = sharer.RetainDocumentShare();
+      uint session = share.StartShareSession(new List<string> { file });
+      var heard = new List<string>();
+      var shares = new Dictionary<string, PMDocumentShareManaged>();
+      foreach (string joiner in new[] { "ds-b", "ds-c" })
+      {
+        CommandManagerManaged commands;
+        PMPBCManaged pbc = Client("127.0.0.43", joiner, out commands);
+        commands.AddCommandHandler("NotifyDS_ShareSessionStarted", (i, o) => heard.Add(joiner));
+        Assert.True(pbc.BindFeature(PMConstants.FEATURE_DocumentShare, shares[joiner] = new PMDocumentShareManaged()));
+      }
+      // As DocumentSharePanel announces it, to the joiners chosen.
+      var notice = new Dictionary<string, object> { { "Joiner0", "ds-b" }, { "JoinerCount", 1 }, { "SessionID", session }, { "FromJoinerID", "ds-from" },
+        { "File0", Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(file)) }, { "FileCount", 1 } };
+      Assert.Equal(0, new PBCCommandAssistant().IssueTo(sharer.PlaybackController, "NotifyDS_ShareSessionStarted", notice, 0, true));
+      Assert.Equal(new[] { "ds-b" }, heard);
+      Assert.True(shares["ds-b"].StartDownloadSession("ds-from", session));
+      Assert.False(shares["ds-c"].StartDownloadSession("ds-from", session));
+    }
+
     [Fact]
     public void CancelBeforeTheDownloadStartedReportsFailed()
     {
