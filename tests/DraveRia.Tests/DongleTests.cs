@@ -94,14 +94,16 @@ namespace DraveRia.Tests
       Environment.SetEnvironmentVariable("LIBHID_INI", ini);
       File.WriteAllText(ini, "[Dongle]\nPresent=1\nVid=0xFFFF\nPid=0x0001\nRole=3\nKeys=4\n");
       var log = new StringWriter();
-      var listener = new TextWriterTraceListener(log);
+      // The engine's other threads trace too: the log is written and read under one lock.
+      TextWriter writer = TextWriter.Synchronized(log);
+      var listener = new TextWriterTraceListener(writer);
       Trace.Listeners.Add(listener);
       try
       {
         Assert.True(DongleControl.GetHidDevice());
         // FireClient hands the role on to the presenter panel, a WPF window that can't run under
         // Mono: the engine log line written just before the call shows the press reached it.
-        Assert.True(SpinWait.SpinUntil(() => log.ToString().Contains("Send WM_FIRE 4 "), 5000));
+        Assert.True(SpinWait.SpinUntil(() => { lock (writer) return log.ToString().Contains("Send WM_FIRE 4 "); }, 5000));
       }
       finally
       {
