@@ -1053,13 +1053,14 @@ namespace DraveRia
         #region ---------Self test and connection------------------
         private static SelfTestWindow m_SelfTestWin = null;
         /// <summary>
-        /// Created and shown once, then the same window is returned on each later call.
+        /// Created and shown once, then the same window is returned on each later call until it closes.
         /// </summary>
         public static SelfTestWindow GetSelfTester()
         {
             if (m_SelfTestWin != null) return m_SelfTestWin;
 
             m_SelfTestWin = new SelfTestWindow();
+            m_SelfTestWin.Closed += (s, e) => m_SelfTestWin = null;
             m_SelfTestWin.SetPanel(MainPanel, m_NewAdmControlPanel);
             m_SelfTestWin.Show();
             return m_SelfTestWin;

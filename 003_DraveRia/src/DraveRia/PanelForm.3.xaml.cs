@@ -795,6 +795,7 @@ namespace DraveRia
                 return;
             }
             m_Server.ChangeStreamMode(m_ScreenMirror, PMStream_AttributeSet.kAttrSet_StreamType_Video);
+            m_Setting.StreamingMode = (int)AppSetting.StreamMode.kVideoMode;
             MenuZoomIn.Visibility = Visibility.Collapsed;
         }
 
