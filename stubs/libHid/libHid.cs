@@ -81,6 +81,7 @@ namespace libHid
                 && Convert.ToInt32(ini.GetStrValue("Dongle", "Pid", ""), 16) == Convert.ToInt32(pid, 16);
             byte role = (byte)ini.GetIntValue("Dongle", "Role", 0);
             string sKeys = ini.GetStrValue("Dongle", "Keys", "");
+            int nKeyDelay = ini.GetIntValue("Dongle", "KeyDelay", 0);
             ini.Dispose();
             if (!bPresent)
             {
@@ -89,7 +90,7 @@ namespace libHid
 
             if (s_Dongle == null || s_Dongle.Role != role)
             {
-                s_Dongle = new SimulatedDongle(role, sKeys.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => Convert.ToByte(k.Trim())));
+                s_Dongle = new SimulatedDongle(role, sKeys.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(k => Convert.ToByte(k.Trim())), nKeyDelay);
             }
             return new[] { new HidDevice(s_Dongle, 0xFF01), new HidDevice(s_Dongle, 0xFF00) };
         }
@@ -107,11 +108,13 @@ namespace libHid
         public readonly ConcurrentDictionary<byte, byte> Leds = new ConcurrentDictionary<byte, byte>();
         public readonly BlockingCollection<byte[]> Keys = new BlockingCollection<byte[]>();
         private byte[] m_Answer = new byte[9];
+        private readonly int m_nKeyDelay;
 
-        /// <summary>A dongle holding the role; the keys of the roles listed are pressed, in order, once it is plugged in.</summary>
-        public SimulatedDongle(byte role, IEnumerable<byte> keys)
+        /// <summary>A dongle holding the role; the keys of the roles listed are pressed, in order, keyDelay ms apart from when it is plugged in.</summary>
+        public SimulatedDongle(byte role, IEnumerable<byte> keys, int keyDelay)
         {
             Role = role;
+            m_nKeyDelay = keyDelay;
             foreach (byte nIndex in keys)
                 Keys.Add(new byte[] { 0x04, 0x00, nIndex, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 });
         }
@@ -172,7 +175,9 @@ namespace libHid
 
         public byte[] NextKey()
         {
-            return Keys.Take();
+            byte[] key = Keys.Take();
+            System.Threading.Thread.Sleep(m_nKeyDelay);
+            return key;
         }
     }
 }

@@ -94,7 +94,7 @@ namespace IxroVo
         DC_MANUAL = 0,
         DC_Lan,
         DC_Jingle,
-        DISCOVERY_WAY_IP = DC_MANUAL,
+        DISCOVERY_WAY_IP = DC_Lan,
         DiscoveryWay_Bonjour = DC_Lan,
         DISCOVERY_WAY_CLOUD = DC_Jingle,
         DiscoveryWay_XMPP = DC_Jingle,
