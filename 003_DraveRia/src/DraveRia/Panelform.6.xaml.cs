@@ -269,10 +269,18 @@ namespace DraveRia
         /// <summary>
         /// Children are added in call order, so a later element is drawn above an earlier one in
         /// the same grid cell. Reordering the calls in InitializeComponent changes which control is
-        /// on top.
+        /// on top. Every child but the first (the background) stands at the top-left corner, so the
+        /// Margin (Left, Top) ChangeLocation gives it places it there; the labels take no mouse input.
         /// </summary>
         private T AddToBase<T>(T element) where T : UIElement
         {
+            FrameworkElement fe = element as FrameworkElement;
+            if (fe != null && grBase.Children.Count > 0)
+            {
+                fe.HorizontalAlignment = HorizontalAlignment.Left;
+                fe.VerticalAlignment = VerticalAlignment.Top;
+            }
+            element.IsHitTestVisible = !(element is System.Windows.Controls.Label);
             grBase.Children.Add(element);
             return element;
         }
