@@ -182,7 +182,7 @@ namespace IxroVoEngine
             {
                 if (!m_Scan.WaitOne(0)) return true;
                 ManualResetEvent stop = m_Scan = new ManualResetEvent(false);
-                Run(() => { Report(0, null); do Pass(1, (int)DiscoveryWay.DC_Lan, IntPtr.Zero, null); while (!stop.WaitOne(Interval)); Report(2, null); });
+                Run(() => { Report(0, null); do Pass(1, (int)DiscoveryWay.DC_Lan, IntPtr.Zero); while (!stop.WaitOne(Interval)); Report(2, null); });
             }
             return true;
         }
@@ -197,7 +197,7 @@ namespace IxroVoEngine
             {
                 if (!m_Probe.WaitOne(0)) return false;
                 ManualResetEvent done = m_Probe = new ManualResetEvent(false);
-                Run(() => { Report(3, null); Pass(4, (int)DiscoveryWay.DC_Lan, domain, null); Report(5, null); done.Set(); });
+                Run(() => { Report(3, null); Pass(4, (int)DiscoveryWay.DC_Lan, domain); Report(5, null); done.Set(); });
             }
             return true;
         }
@@ -208,21 +208,15 @@ namespace IxroVoEngine
         internal void StopProbe() { lock (m_Seen) m_Probe.Set(); }
 
         /// <summary>
-        /// Probes one address, reported as a probe pass with the record's own way; returns the
-        /// receiver's record, or null when no receiver is listed there.
+        /// Probes one address for its caller alone, reporting nothing to the scan observer; returns
+        /// the receiver's record with the record's own way, or null when no receiver is listed there.
         /// </summary>
         internal Dictionary<string, object> Probe(Dictionary<string, object> record)
-        {
-            string address = record["m_Address"] as string;
-            Report(3, null);
-            Pass(4, Convert.ToInt32(record["m_CommWay"]), (IntPtr)record["DomainHandle"], address);
-            Report(5, null);
-            return Engine.FindReceiver(address)?.Record(BelongingsState.BELONGINGS_STATE_DISCOVERED, Convert.ToInt32(record["m_CommWay"]), (IntPtr)record["DomainHandle"]);
-        }
+            => Engine.FindReceiver(record["m_Address"] as string)?.Record(BelongingsState.BELONGINGS_STATE_DISCOVERED, Convert.ToInt32(record["m_CommWay"]), (IntPtr)record["DomainHandle"]);
 
-        void Pass(int status, int comm, IntPtr domain, string only)
+        void Pass(int status, int comm, IntPtr domain)
         {
-            List<Receiver> found = Engine.ListReceivers().Where(r => only == null || r.Address == only).ToList();
+            List<Receiver> found = Engine.ListReceivers();
             foreach (Receiver r in found)
             {
                 lock (m_Seen) m_Seen[r.Address] = r;
@@ -232,7 +226,7 @@ namespace IxroVoEngine
             List<Receiver> lost;
             lock (m_Seen)
             {
-                lost = m_Seen.Values.Where(g => (only == null || g.Address == only) && !found.Contains(g)).ToList();
+                lost = m_Seen.Values.Where(g => !found.Contains(g)).ToList();
                 foreach (Receiver g in lost) m_Seen.Remove(g.Address);
             }
             foreach (Receiver g in lost) Report(status, g.Record(BelongingsState.BELONGINGS_STATE_LOST, comm, domain));

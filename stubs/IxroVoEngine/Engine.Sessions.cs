@@ -135,6 +135,7 @@ namespace IxroVoEngine
         {
             if (!Connected) return false;
             Dictionary<string, object> reply;
+            Action send = null;
             // The value a set command gives the receiver's setting.
             int index = data.ContainsKey("Index") && data["Index"] is int ? (int)data["Index"] : -1;
             switch (name)
@@ -157,7 +158,7 @@ namespace IxroVoEngine
                         reply = Reply(0);
                     }
                     break;
-                case "PM_DTS_CMD_GetPreview2": reply = Preview(data, exchangeID); break;
+                case "PM_DTS_CMD_GetPreview2": reply = Preview(data, exchangeID, out send); break;
                 case "SetResolution": reply = Keep("Res", index, index >= 1 && index <= 15); break;
                 case "SetAspectRatio": reply = Keep("AspectRatio", index, index >= 1 && index <= 4); break;
                 case "SetAudioVolume": reply = Keep("Volume", index, index >= 0 && index <= 100); break;
@@ -185,6 +186,8 @@ namespace IxroVoEngine
                     break;
             }
             Module1.ForwardReturnCall(call, reply, true);
+            // What the receiver sends after its reply comes over the network, from the engine's thread.
+            if (send != null) Engine.Post(send);
             return true;
         }
 
@@ -212,20 +215,24 @@ namespace IxroVoEngine
             return Reply(0);
         }
 
-        // A preview of the joiner the message exchange was opened with, sent to the data ticket.
-        Dictionary<string, object> Preview(Dictionary<string, object> data, uint exchangeID)
+        // A preview of the joiner the message exchange was opened with: send, after the reply, sends it to the data ticket.
+        Dictionary<string, object> Preview(Dictionary<string, object> data, uint exchangeID, out Action send)
         {
             string joiner;
+            send = null;
             lock (m_Exchanges) m_Exchanges.TryGetValue(exchangeID, out joiner);
             if (joiner == null || Receiver.Joiner(joiner) == null || m_Data == null) return Reply((int)NSSError.kNSSErrorCode_JoinerNotExist);
             int w = Math.Max(1, Math.Min(1920, Convert.ToInt32(data["Width"]))), h = Math.Max(1, Math.Min(1080, Convert.ToInt32(data["Height"])));
             uint ticket = Convert.ToUInt32(data["RxTicket"]);
-            // No screen pixels reach the receiver here: the frame it sends is blank.
-            byte[] bmp = Bitmap(w, h);
-            byte[] header = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((long)bmp.Length));
-            m_Data.Send(ticket, header);
-            // Sent in the pieces the client's previewer reads: 32,768 bytes, then the rest.
-            for (int off = 0; off < bmp.Length; off += 32768) m_Data.Send(ticket, bmp.Skip(off).Take(32768).ToArray());
+            send = () =>
+            {
+                // No screen pixels reach the receiver here: the frame it sends is blank.
+                byte[] bmp = Bitmap(w, h);
+                byte[] header = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((long)bmp.Length));
+                m_Data.Send(ticket, header);
+                // Sent in the pieces the client's previewer reads: 32,768 bytes, then the rest.
+                for (int off = 0; off < bmp.Length; off += 32768) m_Data.Send(ticket, bmp.Skip(off).Take(32768).ToArray());
+            };
             return Reply(0);
         }
 

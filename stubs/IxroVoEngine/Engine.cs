@@ -1,6 +1,7 @@
 // Stand-in for the native conference engine and the receivers it talks to: one in-process model
 // of the receivers listed in the stand-in setting file (IxroVoReceivers.txt), no network.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,7 +24,19 @@ namespace IxroVoEngine
         static string s_LogPath;
         static int s_NextID;
 
+        // The engine's own thread: what a receiver sends of its own accord reaches the clients from here, in order.
+        static readonly BlockingCollection<Action> s_Sends = Sender();
+
         internal static uint NextID() => (uint)Interlocked.Increment(ref s_NextID);
+
+        internal static void Post(Action send) => s_Sends.Add(send);
+
+        static BlockingCollection<Action> Sender()
+        {
+            BlockingCollection<Action> sends = new BlockingCollection<Action>();
+            new Thread(() => { foreach (Action send in sends.GetConsumingEnumerable()) send(); }) { IsBackground = true, Name = "IxroVo engine" }.Start();
+            return sends;
+        }
 
         internal static void Log(int level, string text)
         {

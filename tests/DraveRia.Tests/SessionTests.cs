@@ -65,13 +65,13 @@ namespace DraveRia.Tests
       Assert.DoesNotContain(second.Lost, r => r.m_Name == "Alpha");
       Assert.Equal("Alpha", second.Found("Alpha").m_Name);
 
-      // Probing one address reports a probe pass with that receiver alone and fills the record.
+      // Probing one address answers its caller alone: the record is filled, the scan observer hears nothing.
       var probe = new Observer();
       pms.m_BelongingsScanObserver = probe;
       var typed = new BelongingsRecordManaged { m_Address = "127.0.0.11" };
       Assert.True(pms.ProbeBelonging(typed));
-      Assert.Equal(new[] { 3, 4, 5 }, probe.Events);
-      Assert.Equal(new[] { "Alpha" }, probe.Added.Select(r => r.m_Name));
+      Assert.Empty(probe.Events);
+      Assert.Empty(probe.Added);
       Assert.Equal("Alpha", typed.m_Name);
       Assert.False(typed.IsVersionLessThan(2, 0));
       Assert.False(pms.ProbeBelonging(new BelongingsRecordManaged { m_Address = "127.0.0.12" }));
@@ -262,20 +262,29 @@ namespace DraveRia.Tests
       string desktop = " " + NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror;
       Assert.Equal(new[] { "UpdateAdmUIPlay Ann", "UpdateAdmUIStop Ann", "UpdateAdmUIPlay Ben", "UpdateAdmUIStop Ben" }.Select(u => u + desktop), updates);
 
-      // Ann's preview comes in the pieces JoinerPreviewer reads: an 8-byte length, then 32,768 bytes an event.
+      // Ann's preview comes after the request has returned, as JoinerPreviewer (running only from then on)
+      // reads it: an 8-byte length, then 32,768 bytes an event.
       Dictionary<string, object> exchange = null;
       admin.Command("PM_PBC_CMD_OpenMsgDataExchange", new Dictionary<string, object> { { "ExchangeType", 0 }, { "JoinerCount", 1 }, { "JoinerID_0", "Ann" } }, (i, o) => exchange = i);
       object service = null;
       Assert.True(admin.GetServiceProvider("PMCom_DataService", ref service));
       var pieces = new List<byte[]>();
+      bool running = false;
       uint ticket = ((DataServiceManaged)service).RegisterDataReceiver(0, d =>
       {
         var piece = new byte[(uint)d["DataLen"]];
         System.Runtime.InteropServices.Marshal.Copy((IntPtr)d["Data"], piece, 0, piece.Length);
-        pieces.Add(piece);
+        lock (pieces) if (running) pieces.Add(piece);
       });
       var preview = new Dictionary<string, object> { { "Width", 200.0 }, { "Height", 100.0 }, { "Quality", 5 }, { "RxTicket", ticket }, { "ExchangeID", exchange["DataExchangeID"] } };
-      Assert.Equal(0, assistant.IssueTo(admin, "PM_DTS_CMD_GetPreview2", preview, (uint)exchange["MsgExchangeID"], true));
+      int error = 1;
+      lock (pieces)
+      {
+        Assert.True(admin.IssueCommand2Peer("PM_DTS_CMD_GetPreview2", preview, (i, o) => error = (int)i["ErrorCode"], (uint)exchange["MsgExchangeID"]));
+        running = true;
+      }
+      Assert.Equal(0, error);
+      Assert.True(SpinWait.SpinUntil(() => { lock (pieces) return pieces.Count == 3; }, 5000));
       long length = System.Net.IPAddress.NetworkToHostOrder(BitConverter.ToInt64(pieces[0], 0));
       Assert.Equal(8, pieces[0].Length);
       Assert.Equal(new[] { 32768L, length - 32768 }, pieces.Skip(1).Select(p => (long)p.Length));
