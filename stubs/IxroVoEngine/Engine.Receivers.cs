@@ -17,6 +17,7 @@ namespace IxroVoEngine
         internal string Name, Version, Password;
         internal uint Features;
         internal int Attr;
+        internal PMDeviceType DeviceType;
         internal readonly HashSet<string> Flags = new HashSet<string>();
         internal readonly List<Session> Sessions = new List<Session>();
         internal Session Admin, Presenter, FullView;
@@ -34,10 +35,14 @@ namespace IxroVoEngine
         // Feature tokens that name a PMFeatureType flag (Desktop, Cam, ...) are supported
         // features; any other token is a capability the receiver reports as "Is<token>".
         // Attribute tokens name a BMServerAttribute (SA_<token>) or are Temporary. Settings are
-        // Key=value starting values; joiners are the other clients present, without a player here.
-        internal void Configure(string name, string version, string features, string password, string attributes, string settings, string joiners)
+        // Key=value starting values; joiners are the other clients present, without a player here,
+        // each as id or id=file;file... naming the files it shares, beside the setting file. The
+        // device type is a PMDeviceType name without kDevice_, LinuxDevice when none is given.
+        internal void Configure(string name, string version, string features, string password, string attributes, string settings, string joiners, string device)
         {
             Name = name; Version = version; Password = password;
+            PMDeviceType d;
+            DeviceType = Enum.TryParse("kDevice_" + device, out d) ? d : PMDeviceType.kDevice_LinuxDevice;
             Features = 0; Flags.Clear();
             foreach (string t in Tokens(features))
             {
@@ -61,9 +66,15 @@ namespace IxroVoEngine
                     Settings[kv[0]] = int.TryParse(kv[1], out n) ? (object)n : kv[1] == "true";
                 }
             }
-            List<string> listed = Tokens(joiners).ToList();
-            Sessions.RemoveAll(s => s.Player == null && !listed.Contains(s.JoinerID));
-            foreach (string id in listed.Where(id => Joiner(id) == null)) Sessions.Add(new Session(null, this, id));
+            List<string[]> listed = Tokens(joiners).Select(t => t.Split('=')).ToList();
+            Sessions.RemoveAll(s => s.Player == null && !listed.Any(j => j[0] == s.JoinerID));
+            foreach (uint gone in Shares.Where(s => s.Value.Key.Player == null && !Sessions.Contains(s.Value.Key)).Select(s => s.Key).ToList()) Shares.Remove(gone);
+            foreach (string[] j in listed.Where(j => Joiner(j[0]) == null))
+            {
+                Session joiner = new Session(null, this, j[0]);
+                Sessions.Add(joiner);
+                if (j.Length > 1) Shares[Engine.NextID()] = new KeyValuePair<Session, List<string>>(joiner, j[1].Split(';').Select(f => Path.Combine(Path.GetDirectoryName(Engine.SettingPath()), f)).ToList());
+            }
         }
 
         static string[] Tokens(string list) => list.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
@@ -76,7 +87,7 @@ namespace IxroVoEngine
             {
                 { "m_SupportedFeatures", Features }, { "m_WantedFeature", 0u }, { "m_Name", Name },
                 { "m_DisplayVersionNumber", Version }, { "m_Password", "" }, { "m_Address", Address },
-                { "m_Options", "" }, { "m_Port", 6618 }, { "m_DeviceType", (int)PMDeviceType.kDevice_LinuxDevice },
+                { "m_Options", "" }, { "m_Port", 6618 }, { "m_DeviceType", (int)DeviceType },
                 { "m_DiscoveringState", (int)state }, { "m_CommWay", comm },
                 { "m_Attr", Attr },
                 { "m_UIDLength", 0 }, { "m_UID", IntPtr.Zero }, { "m_MACLength", 6 }, { "m_MAC", m_MAC },
@@ -150,6 +161,18 @@ namespace IxroVoEngine
                 Sessions.Add(session);
             }
             r.Broadcast(session, "AddJoiner", new Dictionary<string, object> { { "JoinerID", id } }, true);
+            // Each listed joiner sharing files announces its share session to the client, as DocumentSharePanel does.
+            lock (Engine.Lock)
+                foreach (KeyValuePair<uint, KeyValuePair<Session, List<string>>> s in r.Shares.Where(x => x.Value.Key.Player == null))
+                {
+                    List<string> files = s.Value.Value, to;
+                    if (!r.ShareJoiners.TryGetValue(s.Key, out to)) r.ShareJoiners[s.Key] = to = new List<string>();
+                    to.Add(id);
+                    Dictionary<string, object> notice = new Dictionary<string, object>
+                        { { "Joiner0", id }, { "JoinerCount", 1 }, { "FileCount", files.Count }, { "SessionID", s.Key }, { "FromJoinerID", s.Value.Key.JoinerID } };
+                    for (int i = 0; i < files.Count; i++) notice["File" + i] = Convert.ToBase64String(Encoding.UTF8.GetBytes(files[i]));
+                    Commands.Send("NotifyDS_ShareSessionStarted", notice);
+                }
             return 0;
         }
 
@@ -247,8 +270,32 @@ namespace IxroVoEngine
     {
         readonly List<KeyValuePair<string, IntPtr>> m_Handlers = new List<KeyValuePair<string, IntPtr>>();
 
-        internal void Add(string name, IntPtr l) { lock (m_Handlers) m_Handlers.Add(new KeyValuePair<string, IntPtr>(name, l)); }
+        // Commands a receiver sent of its own accord that no handler has taken yet.
+        readonly List<KeyValuePair<string, Dictionary<string, object>>> m_Held = new List<KeyValuePair<string, Dictionary<string, object>>>();
+
+        internal void Add(string name, IntPtr l) { lock (m_Handlers) m_Handlers.Add(new KeyValuePair<string, IntPtr>(name, l)); Release(); }
         internal bool Remove(string name, IntPtr l) { lock (m_Handlers) return m_Handlers.Remove(new KeyValuePair<string, IntPtr>(name, l)); }
+
+        /// <summary>
+        /// A command the receiver sends of its own accord comes over the network: from the engine's
+        /// thread, once a handler of its name is added (the client has logged in).
+        /// </summary>
+        internal void Send(string name, Dictionary<string, object> data)
+        {
+            lock (m_Handlers) m_Held.Add(new KeyValuePair<string, Dictionary<string, object>>(name, data));
+            Release();
+        }
+
+        void Release()
+        {
+            List<KeyValuePair<string, Dictionary<string, object>>> ready;
+            lock (m_Handlers)
+            {
+                ready = m_Held.Where(c => m_Handlers.Any(h => h.Key == c.Key)).ToList();
+                m_Held.RemoveAll(ready.Contains);
+            }
+            foreach (KeyValuePair<string, Dictionary<string, object>> c in ready) Engine.Post(() => Deliver(c.Key, c.Value));
+        }
 
         /// <summary>
         /// Returns the reply the handlers filled in, or null when no handler took the command.

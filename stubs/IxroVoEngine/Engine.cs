@@ -57,7 +57,7 @@ namespace IxroVoEngine
         /// <summary>
         /// The setting file: IXROVO_RECEIVERS, else IxroVoReceivers.txt beside this assembly or in the
         /// application folder. One receiver a line: name | address | version | features | password |
-        /// attributes | settings | joiners.
+        /// attributes | settings | joiners | device type.
         /// </summary>
         internal static string SettingPath()
         {
@@ -86,7 +86,7 @@ namespace IxroVoEngine
                     Receiver r;
                     if (!s_Receivers.TryGetValue(f[1], out r)) s_Receivers[f[1]] = r = new Receiver(f[1]);
                     r.Configure(f[0], f.Length > 2 ? f[2] : "1.0", f.Length > 3 ? f[3] : "", f.Length > 4 ? f[4] : "", f.Length > 5 ? f[5] : "",
-                        f.Length > 6 ? f[6] : "", f.Length > 7 ? f[7] : "");
+                        f.Length > 6 ? f[6] : "", f.Length > 7 ? f[7] : "", f.Length > 8 ? f[8] : "");
                     result.Add(r);
                 }
             }

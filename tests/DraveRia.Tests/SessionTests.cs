@@ -90,6 +90,11 @@ namespace DraveRia.Tests
       Assert.Contains(found, r => r.IsVersionGreaterThan_EqualTo(2, 1) && (r.m_SupportedFeatures & 2048) != 0
         && (r.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0);
       Assert.Contains(found, r => r.m_SupportedFeatures != 7 && r.IsVersionLessThan(2, 1));
+      // The pairing opens NewAdminControlPanel for Meeting Room (2.0 on, type 4); the panels open AirView for Huddle Room.
+      Assert.Equal((int)PMDeviceType.kDevice_WinPC, found.Single(r => r.m_Name == "Meeting Room").m_DeviceType);
+      Assert.Equal((int)DraveRia.Utility.eFWVersion.ireadyS8, found.Single(r => r.m_Name == "Huddle Room").m_DeviceType);
+      Assert.Equal((int)DraveRia.Utility.eDeviceModel.PEND4, found.Single(r => r.m_Name == "Huddle Room").m_DeviceType);
+      Assert.Equal((int)PMDeviceType.kDevice_LinuxDevice, found.Single(r => r.m_Name == "Lobby").m_DeviceType);
     }
 
     [Fact]
@@ -195,13 +200,13 @@ namespace DraveRia.Tests
 
     // Another client at a receiver: a player of its own, as on another machine.
     static readonly List<PMPlayerManaged> s_Players = new List<PMPlayerManaged>();
-    static PMPBCManaged Client(string address, string owner, out CommandManagerManaged commands)
+    static PMPBCManaged Client(string address, string owner, out CommandManagerManaged commands, string password = "")
     {
       var player = new PMPlayerManaged();
       s_Players.Add(player);
       commands = player.GetCommandManager();
       PMPBCManaged pbc = null;
-      Assert.Equal(PMPlayerError.kPM_ERR_OK, player.Connect(new BelongingsRecordManaged { m_Address = address, m_OwnerID = owner }, "PBC_ConferenceService", ref pbc));
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, player.Connect(new BelongingsRecordManaged { m_Address = address, m_OwnerID = owner, m_Password = password }, "PBC_ConferenceService", ref pbc));
       return pbc;
     }
 
@@ -320,6 +325,39 @@ namespace DraveRia.Tests
       Assert.Equal(new[] { "ds-b" }, heard);
       Assert.True(shares["ds-b"].StartDownloadSession("ds-from", session));
       Assert.False(shares["ds-c"].StartDownloadSession("ds-from", session));
+    }
+
+    [Fact]
+    public void ClientAtMeetingRoomHearsAliceShareAndDownloadsHerFile()
+    {
+      string shipped = Path.Combine(TestPaths.Root, "stubs", "IxroVoEngine");
+      Environment.SetEnvironmentVariable("IXROVO_RECEIVERS", Path.Combine(shipped, "IxroVoReceivers.txt"));
+      CommandManagerManaged commands;
+      PMPBCManaged pbc = Client("127.0.0.2", "ds-client", out commands, "1234");
+      // The notice comes once the client has its handler, as NSSServer adds it after the connect.
+      Dictionary<string, object> notice = null;
+      var heard = new ManualResetEvent(false);
+      commands.AddCommandHandler("NotifyDS_ShareSessionStarted", (i, o) => { notice = i; heard.Set(); });
+      Assert.True(heard.WaitOne(5000));
+      Assert.Equal("ds-client", notice["Joiner0"]);
+      Assert.Equal(1, notice["FileCount"]);
+      Assert.Equal("Alice-PC", notice["FromJoinerID"]);
+
+      // As NSSServer reads the notice and DocumentDownloadOperation downloads the file it names.
+      string from = (string)notice["FromJoinerID"], file = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)notice["File0"]));
+      uint session = Convert.ToUInt32(notice["SessionID"]);
+      string folder = Path.Combine(Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var share = new PMDocumentShareManaged();
+      Assert.True(pbc.BindFeature(PMConstants.FEATURE_DocumentShare, share));
+      var stopped = new ManualResetEvent(false);
+      var observer = new PMTaskObserverManaged();
+      observer.SetStateObserver(d => { if (Convert.ToInt32(d["State"]) == 3) stopped.Set(); });
+      Assert.False(share.StartDownloadSession("Bob-PC", session));
+      Assert.True(share.StartDownloadSession(from, session));
+      share.DownloadFile(from, session, file, folder, observer);
+      Assert.True(stopped.WaitOne(5000));
+      Assert.Equal(File.ReadAllBytes(Path.Combine(shipped, "Agenda.txt")), File.ReadAllBytes(Path.Combine(folder, "Agenda.txt")));
     }
 
     [Fact]
