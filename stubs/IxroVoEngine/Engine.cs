@@ -1,6 +1,7 @@
 // Stand-in for the native conference engine and the receivers it talks to: one in-process model
 // of the receivers listed in the stand-in setting file (IxroVoReceivers.txt), no network.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -23,7 +24,19 @@ namespace IxroVoEngine
         static string s_LogPath;
         static int s_NextID;
 
+        // The engine's own thread: what a receiver sends of its own accord reaches the clients from here, in order.
+        static readonly BlockingCollection<Action> s_Sends = Sender();
+
         internal static uint NextID() => (uint)Interlocked.Increment(ref s_NextID);
+
+        internal static void Post(Action send) => s_Sends.Add(send);
+
+        static BlockingCollection<Action> Sender()
+        {
+            BlockingCollection<Action> sends = new BlockingCollection<Action>();
+            new Thread(() => { foreach (Action send in sends.GetConsumingEnumerable()) send(); }) { IsBackground = true, Name = "IxroVo engine" }.Start();
+            return sends;
+        }
 
         internal static void Log(int level, string text)
         {
@@ -44,7 +57,7 @@ namespace IxroVoEngine
         /// <summary>
         /// The setting file: IXROVO_RECEIVERS, else IxroVoReceivers.txt beside this assembly or in the
         /// application folder. One receiver a line: name | address | version | features | password |
-        /// attributes | settings | joiners.
+        /// attributes | settings | joiners | device type.
         /// </summary>
         internal static string SettingPath()
         {
@@ -73,7 +86,7 @@ namespace IxroVoEngine
                     Receiver r;
                     if (!s_Receivers.TryGetValue(f[1], out r)) s_Receivers[f[1]] = r = new Receiver(f[1]);
                     r.Configure(f[0], f.Length > 2 ? f[2] : "1.0", f.Length > 3 ? f[3] : "", f.Length > 4 ? f[4] : "", f.Length > 5 ? f[5] : "",
-                        f.Length > 6 ? f[6] : "", f.Length > 7 ? f[7] : "");
+                        f.Length > 6 ? f[6] : "", f.Length > 7 ? f[7] : "", f.Length > 8 ? f[8] : "");
                     result.Add(r);
                 }
             }

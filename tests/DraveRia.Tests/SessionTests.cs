@@ -65,13 +65,13 @@ namespace DraveRia.Tests
       Assert.DoesNotContain(second.Lost, r => r.m_Name == "Alpha");
       Assert.Equal("Alpha", second.Found("Alpha").m_Name);
 
-      // Probing one address reports a probe pass with that receiver alone and fills the record.
+      // Probing one address answers its caller alone: the record is filled, the scan observer hears nothing.
       var probe = new Observer();
       pms.m_BelongingsScanObserver = probe;
       var typed = new BelongingsRecordManaged { m_Address = "127.0.0.11" };
       Assert.True(pms.ProbeBelonging(typed));
-      Assert.Equal(new[] { 3, 4, 5 }, probe.Events);
-      Assert.Equal(new[] { "Alpha" }, probe.Added.Select(r => r.m_Name));
+      Assert.Empty(probe.Events);
+      Assert.Empty(probe.Added);
       Assert.Equal("Alpha", typed.m_Name);
       Assert.False(typed.IsVersionLessThan(2, 0));
       Assert.False(pms.ProbeBelonging(new BelongingsRecordManaged { m_Address = "127.0.0.12" }));
@@ -90,6 +90,11 @@ namespace DraveRia.Tests
       Assert.Contains(found, r => r.IsVersionGreaterThan_EqualTo(2, 1) && (r.m_SupportedFeatures & 2048) != 0
         && (r.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0);
       Assert.Contains(found, r => r.m_SupportedFeatures != 7 && r.IsVersionLessThan(2, 1));
+      // The pairing opens NewAdminControlPanel for Meeting Room (2.0 on, type 4); the panels open AirView for Huddle Room.
+      Assert.Equal((int)PMDeviceType.kDevice_WinPC, found.Single(r => r.m_Name == "Meeting Room").m_DeviceType);
+      Assert.Equal((int)DraveRia.Utility.eFWVersion.ireadyS8, found.Single(r => r.m_Name == "Huddle Room").m_DeviceType);
+      Assert.Equal((int)DraveRia.Utility.eDeviceModel.PEND4, found.Single(r => r.m_Name == "Huddle Room").m_DeviceType);
+      Assert.Equal((int)PMDeviceType.kDevice_LinuxDevice, found.Single(r => r.m_Name == "Lobby").m_DeviceType);
     }
 
     [Fact]
@@ -195,13 +200,13 @@ namespace DraveRia.Tests
 
     // Another client at a receiver: a player of its own, as on another machine.
     static readonly List<PMPlayerManaged> s_Players = new List<PMPlayerManaged>();
-    static PMPBCManaged Client(string address, string owner, out CommandManagerManaged commands)
+    static PMPBCManaged Client(string address, string owner, out CommandManagerManaged commands, string password = "")
     {
       var player = new PMPlayerManaged();
       s_Players.Add(player);
       commands = player.GetCommandManager();
       PMPBCManaged pbc = null;
-      Assert.Equal(PMPlayerError.kPM_ERR_OK, player.Connect(new BelongingsRecordManaged { m_Address = address, m_OwnerID = owner }, "PBC_ConferenceService", ref pbc));
+      Assert.Equal(PMPlayerError.kPM_ERR_OK, player.Connect(new BelongingsRecordManaged { m_Address = address, m_OwnerID = owner, m_Password = password }, "PBC_ConferenceService", ref pbc));
       return pbc;
     }
 
@@ -262,20 +267,29 @@ namespace DraveRia.Tests
       string desktop = " " + NSSFeature.FeatureID.kNSSServer_Feature_ScreenMirror;
       Assert.Equal(new[] { "UpdateAdmUIPlay Ann", "UpdateAdmUIStop Ann", "UpdateAdmUIPlay Ben", "UpdateAdmUIStop Ben" }.Select(u => u + desktop), updates);
 
-      // Ann's preview comes in the pieces JoinerPreviewer reads: an 8-byte length, then 32,768 bytes an event.
+      // Ann's preview comes after the request has returned, as JoinerPreviewer (running only from then on)
+      // reads it: an 8-byte length, then 32,768 bytes an event.
       Dictionary<string, object> exchange = null;
       admin.Command("PM_PBC_CMD_OpenMsgDataExchange", new Dictionary<string, object> { { "ExchangeType", 0 }, { "JoinerCount", 1 }, { "JoinerID_0", "Ann" } }, (i, o) => exchange = i);
       object service = null;
       Assert.True(admin.GetServiceProvider("PMCom_DataService", ref service));
       var pieces = new List<byte[]>();
+      bool running = false;
       uint ticket = ((DataServiceManaged)service).RegisterDataReceiver(0, d =>
       {
         var piece = new byte[(uint)d["DataLen"]];
         System.Runtime.InteropServices.Marshal.Copy((IntPtr)d["Data"], piece, 0, piece.Length);
-        pieces.Add(piece);
+        lock (pieces) if (running) pieces.Add(piece);
       });
       var preview = new Dictionary<string, object> { { "Width", 200.0 }, { "Height", 100.0 }, { "Quality", 5 }, { "RxTicket", ticket }, { "ExchangeID", exchange["DataExchangeID"] } };
-      Assert.Equal(0, assistant.IssueTo(admin, "PM_DTS_CMD_GetPreview2", preview, (uint)exchange["MsgExchangeID"], true));
+      int error = 1;
+      lock (pieces)
+      {
+        Assert.True(admin.IssueCommand2Peer("PM_DTS_CMD_GetPreview2", preview, (i, o) => error = (int)i["ErrorCode"], (uint)exchange["MsgExchangeID"]));
+        running = true;
+      }
+      Assert.Equal(0, error);
+      Assert.True(SpinWait.SpinUntil(() => { lock (pieces) return pieces.Count == 3; }, 5000));
       long length = System.Net.IPAddress.NetworkToHostOrder(BitConverter.ToInt64(pieces[0], 0));
       Assert.Equal(8, pieces[0].Length);
       Assert.Equal(new[] { 32768L, length - 32768 }, pieces.Skip(1).Select(p => (long)p.Length));
@@ -311,6 +325,39 @@ namespace DraveRia.Tests
       Assert.Equal(new[] { "ds-b" }, heard);
       Assert.True(shares["ds-b"].StartDownloadSession("ds-from", session));
       Assert.False(shares["ds-c"].StartDownloadSession("ds-from", session));
+    }
+
+    [Fact]
+    public void ClientAtMeetingRoomHearsAliceShareAndDownloadsHerFile()
+    {
+      string shipped = Path.Combine(TestPaths.Root, "stubs", "IxroVoEngine");
+      Environment.SetEnvironmentVariable("IXROVO_RECEIVERS", Path.Combine(shipped, "IxroVoReceivers.txt"));
+      CommandManagerManaged commands;
+      PMPBCManaged pbc = Client("127.0.0.2", "ds-client", out commands, "1234");
+      // The notice comes once the client has its handler, as NSSServer adds it after the connect.
+      Dictionary<string, object> notice = null;
+      var heard = new ManualResetEvent(false);
+      commands.AddCommandHandler("NotifyDS_ShareSessionStarted", (i, o) => { notice = i; heard.Set(); });
+      Assert.True(heard.WaitOne(5000));
+      Assert.Equal("ds-client", notice["Joiner0"]);
+      Assert.Equal(1, notice["FileCount"]);
+      Assert.Equal("Alice-PC", notice["FromJoinerID"]);
+
+      // As NSSServer reads the notice and DocumentDownloadOperation downloads the file it names.
+      string from = (string)notice["FromJoinerID"], file = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String((string)notice["File0"]));
+      uint session = Convert.ToUInt32(notice["SessionID"]);
+      string folder = Path.Combine(Path.GetTempPath(), "dl-" + Guid.NewGuid().ToString("N"));
+      Directory.CreateDirectory(folder);
+      var share = new PMDocumentShareManaged();
+      Assert.True(pbc.BindFeature(PMConstants.FEATURE_DocumentShare, share));
+      var stopped = new ManualResetEvent(false);
+      var observer = new PMTaskObserverManaged();
+      observer.SetStateObserver(d => { if (Convert.ToInt32(d["State"]) == 3) stopped.Set(); });
+      Assert.False(share.StartDownloadSession("Bob-PC", session));
+      Assert.True(share.StartDownloadSession(from, session));
+      share.DownloadFile(from, session, file, folder, observer);
+      Assert.True(stopped.WaitOne(5000));
+      Assert.Equal(File.ReadAllBytes(Path.Combine(shipped, "Agenda.txt")), File.ReadAllBytes(Path.Combine(folder, "Agenda.txt")));
     }
 
     [Fact]
