@@ -226,6 +226,8 @@ namespace IxroVoEngine
             uint ticket = Convert.ToUInt32(data["RxTicket"]);
             send = () =>
             {
+                // The receiver takes a moment to grab the frame and send it over the network.
+                Thread.Sleep(50);
                 // No screen pixels reach the receiver here: the frame it sends is blank.
                 byte[] bmp = Bitmap(w, h);
                 byte[] header = BitConverter.GetBytes(System.Net.IPAddress.HostToNetworkOrder((long)bmp.Length));
