@@ -689,7 +689,7 @@ namespace DraveRia
 
         private void imDrop_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (AttendeeList.Visibility == Visibility.Collapsed)
+            if (AttendeeList.Visibility != Visibility.Visible)
             {
                 AttendeeList.Visibility = Visibility.Visible;
                 Uri imageSource = new Uri(AppDomain.CurrentDomain.BaseDirectory + @"\UI\Default\Collapse.png", UriKind.Absolute);
