@@ -311,7 +311,7 @@ namespace DraveRia
         #region Hocker
         void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            CreateTriggersForListBox();
+            NewAdminControlPanel.CreateTriggersForListBox(AttendeeList, attendeListUIInfo);
 
             hwndSource = (HwndSource)HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
 
@@ -320,64 +320,6 @@ namespace DraveRia
                 hshHwndSourceHook = new HwndSourceHook(WndProc);
                 hwndSource.AddHook(hshHwndSourceHook);
             }
-        }
-
-        /// <summary>
-        /// Builds the attendee list's item template in code, with the colours and border sizes
-        /// ChangeLocation read into attendeListUIInfo.
-        /// </summary>
-        void CreateTriggersForListBox()
-        {
-            Style newStyle = new Style(typeof(ListBoxItem));
-            newStyle.Setters.Add(new Setter(ListBoxItem.FocusVisualStyleProperty, null));
-
-            ControlTemplate listBoxItemControlTemplate = new ControlTemplate(typeof(ListBoxItem));
-
-            FrameworkElementFactory contentPresenterFactory = new FrameworkElementFactory(typeof(ContentPresenter), "Content");
-            contentPresenterFactory.SetValue(ContentPresenter.MarginProperty, new Thickness(10, 3, 10, 3));
-
-            FrameworkElementFactory innerBorderFactory = new FrameworkElementFactory(typeof(Border), "InnerBorder");
-            innerBorderFactory.SetValue(Border.BorderThicknessProperty, new Thickness(1));
-            innerBorderFactory.SetValue(Border.BorderBrushProperty, Brushes.Transparent);
-            innerBorderFactory.SetValue(Border.BackgroundProperty, Brushes.Transparent);
-            innerBorderFactory.SetValue(Border.CornerRadiusProperty, new CornerRadius(2));
-            innerBorderFactory.AppendChild(contentPresenterFactory);
-
-            FrameworkElementFactory outerBorderFactory = new FrameworkElementFactory(typeof(Border), "OuterBorder");
-            outerBorderFactory.SetValue(Border.MarginProperty, new Thickness(1));
-            outerBorderFactory.SetValue(Border.BorderThicknessProperty, new Thickness(attendeListUIInfo.BorderThickness));
-            outerBorderFactory.SetValue(Border.BorderBrushProperty, Brushes.Transparent);
-            outerBorderFactory.SetValue(Border.BackgroundProperty, Brushes.Transparent);
-            outerBorderFactory.SetValue(Border.CornerRadiusProperty, new CornerRadius(attendeListUIInfo.BorderCornerRadius));
-            outerBorderFactory.AppendChild(innerBorderFactory);
-
-            listBoxItemControlTemplate.VisualTree = outerBorderFactory;
-
-            BrushConverter brushConverter = new BrushConverter();
-
-            Trigger mouseOverTrigger = new Trigger { Property = ListBoxItem.IsMouseOverProperty, Value = true };
-            if (attendeListUIInfo.MouseOverBackground.Equals("Transparent"))
-                mouseOverTrigger.Setters.Add(new Setter(ListBoxItem.BackgroundProperty, Brushes.Transparent, "OuterBorder"));
-            else
-                mouseOverTrigger.Setters.Add(new Setter(ListBoxItem.BackgroundProperty, (Brush)brushConverter.ConvertFrom(attendeListUIInfo.MouseOverBackground), "OuterBorder"));
-            mouseOverTrigger.Setters.Add(new Setter(ListBoxItem.BorderBrushProperty, (Brush)brushConverter.ConvertFrom(attendeListUIInfo.MouseOverBorder), "OuterBorder"));
-            listBoxItemControlTemplate.Triggers.Add(mouseOverTrigger);
-
-            // Added last, so the selected colours win over the mouse-over ones.
-            Trigger selectedTrigger = new Trigger { Property = ListBoxItem.IsSelectedProperty, Value = true };
-            if (attendeListUIInfo.SelectedBackground.Equals("Transparent"))
-                selectedTrigger.Setters.Add(new Setter(ListBoxItem.BackgroundProperty, Brushes.Transparent, "OuterBorder"));
-            else
-                selectedTrigger.Setters.Add(new Setter(ListBoxItem.BackgroundProperty, (Brush)brushConverter.ConvertFrom(attendeListUIInfo.SelectedBackground), "OuterBorder"));
-            selectedTrigger.Setters.Add(new Setter(ListBoxItem.BorderBrushProperty, (Brush)brushConverter.ConvertFrom(attendeListUIInfo.SelectedBorder), "OuterBorder"));
-            listBoxItemControlTemplate.Triggers.Add(selectedTrigger);
-
-            newStyle.Setters.Add(new Setter(ListBoxItem.TemplateProperty, listBoxItemControlTemplate));
-            AttendeeList.ItemContainerStyle = newStyle;
-
-            AttendeeList.Background = null;
-            AttendeeList.BorderBrush = null;
-            AttendeeList.Foreground = (Brush)brushConverter.ConvertFrom(attendeListUIInfo.TextColor);
         }
 
         void scDebugMode(object sender, ExecutedRoutedEventArgs e)

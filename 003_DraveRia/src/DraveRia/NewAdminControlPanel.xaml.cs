@@ -353,7 +353,7 @@ namespace DraveRia
         #region Hocker
         void Window_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
-            CreateTriggersForListBox();
+            CreateTriggersForListBox(AttendeeList, attendeListUIInfo);
 
             // The window handle exists by Loaded, so the WndProc hook is attached here rather than
             // in the constructor.
@@ -369,9 +369,9 @@ namespace DraveRia
         /// <summary>
         /// Builds the ListBoxItem template in code so its colors and border sizes come from
         /// attendeListUIInfo. The trigger setters find the outer border by its name "OuterBorder",
-        /// so that name must stay the same in both places.
+        /// so that name must stay the same in both places. AdminControlPanel builds its list with it too.
         /// </summary>
-        void CreateTriggersForListBox()
+        internal static void CreateTriggersForListBox(ListBox AttendeeList, UIInfoForListBox attendeListUIInfo)
         {
             Style newStyle = new Style(typeof(ListBoxItem));
             // A null focus visual style removes the dashed keyboard-focus rectangle around items.
