@@ -41,8 +41,16 @@ namespace IxroVoEngine
         internal static void Log(int level, string text)
         {
             string line = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + (LoggingSeverity)level + "] " + text;
-            if (s_LogPath == null) { System.Diagnostics.Trace.WriteLine(line); return; }
-            lock (Lock) File.AppendAllText(s_LogPath, line + Environment.NewLine);
+            // Every line goes to the debug output, and to the log file once the client names one.
+            System.Diagnostics.Trace.WriteLine(line);
+            if (s_LogPath == null) return;
+            lock (Lock)
+            {
+                // The client may name a log in a folder it makes only later: the log makes it.
+                string folder = Path.GetDirectoryName(s_LogPath);
+                if (!string.IsNullOrEmpty(folder)) Directory.CreateDirectory(folder);
+                File.AppendAllText(s_LogPath, line + Environment.NewLine);
+            }
         }
 
         // The engine's own configuration arrives as notifications with a "VALUE".

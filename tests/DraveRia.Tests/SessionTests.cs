@@ -50,6 +50,17 @@ namespace DraveRia.Tests
       return observer;
     }
 
+    // InitWindow names the log in its settings folder before it makes that folder; its PMSystem
+    // then serves the other tests.
+    [Fact]
+    public void FirstStartLogsBeforeTheSettingsFolderIsMade()
+    {
+      string log = Path.Combine(Path.GetTempPath(), "settings-" + Guid.NewGuid().ToString("N"), "PMPlayer.log");
+      new PMSystem(log);
+      PMSystem.OutputDebugMessage_F("In");
+      Assert.Contains("FirstStartLogsBeforeTheSettingsFolderIsMade, In", File.ReadAllText(log));
+    }
+
     [Fact]
     public void ScanReportsReceiversFoundAndLost()
     {
