@@ -190,12 +190,14 @@ namespace ClassLibrary1
       ProcessInfo.RedirectStandardOutput = true;
 
       Process = Process.Start(ProcessInfo);
-      // Output is read only after exit, so a script that fills a pipe buffer can block before it
-      // exits.
-      Process.WaitForExit();
+      // Both streams are drained while the script runs, so a full pipe buffer cannot block it.
+      string error = null;
+      System.Threading.Thread errorReader = new System.Threading.Thread(() => error = Process.StandardError.ReadToEnd());
+      errorReader.Start();
 
       var result = Process.StandardOutput.ReadToEnd();
-      var error = Process.StandardError.ReadToEnd();
+      errorReader.Join();
+      Process.WaitForExit();
 
       ExitCode = Process.ExitCode;
       Context.LogMessage("InstallerCustomerAction - ExecuteCommand is called output>>" + (String.IsNullOrEmpty(result) ? "(none)" : result));
