@@ -380,7 +380,8 @@ namespace DraveRia
         /// </summary>
         private void imAbout_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            m_CurrentSceneController.imAbout_MouseLeftButtonDown_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imAbout_MouseLeftButtonDown_Scene();
             // Any about box opened earlier is closed and replaced, so at most one is held in af.
             // Show is modeless and does not block this window.
             if (af == null)
@@ -403,11 +404,13 @@ namespace DraveRia
 
         private void imAbout_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            m_CurrentSceneController.imAbout_MouseLeave_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imAbout_MouseLeave_Scene();
         }
         private void imAbout_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            m_CurrentSceneController.imAbout_MouseEnter_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imAbout_MouseEnter_Scene();
         }
         /// <summary>
         /// This button ends conference mode rather than closing the window.
@@ -438,9 +441,10 @@ namespace DraveRia
             if (result != MessageBoxResult.Yes)
                 return;
 
-            // The scene controller is used without a null check. This assumes ControlModeChanged
-            // has installed one, which only happens for an admin in control.
-            m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
+            // The scene controller is null unless ControlModeChanged has installed one, which
+            // only happens for an admin in control.
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
   
             #region Conference mode. 2012/02/22
             //---- Stop the presentation if it appears.
@@ -462,25 +466,30 @@ namespace DraveRia
 
         private void imClose_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            m_CurrentSceneController.imClose_MouseLeave_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imClose_MouseLeave_Scene();
         }
         private void imClose_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            m_CurrentSceneController.imClose_MouseEnter_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imClose_MouseEnter_Scene();
         }
 
         private void imMin_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            m_CurrentSceneController.imMin_MouseLeftButtonDown_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imMin_MouseLeftButtonDown_Scene();
         }
 
         private void imMin_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            m_CurrentSceneController.imMin_MouseLeave_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imMin_MouseLeave_Scene();
         }
         private void imMin_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            m_CurrentSceneController.imMin_MouseEnter_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imMin_MouseEnter_Scene();
         }
 
         private void brBase_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
