@@ -499,13 +499,13 @@ namespace DraveRia
             if (Attendee == null) JoinerName = m_AdmNameInAttendeeList;
             else JoinerName = Attendee.JoinerID;
 
-            // If no row matches, aifItem is left on the last row, so the status is applied to that
-            // row. The null check below only covers an empty list.
+            // If no row matches, aifItem stays null and no row is changed.
             foreach (Object ob in AttendeeList.Items)
             {
-                aifItem = (AttendeeInfoForListBox)ob;
-                if (aifItem.JoinerName == JoinerName)
+                AttendeeInfoForListBox item = (AttendeeInfoForListBox)ob;
+                if (item.JoinerName == JoinerName)
                 {
+                    aifItem = item;
                     break;
                 }
                     
