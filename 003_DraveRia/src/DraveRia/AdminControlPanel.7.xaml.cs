@@ -114,11 +114,10 @@ namespace DraveRia
                     }
                     else
                     {
-                        // This return leaves the whole handler, not just this branch. Any keys
-                        // still to come in InData, such as Res, are skipped when Functions.ini is
-                        // absent.
+                        // When Functions.ini is absent only this key is skipped; any keys still to
+                        // come in InData, such as Res, are still applied.
                         if (!File.Exists(InitWindow.UiFolder + @"\Functions.ini"))
-                            return;
+                            continue;
 
                         TalviVel.GetIniFile iniFile = new TalviVel.GetIniFile(InitWindow.UiFolder + @"\Functions.ini");
 

@@ -103,11 +103,11 @@ namespace DraveRia
                             else
                             {
                                 // Without Functions.ini there is no label for the other band.
-                                // Returning here leaves the whole delegate, so m_RadioBand keeps
-                                // its previous text.
+                                // Only this key is skipped, so m_RadioBand keeps its previous
+                                // text and later keys are still applied.
                                 if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
                                 {
-                                    return;
+                                    continue;
                                 }
                                 TalviVel.GetIniFile ini = new GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                                 

@@ -78,11 +78,10 @@ namespace DraveRia
                         }
                         else
                         {
-                            // This return leaves the whole delegate, so any keys still to come in
-                            // InData, such as Volume or Res, are skipped when Functions.ini is
-                            // missing.
+                            // When Functions.ini is missing only this key is skipped; any keys
+                            // still to come in InData, such as Volume or Res, are still applied.
                             if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
-                                return;
+                                continue;
                             TalviVel.GetIniFile ini = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\Functions.ini");
                             // The INI entry supplies the language key, defaulting to STATION_MODE,
                             // and the localized string falls back to "Station Mode" when no

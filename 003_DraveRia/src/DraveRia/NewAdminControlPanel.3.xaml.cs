@@ -116,12 +116,11 @@ namespace DraveRia
                     }
                     else
                     {
-                        // If Functions.ini is missing, this returns from the whole callback, not
-                        // just from this key. Any keys after it, such as "Res", are never
-                        // processed, and m_RadioBand keeps its previous value.
+                        // If Functions.ini is missing, only this key is skipped: m_RadioBand keeps
+                        // its previous value, and keys after it, such as "Res", are still processed.
                         if (!File.Exists(InitWindow.UiFolder + "\\" + "Functions.ini"))
                         {
-                            return;
+                            continue;
                         }
                         TalviVel.GetIniFile obj = new TalviVel.GetIniFile(InitWindow.UiFolder + "\\" + "Functions.ini");
                         // The ini entry supplies the language-string key, with STATION_MODE as the
