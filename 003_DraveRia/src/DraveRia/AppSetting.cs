@@ -491,7 +491,7 @@ using TalviVel;
             // them in this state anyway.
             if (!Setting.AutoSave)
             {
-                Setting.m_bLanCode = Convert.ToString(RegKey.GetValue("Language"));
+                Setting.m_bLanCode = Convert.ToString(RegKey.GetValue("Language", "0409"));
                 return true;
             }
 
