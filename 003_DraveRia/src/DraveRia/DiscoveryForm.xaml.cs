@@ -284,6 +284,11 @@ namespace DraveRia
 
         public void addDiscoverBelongingRecord(BelongingsRecordManaged record)
         {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.BeginInvoke(new Action<BelongingsRecordManaged>(addDiscoverBelongingRecord), record);
+                return;
+            }
             m_bRecordFound = true;
             BelongingsRecordManaged UpdateRecord = record;
             // Records found by a scan (non-zero comm way) are dropped if they are already listed
@@ -308,8 +313,8 @@ namespace DraveRia
                 else
                     // Desktop/Notebook
                     record.m_WantedFeature = 0x01;
-                // The record is added to m_ServerRecord here, on the scanner's thread, while the
-                // matching combo item is added later on the UI thread. Between the two steps the
+                // The record is added to m_ServerRecord here, on the UI thread, while the
+                // matching combo item is added later at idle priority. Between the two steps the
                 // lists differ in length.
                 m_ServerRecord.Add(record);
                 if (m_Setting.m_psSetting.bEnable == true)
@@ -359,6 +364,11 @@ namespace DraveRia
 
         public void delDiscoverBelongingRecord(BelongingsRecordManaged record)
         {
+            if (!this.Dispatcher.CheckAccess())
+            {
+                this.Dispatcher.BeginInvoke(new Action<BelongingsRecordManaged>(delDiscoverBelongingRecord), record);
+                return;
+            }
             // if device leave , search the cbSelectServer to find it and delete.
             if (record.m_CommWay != 0)
             {
@@ -518,9 +528,12 @@ namespace DraveRia
         private void SetStatus(BelongingsRecordManaged record)
         {
             // Once the main panel is showing, a session is already running and further discoveries
-            // are ignored.
+            // are only listed.
             if (InitWindow.MainPanel.IsVisible == true)
+            {
+                cbSelectServer.Items.Add(record.m_Name);
                 return;
+            }
             // The MAC is copied out of unmanaged memory pointed to by m_MAC. m_MACLength bytes are
             // read, so that length must match the buffer. A six-byte MAC becomes 12 uppercase hex
             // digits without dashes.
