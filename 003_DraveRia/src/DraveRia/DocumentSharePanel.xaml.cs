@@ -929,7 +929,10 @@ namespace DraveRia
         private void imClose_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             if (!File.Exists(InitWindow.UiFolder + "\\Functions.ini"))
+            {
+                this.Hide();
                 return;
+            }
             Uri imUriClose = new Uri(AppDomain.CurrentDomain.BaseDirectory + "\\UI\\Default\\" + "DocSharePanel" + "\\Buttons\\" + "Exit_P.png", UriKind.Absolute);
             System.Windows.Media.ImageSource imageSourceClose = new BitmapImage(imUriClose);
             imClose.Source = imageSourceClose;
