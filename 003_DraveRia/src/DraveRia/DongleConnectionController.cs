@@ -81,8 +81,8 @@ namespace DraveRia
         
         /// <summary>
         /// Uses the static instance, so GetDefaultDongleConnectionController must have run first.
-        /// When the check fails it calls itself again with no limit or delay, so a receiver that is
-        /// never reached keeps recursing.
+        /// When the check fails the discovery timer is started, so the connect flow restarts after
+        /// m_bWaitingTime seconds.
         /// </summary>
         public static void WifiConnect()
         {
@@ -94,9 +94,12 @@ namespace DraveRia
 
             bool bConnected = true;
             List<ApInfo> apList = DongleControl.GetApInfo();
-            // The result of Find is discarded. apList itself is the only thing checked for null.
-            apList.Find(x => x.ItemSsid.Contains(m_Setting.m_prRecord.sPairingRouterName));
-            if (apList != null)
+            // The paired router must appear in the access point list before the interface is checked.
+            if (apList == null || apList.Find(x => x.ItemSsid.Contains(m_Setting.m_prRecord.sPairingRouterName)) == null)
+            {
+                bConnected = false;
+            }
+            else
             {
                 if (m_Setting.m_psSetting.niWlanInterface != null)
                 {
@@ -124,7 +127,7 @@ namespace DraveRia
 
             if (!bConnected)
             {
-                WifiConnect();
+                m_DongleConnectionController.m_trDiscoveryTimer.Start();
                 return;
             }
 
