@@ -1385,8 +1385,11 @@ namespace DraveRia
 
                 if (needChangeAPStr)
                 {
-                    InitWindow.StartupWindow.tbkMsg.Text = GuiService.GetDefaultGuiService().GetLanuageString("CHANGE_AP", "Startup", "AP Changing...");
-                    Utility.RedrawUi();
+                    InitWindow.StartupWindow.Dispatcher.Invoke(new Action(() =>
+                    {
+                        InitWindow.StartupWindow.tbkMsg.Text = GuiService.GetDefaultGuiService().GetLanuageString("CHANGE_AP", "Startup", "AP Changing...");
+                        Utility.RedrawUi();
+                    }));
                 }
             }
             
@@ -1417,9 +1420,9 @@ namespace DraveRia
 
             // The profile XML comes from the resource template with these placeholders filled. The
             // SSID also goes in as uppercase hex.
-            profileXmlTemplate = profileXmlTemplate.Replace("{SSID}", sSsid);
+            profileXmlTemplate = profileXmlTemplate.Replace("{SSID}", System.Security.SecurityElement.Escape(sSsid));
             profileXmlTemplate = profileXmlTemplate.Replace("{SSIDHEX}", sSsidHex);
-            profileXmlTemplate = profileXmlTemplate.Replace("{KEY}", sDecryptedPassword);
+            profileXmlTemplate = profileXmlTemplate.Replace("{KEY}", System.Security.SecurityElement.Escape(sDecryptedPassword));
             profileXmlTemplate = profileXmlTemplate.Replace("{AUTH}", sAuthentication);
             profileXmlTemplate = profileXmlTemplate.Replace("{CIPHER}", sEncryption);
             profileXmlTemplate = profileXmlTemplate.Replace("{KEYTYPE}", sKeyType);
@@ -1753,14 +1756,14 @@ namespace DraveRia
                                 RefreshApList();
 
                                 // Connect AP by pre-defined SSID
-                                int nIndex = IsSsidInAvailableNetworkList(m_Setting.m_prRecord.sPairingNtvMac);
+                                int nIndex = IsSsidInAvailableNetworkList(m_Setting.m_prRecord.sPairingRouterName);
 
                                 if (nIndex != -1 && Connect2Ap(m_wlanAvailableEntry[nIndex], m_Setting.m_prRecord.sPairingRouterWord, false))
                                 {
                                     m_nScanCount = 0;
                                     // Waiters in RefreshAp(nCount, true) are released on success
                                     // and when the scan budget is used up. On an exception in this
-                                    // handler the event is not set.
+                                    // handler or a failed scan the event is set as well.
                                     g_APRefreshFinishedEvent.Set();
                                     return;
                                 }
@@ -1796,6 +1799,8 @@ namespace DraveRia
                                     PMSystem.OutputDebugMessage_F("GetNetworkBssList error code: {0}", nErrorCode);
                                 }
 
+                                m_nScanCount = 0;
+                                g_APRefreshFinishedEvent.Set();
                                 System.Windows.MessageBox.Show("No Wi-Fi networks found!", "Warning",
                                     MessageBoxButton.OK, MessageBoxImage.Hand);
                             }
@@ -1808,6 +1813,13 @@ namespace DraveRia
                             dongleRemove = true;
                             break;
                         case WlanNotificationCodeAcm.ScanFail:
+                            if (m_nScanCount != 0)
+                            {
+                                m_nScanCount = 0;
+                                g_APRefreshFinishedEvent.Set();
+                            }
+                            PMSystem.OutputDebugMessage_F("{0}", (WlanNotificationCodeAcm)notifyData.notificationCode);
+                            break;
                         case WlanNotificationCodeAcm.ConnectionAttemptFail:
                         case WlanNotificationCodeAcm.Disconnecting:
                         case WlanNotificationCodeAcm.Disconnected:
