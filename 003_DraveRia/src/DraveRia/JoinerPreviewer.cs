@@ -47,6 +47,7 @@ namespace DraveRia
         private Int32 m_RefreshScheme;
         private FileReceivetate m_ReceiveState;
         private MemoryStream m_ReadStream;
+        private MemoryStream m_ChunkStream = new MemoryStream();
         private AppSetting m_Setting;
 
         public JoinerPreviewer(String JoinerID,
@@ -283,6 +284,7 @@ namespace DraveRia
                                 m_BufferLength = 0;
                                 m_DataOffset = 0;
                                 m_ReadStream = new MemoryStream();
+                                m_ChunkStream.SetLength(0);
                                 m_BufferLength = 8;
                                 m_ReceiveState = FileReceivetate.kFileReceiveOperationStateHeader;
                             }
@@ -296,26 +298,29 @@ namespace DraveRia
                                 break;
                             }
 
+                            m_ChunkStream.Write(byteArray, 0, (Int32)bytesRead);
                             m_BufferOffset += bytesRead;
                             if (m_BufferOffset == m_BufferLength)
                             {
                                 m_BufferOffset = 0;
+                                byte[] block = m_ChunkStream.ToArray();
+                                m_ChunkStream.SetLength(0);
 
                                 if (m_ReceiveState == FileReceivetate.kFileReceiveOperationStateHeader)
                                 {
-                                    ProcessHeaderBuffer(byteArray);
+                                    ProcessHeaderBuffer(block);
                                     SetupNextReceiveBuffer();
                                     break;
                                 }
                                 if (m_ReceiveState == FileReceivetate.kFileReceiveOperationStateBody)
                                 {
-                                    ProcessBodyBuffer(byteArray);
+                                    ProcessBodyBuffer(block);
                                     SetupNextReceiveBuffer();
                                     break;
                                 }
                                 if (m_ReceiveState == FileReceivetate.kFileReceiveOperationStateTrailer)
                                 {
-                                    ProcessTrailerBuffer(byteArray);
+                                    ProcessTrailerBuffer(block);
                                     break;
                                 }
                             }
