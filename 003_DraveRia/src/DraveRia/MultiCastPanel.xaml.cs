@@ -148,23 +148,27 @@ namespace DraveRia
                 MultiCastAttendeeInfoForListBox info = (MultiCastAttendeeInfoForListBox)item;
                 // With an empty cache nothing is removed. A quiet period with no announcements at
                 // all leaves every row in place instead of wiping the list.
-                if (mRecords.Count > 0)
+                lock (mRecords)
                 {
-                    foreach (KeyValuePair<String, BelongingsRecordManaged> subItem in mRecords)
+                    if (mRecords.Count > 0)
                     {
-                        BelongingsRecordManaged record = subItem.Value;
-                        if (record.m_Address.Equals(info.NSSServerRecord.m_Record.m_Address))
+                        foreach (KeyValuePair<String, BelongingsRecordManaged> subItem in mRecords)
                         {
-                            exist = true;
-                            break;
+                            BelongingsRecordManaged record = subItem.Value;
+                            if (record.m_Address.Equals(info.NSSServerRecord.m_Record.m_Address))
+                            {
+                                exist = true;
+                                break;
+                            }
                         }
-                    }
 
-                    if (!exist)
-                    {
-                        // Rows to drop are collected first and removed after the loop, because
-                        // removing from AttendeeList.Items while enumerating it would throw.
-                        mAttendeeIndexes.Add(info.NSSServerRecord.m_Record.m_Address, info);
+                        if (!exist)
+                        {
+                            // Rows to drop are collected first and removed after the loop, because
+                            // removing from AttendeeList.Items while enumerating it would throw.
+                            // The key carries a running number so rows sharing an address are all kept.
+                            mAttendeeIndexes.Add(info.NSSServerRecord.m_Record.m_Address + "#" + mAttendeeIndexes.Count, info);
+                        }
                     }
                 }
             }
@@ -180,7 +184,10 @@ namespace DraveRia
 
             // Clearing starts a new observation window. A receiver must be announced again within
             // the next 30 seconds to stay listed.
-            mRecords.Clear();
+            lock (mRecords)
+            {
+                mRecords.Clear();
+            }
         }
 
         /// <summary>
@@ -243,6 +250,11 @@ namespace DraveRia
                 MultiCastAttendeeInfoForListBox info = (MultiCastAttendeeInfoForListBox)item;
 
                 ListBoxItem list_box_item = AttendeeList.ItemContainerGenerator.ContainerFromItem(info) as ListBoxItem;
+
+                // Rows whose controls have not been found yet are skipped until they are wired.
+                if (info.SelectBt == null || info.ConnectBt == null || info.PlayBt == null
+                    || info.StopBt == null || info.MuteBt == null || info.VolumeSr == null)
+                    continue;
 
                 // Temporary receivers are fully controllable. For the others, only the selection
                 // box stays enabled and an existing connection is dropped.
@@ -332,31 +344,34 @@ namespace DraveRia
                 // The cache is keyed by address, so a repeated announcement for the same address
                 // replaces the cached record only when its temporary attribute differs from the
                 // cached one.
-                if (mRecords.ContainsKey(record.m_Address) == false)
+                lock (mRecords)
                 {
-                    mRecords.Add(record.m_Address, record);
-                }
-
-                else
-                {
-                    BelongingsRecordManaged oldRecord = mRecords[record.m_Address];
-                    if ((oldRecord.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0)
+                    if (mRecords.ContainsKey(record.m_Address) == false)
                     {
-                        if ((record.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) == 0)
-                            update = true;
+                        mRecords.Add(record.m_Address, record);
                     }
 
                     else
                     {
-                        if ((record.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0)
-                            update = true;
-                    }
-                }
+                        BelongingsRecordManaged oldRecord = mRecords[record.m_Address];
+                        if ((oldRecord.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0)
+                        {
+                            if ((record.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) == 0)
+                                update = true;
+                        }
 
-                // Replacing the cached entry here is what the 30-second sweep sees as "still
-                // present" for that address.
-                if (update)
-                    mRecords[record.m_Address] = record;
+                        else
+                        {
+                            if ((record.m_Attr & BelongingsRecordManaged.BELONGING_ATTR_TEMPORARY) != 0)
+                                update = true;
+                        }
+                    }
+
+                    // Replacing the cached entry here is what the 30-second sweep sees as "still
+                    // present" for that address.
+                    if (update)
+                        mRecords[record.m_Address] = record;
+                }
             }
 
             // ApplicationIdle priority defers the row creation until the UI is idle. A burst of
@@ -368,6 +383,8 @@ namespace DraveRia
                 if (record.m_CommWay != DiscoveryWay.DiscoveryWay_INVALIDE && CheckServerExist(record))
                 {
                     MultiCastAttendeeInfoForListBox existing_info = findInfoFromMultiCastAttendeeList(record);
+                    if (existing_info == null)
+                        return;
                     BelongingsRecordManaged recordOld = existing_info.NSSServerRecord.m_Record;
                     bool changed = false;
 
@@ -2530,6 +2547,9 @@ where childItem : DependencyObject
                 else if (type.Equals("ConnectionStatusChanged"))
                 {
                     int status = serverRecord.m_Server.ConnectStatus;
+                    if (info.ConnectBt == null || info.PlayBt == null || info.StopBt == null
+                        || info.MuteBt == null || info.VolumeSr == null)
+                        return;
                     switch (status)
                     {
                         // On disconnect the playback controls are hidden; they show again on
