@@ -291,7 +291,8 @@ namespace DraveRia
 
         private void imAbout_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            m_CurrentSceneController.imAbout_MouseLeftButtonDown_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imAbout_MouseLeftButtonDown_Scene();
 
             // Any About window already open from this panel is closed and replaced, so repeated
             // clicks leave only one open, always centred on the screen.
@@ -311,12 +312,14 @@ namespace DraveRia
 
         private void imAbout_MouseLeave(object sender, MouseEventArgs e)
         {
-            m_CurrentSceneController.imAbout_MouseLeave_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imAbout_MouseLeave_Scene();
         }
 
         private void imAbout_MouseEnter(object sender, MouseEventArgs e)
         {
-            m_CurrentSceneController.imAbout_MouseEnter_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imAbout_MouseEnter_Scene();
         }
 
         /// <summary>
@@ -343,7 +346,8 @@ namespace DraveRia
             // and aborts.
             if (result != MessageBoxResult.Yes)
                 return;
-            m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imClose_MouseLeftButtonDown_Scene();
                         
             // The scene controller hears about the close first, then the conference toggle runs.
             // The toggle receives null event args, so ConfCtrl_Click must not read them.
@@ -354,27 +358,32 @@ namespace DraveRia
 
         private void imClose_MouseLeave(object sender, MouseEventArgs e)
         {
-            m_CurrentSceneController.imClose_MouseLeave_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imClose_MouseLeave_Scene();
         }
 
         private void imClose_MouseEnter(object sender, MouseEventArgs e)
         {
-            m_CurrentSceneController.imClose_MouseEnter_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imClose_MouseEnter_Scene();
         }
 
         private void imMin_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            m_CurrentSceneController.imMin_MouseLeftButtonDown_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imMin_MouseLeftButtonDown_Scene();
         }
 
         private void imMin_MouseLeave(object sender, MouseEventArgs e)
         {
-            m_CurrentSceneController.imMin_MouseLeave_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imMin_MouseLeave_Scene();
         }
 
         private void imMin_MouseEnter(object sender, MouseEventArgs e)
         {
-            m_CurrentSceneController.imMin_MouseEnter_Scene();
+            if (m_CurrentSceneController != null)
+                m_CurrentSceneController.imMin_MouseEnter_Scene();
         }
 
         //Make this panel draggable
