@@ -1186,9 +1186,14 @@ namespace DraveRia
                             m_Setting.m_prRecord.sPairingName = lbxBrList.SelectedValue.ToString();
                             m_Setting.m_prRecord.sPairingRouterWord = Utility.Encrypt(pbxWifiPwd.Password);
 
-                            // This relies on lbxBrList and m_listServerRecord sharing indexes. If
-                            // SelectedIndex goes past the record list, the cast or index throws.
-                            stDeviceRecord1 = (BelongingsRecordManaged)m_listServerRecord[lbxBrList.SelectedIndex];
+                            // The record is looked up by the selected device name. If it is no
+                            // longer in the record list, the window is shown again.
+                            stDeviceRecord1 = FindServerRecord(m_Setting.m_prRecord.sPairingName);
+                            if (stDeviceRecord1 == null)
+                            {
+                                ShowUp();
+                                return;
+                            }
                             byte[] bMAC1 = new byte[stDeviceRecord1.m_MACLength];
                             System.Runtime.InteropServices.Marshal.Copy(stDeviceRecord1.m_MAC, bMAC1, 0, stDeviceRecord1.m_MACLength);
                             string sMAC1 = BitConverter.ToString(bMAC1).Replace("-", "");
@@ -1790,12 +1795,24 @@ namespace DraveRia
             return false;
         }
 
+        private BelongingsRecordManaged FindServerRecord(string sName)
+        {
+            foreach (BelongingsRecordManaged oRecord in m_listServerRecord)
+            {
+                if (oRecord.m_Name == sName)
+                    return oRecord;
+            }
+            return null;
+        }
+
         private void lbxBrList_MouseDoubleClick(object sender, RoutedEventArgs e)
         {
             PMSystem.OutputDebugMessage_F("In");
             BelongingsRecordManaged desBelongingRecord;
 
-            desBelongingRecord = (BelongingsRecordManaged)m_listServerRecord[lbxBrList.SelectedIndex];
+            if (lbxBrList.SelectedIndex < 0) return;
+            desBelongingRecord = FindServerRecord(lbxBrList.SelectedValue.ToString());
+            if (desBelongingRecord == null) return;
             // Double-click logs in directly only for devices that have the access-code bit set,
             // meaning no code is needed. The others need the login code field and the Play button.
             if ((desBelongingRecord.m_Attr & nAccessCodeAttr) != 0)
@@ -1816,7 +1833,8 @@ namespace DraveRia
                 temp.IsEnable = false;
                 return;
             }
-            BelongingsRecordManaged oRecord = (BelongingsRecordManaged)m_listServerRecord[lbxBrList.SelectedIndex];
+            BelongingsRecordManaged oRecord = FindServerRecord(lbxBrList.SelectedValue.ToString());
+            if (oRecord == null) return;
             if ((oRecord.m_Attr & nAccessCodeAttr) != 0)
             {
                 tbkLoginCode.Foreground = new SolidColorBrush(Colors.Gray);
@@ -2091,9 +2109,9 @@ namespace DraveRia
                         }
                         else if (lbxBrList.IsEnabled == true)
                         {
-                            // In advanced mode, lbxBrList holds names only. Its indexes are
-                            // assumed to line up with m_listServerRecord, which the Play,
-                            // SelectionChanged and DoubleClick handlers index into.
+                            // In advanced mode, lbxBrList holds names only. The Play,
+                            // SelectionChanged and DoubleClick handlers look the selected name up
+                            // in m_listServerRecord.
                             if (lbxBrList.Items.IndexOf(record.m_Name) < 0)
                             {
                                 PMSystem.OutputDebugMessage_F("Add {0}", record.m_Name);
