@@ -203,6 +203,7 @@ namespace DraveRia
                         r_1366X768.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
                         AutoRatio.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
                         Menu4_3_Pan.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
+                        Menu4_3_Letter.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
                         Menu16_10.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
                         Menu16_9.Foreground = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Colors.Black);
                         // The menu is opened whenever a "Res" value arrives in this reply.
@@ -314,8 +315,8 @@ namespace DraveRia
                         }), System.Windows.Threading.DispatcherPriority.ApplicationIdle);
                     }
                     // This uses AspectRatio as it already stands; it is not worked out from the
-                    // index here. Ratio 2 marks Menu4_3_Letter, which is not in the reset list
-                    // above. Any ratio other than 2 or 3, including 4, marks 16:9.
+                    // index here. Ratio 2 marks Menu4_3_Letter. Any ratio other than 2 or 3,
+                    // including 4, marks 16:9.
                     if (m_Setting.AspectRatio == 2)
                     {
 
