@@ -145,19 +145,18 @@ namespace DraveRia
 			}
 
 			m_bUserStop = false;
-			// An empty box does nothing; non-numeric text makes Convert.ToInt32 throw
-			// FormatException.
-			if( imPlayStopLoopCount.Text == "" )
+			// An empty or non-numeric box does nothing.
+			int nLoopCount;
+			if( !int.TryParse(imPlayStopLoopCount.Text, out nLoopCount) )
 				return;
-			int nLoopCount = System.Convert.ToInt32(imPlayStopLoopCount.Text);
 
 			if (nLoopCount <= 0)
 				return;
 
-			// An empty, zero or negative interval becomes 0, which means no extra wait.
-			int nInterval = 0;
-			if (imPlayStopInterval.Text != "" && System.Convert.ToInt32(imPlayStopInterval.Text) > 0)
-				nInterval = System.Convert.ToInt32(imPlayStopInterval.Text);
+			// An empty, non-numeric, zero or negative interval becomes 0, which means no extra wait.
+			int nInterval;
+			if (!int.TryParse(imPlayStopInterval.Text, out nInterval) || nInterval < 0)
+				nInterval = 0;
 			
 			MSG_PlayStopTest StopTestMessage = new MSG_PlayStopTest(nLoopCount, nInterval);
 			m_SelfTestThread.SendMessage(StopTestMessage);
@@ -423,6 +422,7 @@ namespace DraveRia
 					// m_FeatureState follows whichever side reports this attendee's mirroring.
 					if(true == bAdminInAttendeeList)
 					{
+						m_Server.FeatureStatusChanged -= m_FeatureStatusChangedHandler;
 						m_Server.FeatureStatusChanged += m_FeatureStatusChangedHandler;
 					}
 					else
@@ -553,6 +553,7 @@ namespace DraveRia
 
 						if(true == bAdminInAttendeeList)
 						{
+							m_Server.FeatureStatusChanged -= m_FeatureStatusChangedHandler;
 							m_Server.FeatureStatusChanged += m_FeatureStatusChangedHandler;
 						}
 						else
