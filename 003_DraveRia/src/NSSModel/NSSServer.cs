@@ -394,6 +394,8 @@ namespace NSSModel {
 
             Dictionary<string, object> cmd = new Dictionary<string, object>();
             m_bWorkingAdmExist = false;
+            m_isRxControlBackChannel = false;
+            m_isConferenceControlDisable = false;
 
             CommandManagerManaged cmdManagerManaged = player.GetCommandManager();
             // Which capability properties are read depends on the receiver version. Only 2.0 and
@@ -538,8 +540,10 @@ namespace NSSModel {
             // -1 is the preset result, kept only if OnSetAttrReturn never writes a result of its
             // own. The callback overwrites it and then sets m_CMDReturnEvent.
             m_WorkingCallError = -1;
+            m_CMDReturnEvent.Reset();
 
-            m_CSPBC.Command("PM_PBC_CMD_Set_Attributes", cmd, new PBCReturnHandler(OnSetAttrReturn));
+            if (!m_CSPBC.Command("PM_PBC_CMD_Set_Attributes", cmd, new PBCReturnHandler(OnSetAttrReturn)))
+                return -1;
 
             // This waits with no timeout. If the receiver never replies, the caller blocks here
             // indefinitely, and since the connection is not checked first, a disconnect also
@@ -574,9 +578,9 @@ namespace NSSModel {
                 // admin mode.
                 cmd = new Dictionary<string, object>();
                 cmd["RoleType"] = NSS_SERVER_ROLE_TYPE_NORMAL;
-                m_CSPBC.Command("PM_PBC_CMD_Set_Attributes", cmd, new PBCReturnHandler(OnSetAttrReturn));
-
-                NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
+                m_CMDReturnEvent.Reset();
+                if (m_CSPBC.Command("PM_PBC_CMD_Set_Attributes", cmd, new PBCReturnHandler(OnSetAttrReturn)))
+                    NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
                 if (m_WorkingCallError < 0)
                     return m_WorkingCallError;
@@ -627,7 +631,9 @@ namespace NSSModel {
             cmd["RoleType"] = NSS_SERVER_ROLE_TYPE_NORMAL;
             // The role is reset on the receiver before the local handlers are removed. If that
             // command fails, nothing local changes and this client stays admin.
-            m_CSPBC.Command("PM_PBC_CMD_Set_Attributes", cmd, new PBCReturnHandler(OnSetAttrReturn));
+            m_CMDReturnEvent.Reset();
+            if (!m_CSPBC.Command("PM_PBC_CMD_Set_Attributes", cmd, new PBCReturnHandler(OnSetAttrReturn)))
+                return -1;
 
             NSSModelUtils.Wait(m_CMDReturnEvent, NSSModelUtils.InfiniteTimeout);
 
@@ -673,30 +679,30 @@ namespace NSSModel {
 
             cmd["Password"] = newPassword;
 
-            // A nonzero issue result is returned as 0 and a zero result as -1. Callers must read
-            // the result in that inverted sense. oldPassword is not sent to the receiver.
+            // A nonzero issue result is returned as -1 and a zero result as 0. oldPassword is not
+            // sent to the receiver.
             int issueRet = m_CommandAssistant.IssueTo(m_CSPBC, "SetAdminPassword", cmd, 0, false, false);
             if (issueRet != 0)
 
             {
-                return 0;
+                return -1;
             }
 
-            return -1;
+            return 0;
 
         }
 
         public int ResetAdminPassword() {
             Dictionary<string, object> cmd = new Dictionary<string, object>();
 
-            // Uses the same inverted mapping as ChangeAdminPassword: nonzero issue result gives 0,
-            // zero gives -1.
+            // Uses the same mapping as ChangeAdminPassword: nonzero issue result gives -1,
+            // zero gives 0.
             int issueRet = m_CommandAssistant.IssueTo(m_CSPBC, "ResetAdminPassword", cmd, 0, false, false);
             if (issueRet != 0) {
-                return 0;
+                return -1;
             }
 
-            return -1;
+            return 0;
         }
 
         public int StartFeature(NSSFeature Feature) {
@@ -809,8 +815,7 @@ namespace NSSModel {
         public int StartFullScreen() {
 
             // Full-screen requests are accepted only while mirroring is connected or suspended.
-            // m_Self must be set, which happens only after GetJoinerList returns this client's own
-            // ID.
+            // The request names this client by its own login ID.
             if (m_FeatureStatue != NSS_SERVER_FEATURE_STATUS_CONNECTED && 
                 m_FeatureStatue != NSS_SERVER_FEATURE_STATUS_SUSPENDED) {
                 return -1;
@@ -818,7 +823,7 @@ namespace NSSModel {
 
             int issueRet = 0;
             Dictionary<string, object> cmd = new Dictionary<string, object>();
-            cmd["EnterFullViewMode"] = m_Self.JoinerID;
+            cmd["EnterFullViewMode"] = m_CurrentLoginRecord.m_OwnerID;
 
             if (m_pWorkingJob != null) {
                 m_pWorkingJob = null;
@@ -844,7 +849,7 @@ namespace NSSModel {
 
             int issueRet = 0;
             Dictionary<string, object> cmd = new Dictionary<string, object>();
-            cmd["LeaveFullViewMode"] = m_Self.JoinerID;
+            cmd["LeaveFullViewMode"] = m_CurrentLoginRecord.m_OwnerID;
             if (m_pWorkingJob != null) {
                 m_pWorkingJob = null;
             }
@@ -924,7 +929,11 @@ namespace NSSModel {
             cmd["Width"] = Width;
             cmd["Height"] = Height;
 
+            m_CMDReturnEvent.Reset();
             bool issueRet = m_CSPBC.Command("PM_PBC_CMD_Set_StreamMode", cmd, new PBCReturnHandler(OnSetModeReturn));
+
+            if (!issueRet)
+                return -1;
 
             // Unlike ChangeStreamMode, this waits for OnSetModeReturn and turns a negative
             // receiver error into -1.
@@ -991,9 +1000,12 @@ namespace NSSModel {
                 return -1;
             }
 
-            // m_WorkingJoiner stays set after a stop, so a later CancelOperation still goes to
-            // this joiner.
-            return m_WorkingJoiner.StopFeature(Feature);
+            // m_WorkingJoiner is set only for the duration of the stop, as in StartJoinerFeature.
+            int retVal = m_WorkingJoiner.StopFeature(Feature);
+
+            m_WorkingJoiner = null;
+
+            return retVal;
         }
 
         /// <summary>
@@ -1546,6 +1558,10 @@ namespace NSSModel {
                 return;
             }
             string Presenter = objPresenter.ToString();
+
+            if (!m_Joiners.ContainsKey(Presenter)) {
+                return;
+            }
 
             NSSJoiner j = (NSSJoiner)m_Joiners[Presenter];
 
