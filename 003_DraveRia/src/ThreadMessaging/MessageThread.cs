@@ -25,14 +25,11 @@ namespace ThreadMessaging
                 // polling without pause.
                 while (!_stop)
                 {
-                    if (_nextMessage != null)
+                    BaseMessage message = Interlocked.Exchange(ref _nextMessage, null);
+                    if (message != null)
                     {
                         // handler may be null; ThreadController passes null.
-                        handler?.Invoke(_nextMessage);
-
-                        //기본 메시지 전송
-                        SendMessage(new BaseMessage());
-                        _nextMessage = null;
+                        handler?.Invoke(message);
                     }
                     else
                     {
@@ -54,12 +51,10 @@ namespace ThreadMessaging
             {
                 while (!_stop)
                 {
-                    if (_nextMessage != null)
+                    BaseMessage message = Interlocked.Exchange(ref _nextMessage, null);
+                    if (message != null)
                     {
-                        handler?.Invoke(_nextMessage);
-
-                        SendMessage(new BaseMessage());
-                        _nextMessage = null;
+                        handler?.Invoke(message);
                     }
                     else
                     {
