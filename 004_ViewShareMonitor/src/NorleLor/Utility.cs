@@ -40,8 +40,13 @@ namespace NorleLor
           int wParam,  // first message parameter 
           int lParam   // second message parameter 
         );
-        [DllImport("user32.dll")]
-        public static extern int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong);
+        [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+        private static extern int SetWindowLongNative(IntPtr hWnd, int nIndex, int dwNewLong);
+
+        public static int SetWindowLong(IntPtr hWnd, int nIndex, long dwNewLong)
+        {
+            return SetWindowLongNative(hWnd, nIndex, unchecked((int)dwNewLong));
+        }
 
         [DllImport("user32.dll")]
         public static extern int GetWindowLong(IntPtr hWnd, int nIndex);
