@@ -8,6 +8,7 @@ namespace DraveRia.Tests
   // Both tests use the shared manager, as SelfTest_Dialog does; a class's tests run one at a time.
   public class ThreadMessagingTests
   {
+    // A message sent while the handler runs is handled next.
     [Fact]
     public void MessageReachesItsHandlerOnTheWorkerThread()
     {
@@ -15,19 +16,21 @@ namespace DraveRia.Tests
       MSG_PlayStopTest received = null;
       int handlerThread = 0;
       var handled = new ManualResetEvent(false);
-      IThread thread = manager.CreateThread("Message Thread", msg =>
+      IThread thread = null;
+      thread = manager.CreateThread("Message Thread", msg =>
       {
         if (msg.MsgType != MessageType.MSG_PlayStopTest) return;
         received = (MSG_PlayStopTest)msg;
         handlerThread = Thread.CurrentThread.ManagedThreadId;
-        handled.Set();
+        if (received.LoopCount == 3) thread.SendMessage(new MSG_PlayStopTest(4, 0));
+        else handled.Set();
       });
       manager.StartAllThreads();
       try
       {
         thread.SendMessage(new MSG_PlayStopTest(3, 2));
         Assert.True(handled.WaitOne(5000));
-        Assert.Equal(3, received.LoopCount);
+        Assert.Equal(4, received.LoopCount);
         Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, handlerThread);
       }
       finally { manager.StopAllThreads(); manager.ClearAllThreads(); }
