@@ -8,7 +8,7 @@ namespace ThreadMessaging
         /// Every thread's one-second tick; it reaches the listeners of ReceivedMessage on the
         /// timer's pool thread.
         /// </summary>
-        private void testMethod(MSG_TickEvent tickEvent)
+        private void ForwardTick(MSG_TickEvent tickEvent)
         {
             SendMessage(tickEvent);
         }

@@ -61,49 +61,49 @@ namespace ThreadMessaging
             // The thread name is the enum name, e.g. "CALL_HISTORY_THREAD". With a null handler,
             // messages are taken without any work.
             IThread thread = CreateThread(ThreadType.CALL_HISTORY_THREAD.ToString(), null);           
-            // The timer starts here, before StartThread, and testMethod runs every second on a
+            // The timer starts here, before StartThread, and ForwardTick runs every second on a
             // pool thread, separate from the thread's loop.
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateUpdateUserInfoThread()
         {
             IThread thread = CreateThread(ThreadType.UPDATE_USER_INFO_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateUserManagerThread()
         {
             IThread thread = CreateThread(ThreadType.USER_MANAGER_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateDownloadControlDataThread()
         {
             IThread thread = CreateThread(ThreadType.DOWNLOAD_CONTROL_DATA_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateFetchFileListThread()
         {
             IThread thread = CreateThread(ThreadType.FETCH_FILE_LIST_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateAttendedUserListThread()
         {
             IThread thread = CreateThread(ThreadType.FETCH_ATTENDED_USER_LIST_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateRemoteThread1()
         {
             IThread thread = CreateThread(ThreadType.REMOTE_TOOL_REQ_HELP_USER_URL_SEND_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateRemoteThread2()
         {
             IThread thread = CreateThread(ThreadType.REMOTE_TOOL_WAITTING_CODE_RECV_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
         }
         private void CreateRemoteThread3()
         {
             IThread thread = CreateThread(ThreadType.REMOTE_TOOL_CHECK_CODE_RECV_THREAD.ToString(), null);            
-            thread.SetTimer(true, msgTimer.Interval, testMethod);
+            thread.SetTimer(true, msgTimer.Interval, ForwardTick);
             
         }
         #endregion
