@@ -86,7 +86,7 @@ namespace DraveRia
         /// </summary>
         public static void WifiConnect()
         {
-            m_DongleConnectionController.ConnectStatus = 2;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_WiFiConnecting;
             InitWindow.StartupWindow.Visibility = Visibility.Visible;
             InitWindow.StartupWindow.tbkMsg.Text = GuiService.GetDefaultGuiService().GetLanuageString("CONNECTING", "Startup", "Connecting...");
             Utility.RedrawUi();
@@ -108,19 +108,19 @@ namespace DraveRia
                         string currentSsid = Utility.Dot11Ssid2String(m_Setting.m_psSetting.niWlanInterface.CurrentConnection.wlanAssociationAttributes.dot11Ssid);
                         if (string.Compare(m_Setting.m_prRecord.sPairingRouterName, currentSsid, false) != 0)
                         {
-                            NSSModel.PMSystem.OutputDebugMessage_F("Error! Current SSID: {0}, Item SSID: {1}", new object[] { currentSsid, m_Setting.m_prRecord.sPairingRouterName });
+                            NSSModel.PMSystem.OutputDebugMessage_F("Error! Current SSID: {0}, Item SSID: {1}", currentSsid, m_Setting.m_prRecord.sPairingRouterName);
                             bConnected = false;
                         }
                     }
                     else
                     {
-                        NSSModel.PMSystem.OutputDebugMessage_F("Error! WiFi interface state: {0}", new object[] { m_Setting.m_psSetting.niWlanInterface.InterfaceState });
+                        NSSModel.PMSystem.OutputDebugMessage_F("Error! WiFi interface state: {0}", m_Setting.m_psSetting.niWlanInterface.InterfaceState);
                         bConnected = false;
                     }
                 }
                 else
                 {
-                    NSSModel.PMSystem.OutputDebugMessage_F("No WIFI interface", new object[0]);
+                    NSSModel.PMSystem.OutputDebugMessage_F("No WIFI interface");
                     bConnected = false;
                 }
             }
@@ -134,12 +134,12 @@ namespace DraveRia
             // Discovery has m_bWaitingTime seconds before the tick abandons the scan and restarts
             // the connect flow.
             m_DongleConnectionController.m_trDiscoveryTimer.Start();
-            m_DongleConnectionController.ConnectStatus = 3;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_WiFiConnected;
         }
 
         public static void StartConnect()
         {
-            m_DongleConnectionController.ConnectStatus = 1;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_WiFiSearching;
         }
         
         /// <summary>
@@ -170,7 +170,7 @@ namespace DraveRia
         /// </summary>
         public void addDiscoverBelongingRecord(BelongingsRecordManaged record)
         {
-            if (record.m_CommWay != (DiscoveryWay)0)
+            if (record.m_CommWay != DiscoveryWay.DC_MANUAL)
             {
                 if (CheckServerExist(record))
                     return;
@@ -209,20 +209,20 @@ namespace DraveRia
         {
             switch (status)
             {
-                case 0:
-                    NSSModel.PMSystem.OutputDebugMessage("Domain Scan Start", new object[0]);
+                case NSSServer.EVENT_DOMAIN_SCAN_START:
+                    NSSModel.PMSystem.OutputDebugMessage("Domain Scan Start");
                     break;
-                case 2:
-                    NSSModel.PMSystem.OutputDebugMessage("Domain Scan stopped", new object[0]);
+                case NSSServer.EVENT_DOMAIN_SCAN_STOPPED:
+                    NSSModel.PMSystem.OutputDebugMessage("Domain Scan stopped");
                     break;
-                case 3:
-                    NSSModel.PMSystem.OutputDebugMessage("Domain probing Start, change UI", new object[0]);
+                case NSSServer.EVENT_DOMAIN_PROBING_START:
+                    NSSModel.PMSystem.OutputDebugMessage("Domain probing Start, change UI");
                     break;
-                case 4:
-                    NSSModel.PMSystem.OutputDebugMessage("Domain probing Inprogress", new object[0]);
+                case NSSServer.EVENT_DOMAIN_PROBING_INPROGRESS:
+                    NSSModel.PMSystem.OutputDebugMessage("Domain probing Inprogress");
                     break;
-                case 5:
-                    NSSModel.PMSystem.OutputDebugMessage("Domain probing Stopped, change UI", new object[0]);
+                case NSSServer.EVENT_DOMAIN_PROBING_STOPPED:
+                    NSSModel.PMSystem.OutputDebugMessage("Domain probing Stopped, change UI");
                     break;
                 default:
                     break;
@@ -239,17 +239,17 @@ namespace DraveRia
             for (int i = 0; i < m_ServerRecord.Count; i++)
             {
                 existing = (BelongingsRecordManaged)m_ServerRecord[i];
-                if (record.m_CommWay == (DiscoveryWay)2)
+                if (record.m_CommWay == DiscoveryWay.DC_Jingle)
                 {
                     if (record.jid == existing.jid)
                         return true;
                 }
-                else if (record.m_CommWay == (DiscoveryWay)1 && record.m_Address == existing.m_Address)
+                else if (record.m_CommWay == DiscoveryWay.DC_Lan && record.m_Address == existing.m_Address)
                 {
                     return true;
                 }
 
-                if (record.m_Name == existing.m_Name && existing.m_CommWay == (DiscoveryWay)1)
+                if (record.m_Name == existing.m_Name && existing.m_CommWay == DiscoveryWay.DC_Lan)
                     return true;
             }
             return false;
@@ -269,7 +269,7 @@ namespace DraveRia
 
         private bool Login(BelongingsRecordManaged record)
         {
-            m_DongleConnectionController.ConnectStatus = 5;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_ServerConnecting;
 
             int processId;
             if (m_Setting.m_bMultiInstance)
@@ -306,20 +306,20 @@ namespace DraveRia
             PMPlayerError error = server.Login(record);
             // On login failure the scan stops and the flow returns to status 1 by way of 0, so
             // listeners see both transitions.
-            if (error != (PMPlayerError)0)
+            if (error != PMPlayerError.kPM_ERR_OK)
             {
                 StopScan();
-                m_DongleConnectionController.ConnectStatus = 0;
+                m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_Init;
                 StartConnect();
                 return false;
             }
 
-            m_DongleConnectionController.ConnectStatus = 6;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_ServerConnected;
             StopScan();
 
             // In control mode 0 a host opens conference control. Any other role starts playback
             // automatically.
-            if (m_Server.CurrentControlMode == 0)
+            if (m_Server.CurrentControlMode == (int)NSSServer.ControlMode.Basic)
             {
                 if (m_Setting.m_erRole == Utility.eRole.Host)
                 {
@@ -338,16 +338,16 @@ namespace DraveRia
             }
 
             // Status goes back to 0 after a successful login, so 6 is only a passing value.
-            m_DongleConnectionController.ConnectStatus = 0;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_Init;
             return true;
         }
         
         private void DiscoveryTimer_Tick(object sender, EventArgs e)
         {
-            NSSModel.PMSystem.OutputDebugMessage_F("In", new object[0]);
+            NSSModel.PMSystem.OutputDebugMessage_F("In");
             // The timer tick is sent through the dispatcher, so the scan is stopped on the UI
             // thread.
-            Application.Current.Dispatcher.Invoke(new CheckRecords(CheckRecordsAction), new object[0]);
+            Application.Current.Dispatcher.Invoke(new CheckRecords(CheckRecordsAction));
         }
 
         private void CheckRecordsAction()
@@ -355,7 +355,7 @@ namespace DraveRia
             m_trDiscoveryTimer.Stop();
             NSSServer.GetDefaultNSSServer().GetPMSystem().StopScanBelongings();
             NSSServer.GetDefaultNSSServer().GetPMSystem().StopProbeLanDomain();
-            m_DongleConnectionController.ConnectStatus = 0;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_Init;
             StartConnect();
         }
         
@@ -363,7 +363,7 @@ namespace DraveRia
         {
             // The known records are cleared first, so duplicate checks apply only within one scan.
             m_DongleConnectionController.m_ServerRecord.Clear();
-            m_DongleConnectionController.ConnectStatus = 4;
+            m_DongleConnectionController.ConnectStatus = (int)DongleConnectionState.kDongle_ConnectionState_ServerDiscovering;
             NSSServer.GetDefaultNSSServer().GetPMSystem().StartScanBelongings();
             NSSServer.GetDefaultNSSServer().GetPMSystem().StartProbeLanDomain();
         }
