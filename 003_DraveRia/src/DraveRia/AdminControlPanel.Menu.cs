@@ -272,9 +272,9 @@ namespace DraveRia
                 string sAryWARNINGText = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdminControlPanel", "WARNING", "WARNING"), "AdminControlPanel", "Warning");
                 string sMESSAGETEXT = GuiService.GetDefaultGuiService().GetLanuageString(ini.GetStrValue("AdminControlPanel", "MESSAGEBOX_USB_BACK_CHANNEL_WARNING", "USB_BACK_CHANNEL_WARNING"), "AdminControlPanel", "USB back channel control is not available in extend mode");
                 ini.Dispose(); ini = null;
-                // The Yes/No answer is ignored. The virtual display is attached whatever the user
-                // picks. The notice is skipped only when the settings file is missing.
+                // Only Yes goes on to attach the virtual display.
                 MessageBoxResult DialogResult = System.Windows.MessageBox.Show(sMESSAGETEXT, sAryWARNINGText, MessageBoxButton.YesNo, MessageBoxImage.Question);
+                if (DialogResult != MessageBoxResult.Yes) return;
             }
             IxroVo.ExtendedDisplayControllerManaged ext_ctrl = ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
             if (ext_ctrl != null)
@@ -341,9 +341,8 @@ namespace DraveRia
                 DesktopAreaSelectionForm = new Form1(m_ScreenMirror);
                 DesktopAreaSelectionForm.InstanceRef = this;
                 DesktopAreaSelectionForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-                // With MirrorDisplay 1, the selection form is opened on Screen.AllScreens[1],
-                // which requires at least two screens. Otherwise it opens at the origin of the
-                // primary screen.
+                // With MirrorDisplay 1, the selection form is opened on Screen.AllScreens[1] when
+                // there is a second screen. Otherwise it opens at the origin of the primary screen.
                 if (m_Setting.MirrorDisplay == 0)
                 {
                     DesktopAreaSelectionForm.Location = new System.Drawing.Point(0, 0);
@@ -351,7 +350,7 @@ namespace DraveRia
                 else
                 {
                     Screen[] s_crr = Screen.AllScreens;
-                    DesktopAreaSelectionForm.Location = s_crr[1].Bounds.Location;
+                    DesktopAreaSelectionForm.Location = s_crr.Length > 1 ? s_crr[1].Bounds.Location : new System.Drawing.Point(0, 0);
                 }
                 DesktopAreaSelectionForm.WindowState = System.Windows.Forms.FormWindowState.Maximized;
                 this.Hide();
@@ -585,11 +584,10 @@ namespace DraveRia
             }
             private void MenuVideoMode_MouseLeftButtonDown(object sender, RoutedEventArgs e)
             {
-                // Unlike the presentation handler, this does not set StreamingMode to 1, so a
-                // second click sends the streaming request again.
                 if (m_Setting.StreamingMode == 1) return;
 
                 m_Server.ChangeStreamMode(m_ScreenMirror, (PMStream_AttributeSet)DraveRia.Utility.NSS_ATTRIBUTE_SET_STREAMING);
+                m_Setting.StreamingMode = 1;
                 MenuZoomIn.Visibility = Visibility.Hidden;
                 
             }

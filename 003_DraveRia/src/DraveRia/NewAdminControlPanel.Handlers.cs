@@ -1040,11 +1040,12 @@ namespace DraveRia
 
         /// <summary>
         /// Extend mode on an attached virtual display, with USB back channel and remote cursor off.
-        /// The warning's answer is not used, and without Functions.ini no warning is shown.
+        /// Only Yes to the warning goes on; without Functions.ini no warning is shown and nothing changes.
         /// </summary>
         private void MenuExtend_MouseLeftButtonDown(object sender, RoutedEventArgs e)
         {
-            AskYesNo("USB_BACK_CHANNEL_WARNING", "USB back channel control is not available in extend mode");
+            if (!AskYesNo("USB_BACK_CHANNEL_WARNING", "USB back channel control is not available in extend mode"))
+                return;
             ExtendedDisplayControllerManaged ext_ctrl = ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
             if (ext_ctrl == null)
                 return;

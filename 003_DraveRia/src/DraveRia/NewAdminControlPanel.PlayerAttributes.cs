@@ -443,13 +443,13 @@ namespace DraveRia
         {
             // Only the two known modes change the colours; any other value leaves the menu as it
             // was.
-            if (newValue == (int)StreamingMode.VideoMode)
+            if (newValue == (int)StreamingMode.PresentationMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
 
             }
-            else if (newValue == (int)StreamingMode.PresentationMode)
+            else if (newValue == (int)StreamingMode.VideoMode)
             {
                 MenuVideoMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Red);
                 MenuPresentationMode.Foreground = new SolidColorBrush(System.Windows.Media.Colors.Black);

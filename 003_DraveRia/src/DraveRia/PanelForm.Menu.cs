@@ -321,8 +321,11 @@ namespace DraveRia
             String title = GuiService.GetDefaultGuiService().GetLanuageString(rGetIni.GetStrValue("PanelForm", "WARNING", "WARNING"), "PanelForm", "Warning");
             String message = GuiService.GetDefaultGuiService().GetLanuageString(rGetIni.GetStrValue("PanelForm", "MESSAGEBOX_USB_BACK_CHANNEL_WARNING", "USB_BACK_CHANNEL_WARNING"), "PanelForm", "USB back channel control is not available in extend mode");
             rGetIni.Dispose();
-            // The Yes/No result is not read. The attach below runs after the box closes.
-            System.Windows.MessageBox.Show(message, title, MessageBoxButton.YesNo, MessageBoxImage.Question);
+            // Only Yes goes on to attach the virtual display.
+            if (System.Windows.MessageBox.Show(message, title, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+            {
+                return;
+            }
 
             ExtendedDisplayControllerManaged controller = (ExtendedDisplayControllerManaged)ExtendedDisplayControllerManaged.defaultExtendedDisplayController();
             if (controller != null)
@@ -398,8 +401,8 @@ namespace DraveRia
                 DesktopAreaSelectionForm.InstanceRef = this;
                 DesktopAreaSelectionForm.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 
-                // MirrorDisplay 0 places the selection form at the origin. Any other value uses
-                // the second entry of Screen.AllScreens, which must exist.
+                // MirrorDisplay 0, or a single screen, places the selection form at the origin. Any
+                // other value uses the second entry of Screen.AllScreens.
                 if (m_Setting.MirrorDisplay == 0)
                 {
                     DesktopAreaSelectionForm.Location = new System.Drawing.Point(0, 0);
@@ -407,7 +410,7 @@ namespace DraveRia
                 else
                 {
                     System.Windows.Forms.Screen[] screenArr = System.Windows.Forms.Screen.AllScreens;
-                    DesktopAreaSelectionForm.Location = screenArr[1].Bounds.Location;
+                    DesktopAreaSelectionForm.Location = screenArr.Length > 1 ? screenArr[1].Bounds.Location : new System.Drawing.Point(0, 0);
                 }
                 DesktopAreaSelectionForm.WindowState = System.Windows.Forms.FormWindowState.Maximized;
 

@@ -18,11 +18,11 @@ namespace DraveRia
         Band5Ghz = 5
     }
 
-    /// <summary>AdminControlPanel.9's StreamingModeChanged values, as the twin's literals stand in the same places.</summary>
+    /// <summary>NewAdminControlPanel's StreamingModeChanged values, as AppSetting.StreamMode gives them.</summary>
     public enum StreamingMode
     {
-        VideoMode = 0,
-        PresentationMode = 1
+        PresentationMode = 0,
+        VideoMode = 1
     }
 
     /// <summary>AppSetting.MirrorDisplay values.</summary>
